@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AnchorPivot : MonoBehaviour 
+{
+
+	public enum PivotPosition{top, head, rip, feet, cameraTarget, cameraPivot, offsetPivot};
+	public PivotPosition pivotPosition;
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class NetItemInformationInGame : MonoBehaviour 
+{
+	
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+using System;
+
+
+[Serializable]
+public enum iTweenFSMType
+{
+    all,
+    move,
+    rotate,
+    scale,
+    shake,
+    position,
+    value,
+    look
+};

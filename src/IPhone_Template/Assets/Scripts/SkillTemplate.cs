@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SkillTemplate
+{
+	public Rect sPicture;
+	public string sName;
+	public string sDescription;
+	public int sLevel;
+}

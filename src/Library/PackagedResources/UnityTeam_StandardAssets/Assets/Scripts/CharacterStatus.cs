@@ -1,0 +1,3 @@
+using UnityEngine;
+using System.Collections;public class CharacterStatus : MonoBehaviour{
+}

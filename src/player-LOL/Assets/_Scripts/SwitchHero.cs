@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SwitchHero : MonoBehaviour
+{
+    public SwitchHero()
+    {
+
+    }
+}
