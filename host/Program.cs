@@ -1,0 +1,139 @@
+// The host program: what the Unity player would be. Registers the scenes, starts the game at its first scene and runs typed commands.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using UnityEngine;
+
+namespace GameHost
+{
+	public static class Program
+	{
+		// Starts the game at its first scene; --build and --prefs as on the command line.
+		public static void Start(string build = null, string prefsFile = null)
+		{
+			Engine.Reset();
+			Resources.Clear();
+			if (prefsFile != null) PlayerPrefs.Load(prefsFile);
+			Scenes.RegisterAll();
+			Engine.LoadNow(Scenes.First, false);
+		}
+
+		public static int Main(string[] args)
+		{
+			string build = null, prefs = null;
+			for (int i = 0; i + 1 < args.Length; i++)
+			{
+				if (args[i] == "--build") build = args[++i];
+				else if (args[i] == "--prefs") prefs = args[++i];
+			}
+			Start(build, prefs);
+			string line;
+			while ((line = Console.ReadLine()) != null)
+			{
+				line = line.Trim();
+				if (line.Length == 0 || line.StartsWith("#")) continue;
+				Console.WriteLine("> " + line);
+				if (line == "quit") break;
+				try { Run(line); }
+				catch (Exception e) { Console.WriteLine("error: " + e.Message); }
+			}
+			PlayerPrefs.Save();
+			return 0;
+		}
+
+		static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+		public static void Run(string line)
+		{
+			string[] p = line.Split(new[] { ' ' }, 2);
+			string arg = p.Length > 1 ? p[1].Trim() : "";
+			string[] a = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			switch (p[0])
+			{
+				case "frames": Engine.Frames(int.Parse(arg)); break;
+				case "seconds": Engine.Seconds(F(arg)); break;
+				case "touch": Input.TouchDown(F(a[0]), F(a[1])); Engine.Frame(); Input.TouchUp(); Engine.Frame(); break;
+				case "hold": Input.TouchDown(F(a[0]), F(a[1])); Engine.Frame(); Engine.Seconds(F(a[2])); Input.TouchUp(); Engine.Frame(); break;
+				case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg)); Engine.Frame(); break;
+				case "tap": Tap(arg); Engine.Frame(); break;
+				case "show": Console.Write(Show(arg)); break;
+				case "prefs": foreach (KeyValuePair<string, object> kv in PlayerPrefs.All()) Console.WriteLine(kv.Key + " = " + kv.Value); break;
+				case "scene": Console.Write(SceneText()); break;
+				default: Console.WriteLine("unknown command: " + p[0]); break;
+			}
+		}
+
+		// An object by path, inactive ones too.
+		public static GameObject Find(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			if (go != null) return go;
+			string[] parts = path.TrimStart('/').Split(new[] { '/' }, 2);
+			foreach (GameObject root in Engine.SceneObjects())
+				if (root.transform.parent == null && root.name == parts[0])
+				{
+					Transform t = parts.Length > 1 ? root.transform.Find(parts[1]) : root.transform;
+					if (t != null) return t.gameObject;
+				}
+			return null;
+		}
+
+		public static void Tap(string path)
+		{
+			GameObject go = Find(path);
+			if (go == null) throw new ArgumentException("no object at " + path);
+			throw new ArgumentException("no button at " + path);
+		}
+
+		public static string SceneText()
+		{
+			string s = "scene: " + Application.loadedLevelName + "\n";
+			foreach (GameObject go in Engine.SceneObjects())
+				if (go.transform.parent == null) s += "  " + go.name + (go.activeSelf ? "" : " (inactive)") + "\n";
+			return s;
+		}
+
+		public static string Show(string path)
+		{
+			GameObject go = Find(path);
+			if (go == null) return "no object at " + path + "\n";
+			string s = go.name + ": active " + go.activeSelf + "/" + go.activeInHierarchy + ", position " + go.transform.position
+				+ ", layer " + LayerMask.LayerToName(go.layer) + ", tag " + go.tag + "\n";
+			foreach (Component c in go.GetComponentsInChildren<Component>(true))
+			{
+				object text = Member(c, "text") ?? Member(c, "Text");
+				if (text is string && c.gameObject != go) s += "  text " + c.name + ": " + text + "\n";
+			}
+			foreach (Component c in go.GetComponents<Component>())
+			{
+				if (c is Transform) continue;
+				s += "  " + c.GetType().Name + ":";
+				if (c is Renderer) s += " enabled=" + ((Renderer)c).enabled;
+				foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+					s += " " + f.Name + "=" + Value(f.GetValue(c));
+				object text = Member(c, "text") ?? Member(c, "Text");
+				if (text is string) s += " text=\"" + text + "\"";
+				s += "\n";
+			}
+			return s;
+		}
+
+		static object Member(object o, string name)
+		{
+			PropertyInfo p = o.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public);
+			if (p != null && p.GetIndexParameters().Length == 0) return p.GetValue(o);
+			FieldInfo f = o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public);
+			return f != null ? f.GetValue(o) : null;
+		}
+
+		static string Value(object v)
+		{
+			if (v == null || (v is UnityEngine.Object && !(UnityEngine.Object)v)) return "null";
+			if (v is UnityEngine.Object) return ((UnityEngine.Object)v).name;
+			if (v is string) return "\"" + v + "\"";
+			if (v is System.Collections.ICollection) return v.GetType().Name + "[" + ((System.Collections.ICollection)v).Count + "]";
+			return v.ToString();
+		}
+	}
+}
