@@ -83,7 +83,10 @@ namespace GameHost
 		{
 			GameObject go = Find(path);
 			if (go == null) throw new ArgumentException("no object at " + path);
-			throw new ArgumentException("no button at " + path);
+			UIButton button = go.GetComponent<UIButton>();
+			if (button == null) throw new ArgumentException("no button at " + path);
+			if (!go.activeInHierarchy) throw new ArgumentException("button " + path + " is not shown");
+			button.Tap();
 		}
 
 		public static string SceneText()

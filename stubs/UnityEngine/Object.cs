@@ -160,11 +160,11 @@ namespace UnityEngine
 				foreach (object e in l) n.Add(CopyValue(e, map));
 				return n;
 			}
-			if (t.IsClass && t != typeof(string) && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t))
+			if (t.IsClass && t.IsSerializable && t.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(t))
 			{
 				object n = Activator.CreateInstance(t, true);
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-					f.SetValue(n, CopyValue(f.GetValue(v), map));
+					if (!f.IsNotSerialized) f.SetValue(n, CopyValue(f.GetValue(v), map));
 				return n;
 			}
 			return v;
