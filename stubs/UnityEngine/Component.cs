@@ -68,6 +68,12 @@ namespace UnityEngine
 
 		public Renderer renderer { get { return m_gameObject.renderer; } }
 		public Camera camera { get { return m_gameObject.camera; } }
+		public AudioSource audio { get { return m_gameObject.audio; } }
+		public Collider collider { get { return m_gameObject.collider; } }
+		public Rigidbody rigidbody { get { return m_gameObject.rigidbody; } }
+		public Animation animation { get { return m_gameObject.animation; } }
+		public ParticleEmitter particleEmitter { get { return m_gameObject.particleEmitter; } }
+		public GUIText guiText { get { return m_gameObject.guiText; } }
 	}
 
 	public class Behaviour : Component

@@ -24,8 +24,6 @@ namespace UnityEngine
 		static float fixedAccumulator;
 		internal static int buildingAssets;
 		internal static bool inFixedStep;
-		// Physics adds its step here.
-		internal static Action physicsStep;
 
 		class Invocation { public MonoBehaviour target; public string method; public float at, repeat; public Action action; }
 
@@ -47,6 +45,7 @@ namespace UnityEngine
 			loadingDepth = 0; fixedAccumulator = 0;
 			Time.Reset();
 			Input.Reset();
+			Physics.Reset();
 			Application.loadedLevelName = "";
 		}
 
@@ -301,10 +300,13 @@ namespace UnityEngine
 				fixedAccumulator -= Time.fixedDeltaTime;
 				inFixedStep = true;
 				ForEachBehaviour(mb => { if (mb.started) Message(mb, "FixedUpdate"); });
-				if (physicsStep != null) physicsStep();
+				Physics.Step();
 				inFixedStep = false;
 			}
 			ForEachBehaviour(mb => { if (mb.started) Message(mb, "Update"); });
+			foreach (GameObject go in scene.ToArray())
+				if (!go.destroyed && go.activeInHierarchy)
+					foreach (Component c in go.components.ToArray()) if (c is ITicking && ((Behaviour)c).enabled && !c.destroyed) ((ITicking)c).Tick();
 			RunInvokes();
 			RunCoroutines();
 			ForEachBehaviour(mb => { if (mb.started) Message(mb, "LateUpdate"); });
@@ -321,7 +323,12 @@ namespace UnityEngine
 		public static void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }
 		public static void Seconds(float s) { Frames(Mathf.RoundToInt(s / FrameTime)); }
 
-		internal static void QueueLoad(string name, bool additive) { loads.Add(new KeyValuePair<string, bool>(name, additive)); }
+		// A new single load replaces one asked for earlier in the frame.
+		internal static void QueueLoad(string name, bool additive)
+		{
+			if (!additive) loads.RemoveAll(l => !l.Value);
+			loads.Add(new KeyValuePair<string, bool>(name, additive));
+		}
 
 		// Loads a scene at once (the host's first scene; Application's loads at the end of the frame).
 		public static void LoadNow(string name, bool additive)

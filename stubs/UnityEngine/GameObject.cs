@@ -108,6 +108,12 @@ namespace UnityEngine
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
+		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
+		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 
 		// Find by name, or by path "A/B" ("/A/B" from a root); active objects only.
 		public static GameObject Find(string name)

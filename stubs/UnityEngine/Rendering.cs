@@ -33,6 +33,7 @@ namespace UnityEngine
 		public void SetColor(string prop, Color c) { colors[prop] = c; }
 		public Texture GetTexture(string prop) { Texture t; return textures.TryGetValue(prop, out t) ? t : null; }
 		public void SetTexture(string prop, Texture t) { textures[prop] = t; }
+		public void SetMatrix(string prop, Matrix4x4 m) { }
 	}
 
 	public class Texture : Object
@@ -49,6 +50,7 @@ namespace UnityEngine
 	{
 		public TextAsset(string text) { this.text = text; }
 		public string text { get; private set; }
+		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 	}
 
 	public class Font : Object { }

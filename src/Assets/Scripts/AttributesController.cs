@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System;
-using ProtoTD;
 public class AttributesController : UnityEngine.MonoBehaviour {
     public string sName;
     public string localizedName;
@@ -1448,7 +1447,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
     }
     public enum BuffType
     {
-        None,
+        NoBuff,
         HealthBuff,
         ArmorBuff,
         DamageBuff,

@@ -25,7 +25,7 @@ public class QualitySettings : MonoBehaviour
     {
         mapQuality = QualitySettings.MapQuality.MID;
 
-        if (MapInfoLoader.illumination == MapInfoLoader.MapIllumination.DAWN)
+        if (MapInfoLoader.illumination == MapInfoLoader.IluminationKind.DAWN)
         {
             if (dayDetails != null)
                 dayDetails.SetActive(true);

@@ -54,6 +54,7 @@ using System.Collections.Generic;public class Skill : MonoBehaviour
     public enum typePosition
     {
         Rotation,
+        HeroRotation = Rotation,
         Opponent,
         HeroLocal,
         HeroStay,
@@ -65,7 +66,7 @@ using System.Collections.Generic;public class Skill : MonoBehaviour
 
     public enum typeSkill
     {
-        Start,
+        Temporary,
         Stay,
     }
 

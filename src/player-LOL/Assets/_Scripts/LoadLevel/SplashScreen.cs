@@ -269,7 +269,7 @@ public class SplashScreen : MonoBehaviour {
         MapInfoLoader.enemyHeroNameObjective = "enemyHeroNameObjective";
         MapInfoLoader.enemyHeroes = new List<HeroConfig>();
         int[] heroItems = new int[] { 0, 1, 0, 0 };
-        MapInfoLoader.enemyHeroes.Add(new HeroConfig("02Paladin", 1, 1, new HeroConfig.HERO_ATTRIBUTES(0f, 0f, 0f, 0f, 0f, 0f)));
+        MapInfoLoader.enemyHeroes.Add(new HeroConfig("02Paladin", 1, 1, new HeroConfig.HERO_ATTRIBUTES(0f, 0f, 0f, 0f, 0f, 0f), null));
         MapInfoLoader.killsHeroQuantityObjective = 4;
         MapInfoLoader.killsSpreeQuantityObjective = 10;
         MapInfoLoader.dominanceObjective = 4;

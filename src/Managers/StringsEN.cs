@@ -1,0 +1,5 @@
+// The game's texts in English.
+public static class StringsEN
+{
+	public static void LoadLanguage() { Strings.Load("EN"); }
+}

@@ -1,0 +1,5 @@
+// The game's texts in French.
+public static class StringsFR
+{
+	public static void LoadLanguage() { Strings.Load("FR"); }
+}
