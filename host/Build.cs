@@ -40,6 +40,35 @@ namespace GameHost
 			return r;
 		}
 
+		public static SpriteText Text(string path, Transform parent, string text = "")
+		{
+			return Add<SpriteText>(Object(path, parent), t => t.Text = text);
+		}
+
+		// An EZGUI button that calls method on script when tapped, with a collider and a label as EZGUI buttons have.
+		public static UIButton Button(string path, Transform parent, MonoBehaviour script, string method)
+		{
+			GameObject go = Object(path, parent);
+			Add<BoxCollider>(go);
+			Add<MeshRenderer>(go);
+			Text("Text", go.transform);
+			return Add<UIButton>(go, b => { b.scriptWithMethodToInvoke = script; b.methodToInvoke = method; });
+		}
+
+		// A language's fonts: a blank font and material for each style and screen size.
+		public static LanguageFonts Fonts(string language, Transform parent)
+		{
+			return Add<LanguageFonts>(Object(language, parent), f =>
+			{
+				foreach (System.Reflection.FieldInfo field in typeof(LanguageFonts).GetFields())
+				{
+					System.Array a = (System.Array)field.GetValue(f);
+					for (int i = 0; i < a.Length; i++)
+						a.SetValue(field.FieldType == typeof(TextAsset[]) ? (object)new TextAsset("") { name = language + "_" + field.Name + i } : new Material { name = language + "_" + field.Name + i }, i);
+				}
+			});
+		}
+
 		public static Camera MainCamera(Vector3 position, Vector3 lookAt)
 		{
 			GameObject go = Object("Main Camera");

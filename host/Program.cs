@@ -15,6 +15,8 @@ namespace GameHost
 			Engine.Reset();
 			Resources.Clear();
 			if (prefsFile != null) PlayerPrefs.Load(prefsFile);
+			else PlayerPrefs.DeleteAll();
+			Project.Setup(build);
 			Scenes.RegisterAll();
 			Engine.LoadNow(Scenes.First, false);
 		}
@@ -103,11 +105,8 @@ namespace GameHost
 			if (go == null) return "no object at " + path + "\n";
 			string s = go.name + ": active " + go.activeSelf + "/" + go.activeInHierarchy + ", position " + go.transform.position
 				+ ", layer " + LayerMask.LayerToName(go.layer) + ", tag " + go.tag + "\n";
-			foreach (Component c in go.GetComponentsInChildren<Component>(true))
-			{
-				object text = Member(c, "text") ?? Member(c, "Text");
-				if (text is string && c.gameObject != go) s += "  text " + c.name + ": " + text + "\n";
-			}
+			foreach (SpriteText t in go.GetComponentsInChildren<SpriteText>(true))
+				if (t.Text != "" && t.gameObject != go) s += "  text " + Path(t.transform, go.transform) + ": " + t.Text + "\n";
 			foreach (Component c in go.GetComponents<Component>())
 			{
 				if (c is Transform) continue;
@@ -115,11 +114,15 @@ namespace GameHost
 				if (c is Renderer) s += " enabled=" + ((Renderer)c).enabled;
 				foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 					s += " " + f.Name + "=" + Value(f.GetValue(c));
-				object text = Member(c, "text") ?? Member(c, "Text");
-				if (text is string) s += " text=\"" + text + "\"";
+				if (c is SpriteText) s += " Text=\"" + ((SpriteText)c).Text + "\"";
 				s += "\n";
 			}
 			return s;
+		}
+
+		static string Path(Transform t, Transform root)
+		{
+			return t == root || t.parent == null ? t.name : (t.parent == root ? "" : Path(t.parent, root) + "/") + t.name;
 		}
 
 		static object Member(object o, string name)

@@ -41,6 +41,12 @@ namespace UnityEngine
 		// Empties the scene and the clock: a fresh start of the game.
 		public static void Reset()
 		{
+			// The old game's objects are gone, as at quitting: destroyed without messages.
+			foreach (GameObject go in scene)
+			{
+				go.destroyed = true;
+				foreach (Component c in go.components) c.destroyed = true;
+			}
 			scene.Clear(); pending.Clear(); toDestroy.Clear(); invokes.Clear(); coroutines.Clear(); loads.Clear(); builders.Clear();
 			loadingDepth = 0; fixedAccumulator = 0;
 			Time.Reset();

@@ -37,6 +37,8 @@ public class LoadingManager : MonoBehaviour
 		else Application.LoadLevel(level);
 		yield return null;
 		if (restoreVolume) AudioListener.volume = 1f;
+		// A fade to black under way ends before the screen fades in on the new level.
+		while (SceneTransitionEffect.instance != null && SceneTransitionEffect.instance.fadeToBlack) yield return null;
 		if (SceneTransitionEffect.instance != null) SceneTransitionEffect.instance.FadeToTransparent();
 		if (dismiss) DismissLoading();
 	}

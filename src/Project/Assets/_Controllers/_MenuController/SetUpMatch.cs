@@ -36,7 +36,7 @@ public class SetUpMatch : MonoBehaviour
 	void Start()
 	{
 		foreach (HeroStats hero in HeroSelectionTemplate.allHeroes)
-			if (hero.levelCurrent > accountLevel) accountLevel = hero.levelCurrent;
+			if (hero != null && hero.levelCurrent > accountLevel) accountLevel = hero.levelCurrent;
 		LoadTeam();
 		UpdateGold();
 		UpdatePlayerSlots();
@@ -54,11 +54,11 @@ public class SetUpMatch : MonoBehaviour
 		for (int i = 0; i < TEAM_SIZE; i++)
 		{
 			int id = Profile.instance.RestoreInt(keys[i]);
-			HeroStats hero = saved ? HeroSelectionTemplate.allHeroes.Find(h => h.AutoID == id && h.playable) : null;
+			HeroStats hero = saved ? HeroSelectionTemplate.allHeroes.Find(h => h != null && h.AutoID == id && h.playable) : null;
 			while (hero == null && next < HeroSelectionTemplate.allHeroes.Count)
 			{
 				HeroStats candidate = HeroSelectionTemplate.allHeroes[next++];
-				if (candidate.playable && System.Array.IndexOf(team, candidate) < 0) hero = candidate;
+				if (candidate != null && candidate.playable && System.Array.IndexOf(team, candidate) < 0) hero = candidate;
 			}
 			if (hero != null) Select(hero, i);
 		}

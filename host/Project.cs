@@ -1,0 +1,32 @@
+// What the editor's project settings and build settings would give the game: the build chosen, the layer table,
+// the store's listing of products, and the data files under Resources.
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+namespace GameHost
+{
+	public static class Project
+	{
+		public static readonly string[] UserLayers = { "BlueSide", "RedSide", "BlueStructures", "RedStructures", "Morto", "TriggerBlue", "TriggerRed", "GUI", "Obstaculo", "Ground" };
+
+		public static void Setup(string build)
+		{
+			Constants.VERSION = build == null ? Constants.VERSIONS.FULL : (Constants.VERSIONS)Enum.Parse(typeof(Constants.VERSIONS), build);
+			for (int i = 0; i < UserLayers.Length; i++) LayerMask.Define(8 + i, UserLayers[i]);
+			IAP.listing.Clear();
+			IAP.androidPurchasedItems.Clear();
+			foreach (string id in IAPManager.products) IAP.listing[id] = id.Contains("gold") || id.Contains("cristal") ? "$" + (1 + id[id.Length - 1] - '1') * 2 + ".99" : "$4.99";
+			Assembly game = typeof(Constants).Assembly;
+			foreach (string name in game.GetManifestResourceNames())
+			{
+				string resource = name;
+				Resources.Register(resource, () =>
+				{
+					using (StreamReader r = new StreamReader(game.GetManifestResourceStream(resource))) return new TextAsset(r.ReadToEnd()) { name = resource };
+				});
+			}
+		}
+	}
+}
