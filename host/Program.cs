@@ -66,18 +66,33 @@ namespace GameHost
 			}
 		}
 
-		// An object by path, inactive ones too.
+		// An object by path from a root, inactive ones too; "name[N]" is the Nth child of that name (from 0).
 		public static GameObject Find(string path)
 		{
-			GameObject go = GameObject.Find(path);
-			if (go != null) return go;
-			string[] parts = path.TrimStart('/').Split(new[] { '/' }, 2);
 			foreach (GameObject root in Engine.SceneObjects())
-				if (root.transform.parent == null && root.name == parts[0])
-				{
-					Transform t = parts.Length > 1 ? root.transform.Find(parts[1]) : root.transform;
-					if (t != null) return t.gameObject;
-				}
+			{
+				if (root.transform.parent != null) continue;
+				Transform t = Walk(new[] { root.transform }, path.TrimStart('/').Split('/'), 0);
+				if (t != null) return t.gameObject;
+			}
+			return null;
+		}
+
+		static Transform Walk(IEnumerable<Transform> candidates, string[] parts, int depth)
+		{
+			string name = parts[depth];
+			int index = -1, open = name.LastIndexOf('[');
+			if (open > 0 && name.EndsWith("]")) { index = int.Parse(name.Substring(open + 1, name.Length - open - 2)); name = name.Substring(0, open); }
+			int seen = 0;
+			foreach (Transform t in candidates)
+			{
+				if (t.name != name || (index >= 0 && seen++ != index)) continue;
+				if (depth == parts.Length - 1) return t;
+				List<Transform> children = new List<Transform>();
+				foreach (Transform c in t) children.Add(c);
+				Transform found = Walk(children, parts, depth + 1);
+				if (found != null || index >= 0) return found;
+			}
 			return null;
 		}
 
@@ -87,7 +102,8 @@ namespace GameHost
 			if (go == null) throw new ArgumentException("no object at " + path);
 			UIButton button = go.GetComponent<UIButton>();
 			if (button == null) throw new ArgumentException("no button at " + path);
-			if (!go.activeInHierarchy) throw new ArgumentException("button " + path + " is not shown");
+			// Hidden by the game's convention: moved far behind the camera.
+			if (!go.activeInHierarchy || go.transform.position.z < -1000) throw new ArgumentException("button " + path + " is not shown");
 			button.Tap();
 		}
 

@@ -17,6 +17,8 @@ namespace GameHost
 			Engine.RegisterScene(Splash, SplashScene);
 			Engine.RegisterScene(Constants.LEVEL_MENU, Menu);
 			Engine.RegisterScene(Constants.LEVEL_INITIAL_SCENE, Battlefield);
+			heroCard = mapCard = unlockAllCard = pillbugCard = endOfList = null;
+			Heroes.RegisterStats();
 		}
 
 		static void Logo()
@@ -79,7 +81,6 @@ namespace GameHost
 			});
 		}
 
-		static void Menu() { }
 		static void Battlefield() { }
 	}
 }

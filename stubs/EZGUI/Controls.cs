@@ -124,8 +124,16 @@ public class UIPanel : MonoBehaviour
 // Shows one of its child panels at a time.
 public class UIPanelManager : MonoBehaviour
 {
+	// The panel shown at start; the others start dismissed.
+	public UIPanel initialPanel;
 	UIPanel current;
 	public UIPanel CurrentPanel { get { return current; } }
+
+	void Start()
+	{
+		foreach (UIPanel p in Panels()) if (p != initialPanel && p != current) p.gameObject.SetActive(false);
+		if (current == null && initialPanel != null) BringIn(initialPanel);
+	}
 
 	List<UIPanel> Panels()
 	{

@@ -71,6 +71,7 @@ public class HeroStats : MonoBehaviour {
             foreach (SkinTemplate skinTemp in skinList.GetComponentsInChildren<SkinTemplate>(true))
             {
                 skinTemp.myHeroStats = this;
+                skinTemp.SetSkin();
                 skinAttList.Add(skinTemp);
             }
         }

@@ -214,7 +214,7 @@ public class HeroSelectionTemplate : MonoBehaviour {
 		armorBar.Value = myHeroStats.armor / 22;
 		damageBar.Value = (myHeroStats.damage - 7) / 45;
 		rangeBar.Value = (myHeroStats.attackRange - 2.5f) / 9.5f;
-		hpBar.Value = (myHeroStats.hpMax - 70) / 440;
+		hpBar.Value = (myHeroStats.hpMax - 70) / 440f;
 		
 		price.Text = string.Empty;
 		
@@ -382,6 +382,12 @@ public class HeroSelectionTemplate : MonoBehaviour {
 		
 	}
 	
+	// The card's details button.
+	void ShowDetails()
+	{
+		((HeroStatsPopUp)FindObjectOfType(typeof(HeroStatsPopUp))).BringIn(myHeroStats, myHeroStats);
+	}
+	
 	public void SetPlayable()
 	{
 		myHeroStats.playable = true;
@@ -449,7 +455,7 @@ public class HeroSelectionTemplate : MonoBehaviour {
 				armorBar.Value = myHeroStats.armor / 22;
 				damageBar.Value = (myHeroStats.damage - 7) / 45;
 				rangeBar.Value = (myHeroStats.attackRange - 2.5f) / 9.5f;
-				hpBar.Value = (myHeroStats.hpMax - 70) / 440;
+				hpBar.Value = (myHeroStats.hpMax - 70) / 440f;
 				
 				Profile.instance.Save(SaveKey.CRYSTALS, -myHeroStats.crystalLevelUp, false);
 				

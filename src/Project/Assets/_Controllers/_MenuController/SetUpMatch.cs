@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 
 // The menu's controller, on "SetUpMatchManager": the player's money, the team of three, the chosen map, the items
@@ -41,8 +42,40 @@ public class SetUpMatch : MonoBehaviour
 		UpdateGold();
 		UpdatePlayerSlots();
 		CheckEnableQuickMatch();
+		StartCoroutine(FadeIn());
+		if (tutorialHero != null) StartCoroutine(MenuTutorial());
+	}
+
+	// The screen fades in on the menu once a fade to black under way has ended.
+	IEnumerator FadeIn()
+	{
+		while (SceneTransitionEffect.instance != null && SceneTransitionEffect.instance.fadeToBlack) yield return null;
 		if (SceneTransitionEffect.instance != null) SceneTransitionEffect.instance.FadeToTransparent();
-		if (tutorialHero != null && InterfaceTutorial.instance != null) InterfaceTutorial.instance.ShowMapTutorial();
+	}
+
+	// The menu tutorial of a fresh profile: maps, heroes, skills and items, each pass once its pop-up is closed.
+	IEnumerator MenuTutorial()
+	{
+		yield return new WaitForSeconds(0.5f);
+		InterfaceTutorial tutorial = InterfaceTutorial.instance;
+		if (tutorial == null) yield break;
+		tutorial.ShowMapTutorial();
+		yield return StartCoroutine(WaitTutorialPopUp(tutorial));
+		UIScrollList heroes = tutorialHero.transform.parent.GetComponent<UIScrollList>();
+		if (heroes != null) heroes.ScrollListTo((float)tutorialHero.Index / heroes.Count);
+		tutorial.ShowHeroesTutorial();
+		yield return StartCoroutine(WaitTutorialPopUp(tutorial));
+		tutorial.ShowSkillsTutorial();
+		yield return StartCoroutine(WaitTutorialPopUp(tutorial));
+		tutorial.ShowItemTutorial();
+		yield return StartCoroutine(WaitTutorialPopUp(tutorial));
+		Profile.instance.Save(SaveKey.TUTORIAL_MENU_CHARACTER, 1);
+	}
+
+	IEnumerator WaitTutorialPopUp(InterfaceTutorial tutorial)
+	{
+		// Another pop-up over the tutorial's holds the pass until it is closed too.
+		while (tutorial.tutorialPopUp.PopUpPanel.gameObject.activeSelf || tutorial.tutorialPopUp.PanelManager.CurrentPanel != null) yield return null;
 	}
 
 	// The saved team, or the first three playable heroes.
@@ -71,7 +104,8 @@ public class SetUpMatch : MonoBehaviour
 		{
 			team[slot].alreadySelected = false;
 			team[slot].card.buttonState.SetSelected(false);
-			team[slot].card.buttonState.ChangeState(GUIButtonState.State.Available);
+			team[slot].card.buttonState.state = GUIButtonState.State.Available;
+			team[slot].card.buttonState.UpdateButton();
 		}
 		team[slot] = hero;
 		hero.alreadySelected = true;
@@ -97,11 +131,6 @@ public class SetUpMatch : MonoBehaviour
 		nextSlot = (nextSlot + 1) % TEAM_SIZE;
 		SaveTeam();
 		UpdatePlayerSlots();
-		if (InterfaceTutorial.instance != null && Profile.instance.RestoreInt(SaveKey.TUTORIAL_MENU_CHARACTER) != 1)
-		{
-			InterfaceTutorial.instance.ShowSkillsTutorial();
-			Profile.instance.Save(SaveKey.TUTORIAL_MENU_CHARACTER, 1);
-		}
 	}
 
 	public void UpdatePlayerSlots()

@@ -1,0 +1,91 @@
+// The eleven heroes' inspector values, shared by their menu stats (HeroesStats/*) and their battle prefabs (Heroes/*).
+using UnityEngine;
+
+namespace GameHost
+{
+	public class HeroData
+	{
+		public string prefab, name;
+		public int hp, gold, crystals;
+		public float damage, movement, armor, range;
+		public bool playable;
+
+		public HeroData(string prefab, string name, int hp, float damage, float movement, float armor, float range, int gold, int crystals, bool playable)
+		{
+			this.prefab = prefab; this.name = name; this.hp = hp; this.damage = damage; this.movement = movement;
+			this.armor = armor; this.range = range; this.gold = gold; this.crystals = crystals; this.playable = playable;
+		}
+	}
+
+	public static class Heroes
+	{
+		public const int Skins = 3;
+
+		// In the order of SceneInitializer's hero names (PLAYER_HERO_n is the index).
+		public static readonly HeroData[] All =
+		{
+			new HeroData("01Orc", "Ravager", 480, 38, 120, 12, 1, 0, 0, true),
+			new HeroData("02Paladin", "Crusader", 420, 30, 110, 16, 1, 0, 0, true),
+			new HeroData("03Soultaker", "Soultaker", 320, 34, 130, 8, 3.5f, 0, 0, true),
+			new HeroData("04SandQueen", "Sand Queen", 300, 36, 115, 7, 3, 5000, 250, false),
+			new HeroData("05MindEater", "Mind-Eater", 340, 32, 110, 9, 2.5f, 6000, 250, false),
+			new HeroData("06Phoenix", "Sunbird", 310, 33, 125, 7, 3, 0, 250, false),
+			new HeroData("07PillBug", "Pill Bug", 450, 30, 105, 18, 2, 0, 250, false),
+			new HeroData("08RedStorm", "Red Storm", 460, 40, 120, 14, 1, 0, 250, false),
+			new HeroData("09GhostEmperor", "Ghost Emperor", 350, 35, 115, 10, 3, 0, 250, false),
+			new HeroData("10DarkElf", "Shade Countess", 290, 42, 135, 6, 4, 0, 250, false),
+			new HeroData("11ElectricDemon", "Electric Demon", 330, 40, 115, 8, 3, 8000, 250, false),
+		};
+
+		// HeroesStats/*: each hero's menu stats, prices and skins.
+		public static void RegisterStats()
+		{
+			for (int i = 0; i < All.Length; i++)
+			{
+				HeroData d = All[i];
+				int index = i;
+				Resources.Register("HeroesStats/" + d.prefab, () => Stats(d, index));
+				Resources.Register("HeroesSkin/" + d.name + "/SkinsMaterial", () => new Material { name = d.name + " skins" });
+			}
+		}
+
+		static GameObject Stats(HeroData d, int index)
+		{
+			GameObject go = Build.Object(d.prefab);
+			HeroStats s = Build.Add<HeroStats>(go);
+			s.sName = d.name;
+			s.hpMax = s.hpCurrent = d.hp;
+			s.hpMaxIncreasePerLevel = d.hp / 10;
+			s.damage = d.damage;
+			s.damageIncreasePerLevel = 2;
+			s.movement = d.movement;
+			s.movementIncreasePerLevel = 1;
+			s.armor = d.armor;
+			s.armorIncreasePerLevel = 0.5f;
+			s.attackRange = d.range;
+			s.attackIncreasePerLevel = 0.05f;
+			s.levelCurrent = 1;
+			s.gold = d.gold;
+			s.crystals = d.crystals;
+			s.playable = d.playable;
+			s.iconSmall = new Rect(64 * index, 0, 64, 64);
+			s.heroIconsMaterial = new Material { name = d.name + " icons" };
+			s.heroSkinsMaterial = new Material { name = d.name + " skins" };
+			s.numberOfSkins = Skins;
+			s.skinList = Build.Object("Skins", go.transform);
+			for (int k = 0; k < Skins; k++)
+			{
+				SkinTemplate skin = Build.Add<SkinTemplate>(Build.Object("Skin" + k, s.skinList.transform));
+				skin.intIndex = k;
+				skin.backgroundColor = (SkinTemplate.BACKGROUND_COLOR)(k + 1);
+				skin.skinID = d.name + "_skin" + k;
+				skin.isFree = k == 0;
+				skin.isGold = k == 1;
+				skin.price = k == 1 ? 3000 : 190;
+				skin.background = Build.Add<SimpleSprite>(Build.Object("Background", skin.transform));
+				skin.heroImage = Build.Add<SimpleSprite>(Build.Object("HeroImage", skin.transform));
+			}
+			return go;
+		}
+	}
+}

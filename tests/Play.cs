@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using GameHost;
+using UnityEngine;
+
+// Starts the game through the host with a profile already past the splash, as a returning player's.
+static class Play
+{
+	public static void ToMenu(Dictionary<string, int> profile = null, bool tutorialDone = true)
+	{
+		Program.Start();
+		PlayerPrefs.SetInt(SaveKey.CONFIG_CHOSEN_LANGUAGE, 1);
+		PlayerPrefs.SetInt(SaveKey.CONFIG_LANGUAGE_ENGLISH, 1);
+		PlayerPrefs.SetInt(SaveKey.GAMEFLOW_FIRST_GAMEPLAY, 1);
+		PlayerPrefs.SetInt(SaveKey.GOLD, 10000);
+		PlayerPrefs.SetInt(SaveKey.CRYSTALS, 1000);
+		if (tutorialDone) PlayerPrefs.SetInt(SaveKey.TUTORIAL_MENU_CHARACTER, 1);
+		if (profile != null) foreach (KeyValuePair<string, int> kv in profile) PlayerPrefs.SetInt(kv.Key, kv.Value);
+		Engine.Seconds(7);
+	}
+
+	public const string Heroes = "Menu/MainMenu/HeroScrollList/";
+	public const string Maps = "Menu/MainMenu/MapScrollList/";
+
+	public static void Tap(string path)
+	{
+		GameHost.Program.Tap(path);
+		Engine.Frames(2);
+	}
+
+	public static string Text(string path) { return GameHost.Program.Find(path).GetComponent<SpriteText>().Text; }
+	public static bool Shown(string path) { return GameHost.Program.Find(path).activeInHierarchy; }
+}
