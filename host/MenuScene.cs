@@ -69,11 +69,12 @@ namespace GameHost
 			}
 
 			HeroStatsPopUp(main.transform);
-			Build.Add<IAPReferences>(menu, r =>
+			IAPReferences references = Build.Add<IAPReferences>(menu, r =>
 			{
 				r.heroScrollList = heroes;
 				r.mapScrollList = maps;
 			});
+			MenuShop(main.transform, menu.transform.Find("StorePanel").GetComponent<UIPanel>(), match, references);
 		}
 
 		// A prefab made once a run, as an asset.

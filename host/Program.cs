@@ -102,9 +102,20 @@ namespace GameHost
 			if (go == null) throw new ArgumentException("no object at " + path);
 			UIButton button = go.GetComponent<UIButton>();
 			if (button == null) throw new ArgumentException("no button at " + path);
-			// Hidden by the game's convention: moved far behind the camera.
-			if (!go.activeInHierarchy || go.transform.position.z < -1000) throw new ArgumentException("button " + path + " is not shown");
+			if (!IsShown(go)) throw new ArgumentException("button " + path + " is not shown");
 			button.Tap();
+		}
+
+		// On screen: active, not moved far behind the camera (the game's way of hiding), in no dismissed panel.
+		public static bool IsShown(GameObject go)
+		{
+			if (!go.activeInHierarchy || go.transform.position.z < -1000) return false;
+			for (Transform t = go.transform; t != null; t = t.parent)
+			{
+				UIPanel panel = t.GetComponent<UIPanel>();
+				if (panel != null && !panel.Shown) return false;
+			}
+			return true;
 		}
 
 		public static string SceneText()
@@ -119,7 +130,7 @@ namespace GameHost
 		{
 			GameObject go = Find(path);
 			if (go == null) return "no object at " + path + "\n";
-			string s = go.name + ": active " + go.activeSelf + "/" + go.activeInHierarchy + ", position " + go.transform.position
+			string s = go.name + ": active " + go.activeSelf + "/" + go.activeInHierarchy + ", shown " + IsShown(go) + ", position " + go.transform.position
 				+ ", layer " + LayerMask.LayerToName(go.layer) + ", tag " + go.tag + "\n";
 			foreach (SpriteText t in go.GetComponentsInChildren<SpriteText>(true))
 				if (t.Text != "" && t.gameObject != go) s += "  text " + Path(t.transform, go.transform) + ": " + t.Text + "\n";

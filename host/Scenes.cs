@@ -17,8 +17,10 @@ namespace GameHost
 			Engine.RegisterScene(Splash, SplashScene);
 			Engine.RegisterScene(Constants.LEVEL_MENU, Menu);
 			Engine.RegisterScene(Constants.LEVEL_INITIAL_SCENE, Battlefield);
-			heroCard = mapCard = unlockAllCard = pillbugCard = endOfList = null;
+			heroCard = mapCard = unlockAllCard = pillbugCard = endOfList = itemCard = storeRow = null;
+			packs = null;
 			Heroes.RegisterStats();
+			Items.Register();
 		}
 
 		static void Logo()

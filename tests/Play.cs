@@ -5,9 +5,9 @@ using UnityEngine;
 // Starts the game through the host with a profile already past the splash, as a returning player's.
 static class Play
 {
-	public static void ToMenu(Dictionary<string, int> profile = null, bool tutorialDone = true)
+	public static void ToMenu(Dictionary<string, int> profile = null, bool tutorialDone = true, string build = null)
 	{
-		Program.Start();
+		Program.Start(build);
 		PlayerPrefs.SetInt(SaveKey.CONFIG_CHOSEN_LANGUAGE, 1);
 		PlayerPrefs.SetInt(SaveKey.CONFIG_LANGUAGE_ENGLISH, 1);
 		PlayerPrefs.SetInt(SaveKey.GAMEFLOW_FIRST_GAMEPLAY, 1);
@@ -28,5 +28,5 @@ static class Play
 	}
 
 	public static string Text(string path) { return GameHost.Program.Find(path).GetComponent<SpriteText>().Text; }
-	public static bool Shown(string path) { return GameHost.Program.Find(path).activeInHierarchy; }
+	public static bool Shown(string path) { return GameHost.Program.IsShown(GameHost.Program.Find(path)); }
 }

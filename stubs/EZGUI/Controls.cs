@@ -110,14 +110,19 @@ public class UIScrollList : MonoBehaviour
 	public void SetViewableAreaPixelDimensions(Camera cam, int w, int h) { viewableArea = new Vector2(w, h); }
 }
 
+// A panel stays active when dismissed, as EZGUI's do (messages still reach it); it is only out of sight.
 public class UIPanel : MonoBehaviour
 {
-	public void BringIn() { gameObject.SetActive(true); }
+	bool shown = true;
+	public bool Shown { get { return shown; } }
+	internal void Show(bool on) { shown = on; }
+
+	public void BringIn() { Show(true); }
 	public void Dismiss()
 	{
 		UIPanelManager m = transform.parent != null ? transform.parent.GetComponent<UIPanelManager>() : null;
 		if (m != null && m.CurrentPanel == this) m.Dismiss();
-		else gameObject.SetActive(false);
+		else Show(false);
 	}
 }
 
@@ -129,10 +134,10 @@ public class UIPanelManager : MonoBehaviour
 	UIPanel current;
 	public UIPanel CurrentPanel { get { return current; } }
 
-	void Start()
+	void Awake()
 	{
-		foreach (UIPanel p in Panels()) if (p != initialPanel && p != current) p.gameObject.SetActive(false);
-		if (current == null && initialPanel != null) BringIn(initialPanel);
+		foreach (UIPanel p in Panels()) p.Show(p == initialPanel);
+		if (initialPanel != null) current = initialPanel;
 	}
 
 	List<UIPanel> Panels()
@@ -145,16 +150,16 @@ public class UIPanelManager : MonoBehaviour
 	public void BringIn(UIPanel panel)
 	{
 		if (panel == null) return;
-		if (current != null && current != panel) current.gameObject.SetActive(false);
+		if (current != null && current != panel) current.Show(false);
 		current = panel;
-		panel.gameObject.SetActive(true);
+		panel.Show(true);
 	}
 	public void BringIn(string name) { BringIn(Panels().Find(p => p.name == name)); }
 	public void BringIn(int index) { List<UIPanel> all = Panels(); if (index >= 0 && index < all.Count) BringIn(all[index]); }
 	public void BringInImmediate(string name) { BringIn(name); }
 	public void Dismiss()
 	{
-		if (current != null) current.gameObject.SetActive(false);
+		if (current != null) current.Show(false);
 		current = null;
 	}
 }

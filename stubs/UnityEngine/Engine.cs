@@ -148,16 +148,21 @@ namespace UnityEngine
 		}
 
 		// Messages
-		static MethodInfo Find(Type type, string name, bool withValue)
+		// The most derived method of that name taking nothing or one argument; with a value, the one its type fits.
+		static MethodInfo Find(Type type, string name, object value)
 		{
-			string key = type.FullName + ":" + name + ":" + withValue;
+			Type valueType = value == null ? null : value.GetType();
+			string key = type.FullName + ":" + name + ":" + valueType;
 			MethodInfo m;
 			if (methods.TryGetValue(key, out m)) return m;
+			int best = -1;
 			for (Type t = type; t != null && m == null && t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (mi.Name != name || mi.GetParameters().Length > 1) continue;
-					if (m == null || (mi.GetParameters().Length == 1) == withValue) m = mi;
+					ParameterInfo[] ps = mi.GetParameters();
+					if (mi.Name != name || ps.Length > 1) continue;
+					int score = ps.Length == 0 ? (valueType == null ? 2 : 1) : valueType == null ? 1 : ps[0].ParameterType.IsAssignableFrom(valueType) ? 3 : 0;
+					if (score > best) { best = score; m = mi; }
 				}
 			methods[key] = m;
 			return m;
@@ -171,13 +176,14 @@ namespace UnityEngine
 				args[0] = value == null && ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : value;
 			try { return m.Invoke(target, args); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
+			catch (ArgumentException e) { Debug.LogError(m.Name + " can't take " + value + ": " + e.Message); return null; }
 		}
 
 		// Calls a message on one component; a coroutine method starts as a coroutine. False when it has no such method.
 		static bool Message(Component c, string method, object value = null)
 		{
 			if (!(c is MonoBehaviour)) return false;
-			MethodInfo m = Find(c.GetType(), method, value != null);
+			MethodInfo m = Find(c.GetType(), method, value);
 			if (m == null) return false;
 			object r = Invoke(m, c, value);
 			if (r is IEnumerator) StartCoroutine((MonoBehaviour)c, (IEnumerator)r, method);
@@ -186,7 +192,7 @@ namespace UnityEngine
 
 		internal static object Call(MonoBehaviour mb, string method, object value)
 		{
-			MethodInfo m = Find(mb.GetType(), method, value != null);
+			MethodInfo m = Find(mb.GetType(), method, value);
 			if (m == null) throw new MissingMethodException(mb.GetType().Name, method);
 			return Invoke(m, mb, value);
 		}

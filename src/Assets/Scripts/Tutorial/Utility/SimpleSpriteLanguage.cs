@@ -23,11 +23,7 @@ public class SimpleSpriteLanguage : MonoBehaviour {
                 myRenderer.material = english;
                 mySimpleSprite.Setup(0, 0, Vector2.zero, englishPixelDimensions);
             }
-            else if (Constants.LANGUAGE == Constants.LANGUAGES.SPANISH) {
-                myRenderer.material = portuguese;
-                mySimpleSprite.Setup(0, 0, Vector2.zero, portuguesePixelDimensions);
-            }
-            else if (Constants.LANGUAGE == Constants.LANGUAGES.RUSSIAN) {
+            else if (Constants.LANGUAGE == Constants.LANGUAGES.PORTUGUESE) {
                 myRenderer.material = portuguese;
                 mySimpleSprite.Setup(0, 0, Vector2.zero, portuguesePixelDimensions);
             }

@@ -133,6 +133,16 @@ public class ItemTemplate : MonoBehaviour
 		buttonState.Start();
 	}
 	
+	// The card's info button: the item's details pop-up.
+	void ShowInformation()
+	{
+		ItemInformationPopUp popUp = (ItemInformationPopUp)FindObjectOfType(typeof(ItemInformationPopUp));
+		popUp.ItemName.Text = itemName.Text;
+		popUp.ItemDescription.Text = itemDescription.Text;
+		popUp.ItemQuantity.Text = attributes.itemQuantity.ToString();
+		popUp.Show();
+	}
+	
 	public void UpdateQuantity()
 	{
 		if(attributes.isPassive == true)

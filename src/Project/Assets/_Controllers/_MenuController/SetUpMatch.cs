@@ -43,6 +43,7 @@ public class SetUpMatch : MonoBehaviour
 		UpdatePlayerSlots();
 		CheckEnableQuickMatch();
 		StartCoroutine(FadeIn());
+		AdsManager.DisplayAd("main_menu");
 		if (tutorialHero != null) StartCoroutine(MenuTutorial());
 	}
 
@@ -75,7 +76,7 @@ public class SetUpMatch : MonoBehaviour
 	IEnumerator WaitTutorialPopUp(InterfaceTutorial tutorial)
 	{
 		// Another pop-up over the tutorial's holds the pass until it is closed too.
-		while (tutorial.tutorialPopUp.PopUpPanel.gameObject.activeSelf || tutorial.tutorialPopUp.PanelManager.CurrentPanel != null) yield return null;
+		while (tutorial.tutorialPopUp.PanelManager.CurrentPanel != null) yield return null;
 	}
 
 	// The saved team, or the first three playable heroes.

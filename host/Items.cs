@@ -1,0 +1,73 @@
+// The items' inspector values (Items/*): each prefab's Skill with its name, prices per level, levels and icons.
+using UnityEngine;
+
+namespace GameHost
+{
+	public class ItemData
+	{
+		public string name;
+		public System.Type script;
+		public bool passive;
+		public int[] gold, crystals;
+
+		public ItemData(string name, System.Type script, bool passive, int[] gold, int[] crystals)
+		{
+			this.name = name; this.script = script; this.passive = passive; this.gold = gold; this.crystals = crystals;
+		}
+	}
+
+	public static class Items
+	{
+		public const int Levels = 3;
+
+		// In the order of the language table's items: the order of Resources "Items".
+		public static readonly ItemData[] All =
+		{
+			new ItemData("Health Potion", typeof(ItemHealth), false, new[] { 100, 100, 100 }, new[] { 0, 0, 0 }),
+			new ItemData("Elixir of Might", typeof(ItemHealthAndBuff), false, new[] { 0, 0, 0 }, new[] { 5, 5, 5 }),
+			new ItemData("Regeneration Flask", typeof(ItemHealthOverTime), false, new[] { 150, 150, 150 }, new[] { 0, 0, 0 }),
+			new ItemData("Troll Heart", typeof(ItemHealthOverTimeHeroBuffPassive), true, new[] { 0, 0, 0 }, new[] { 20, 40, 60 }),
+			new ItemData("War Drums", typeof(ItemHeroBuff), false, new[] { 200, 200, 200 }, new[] { 0, 0, 0 }),
+			new ItemData("Iron Amulet", typeof(ItemHeroBuffPassive), true, new[] { 1000, 2000, 3000 }, new[] { 0, 0, 0 }),
+			new ItemData("Earthquake Scroll", typeof(ItemEarthquake), false, new[] { 0, 0, 0 }, new[] { 8, 8, 8 }),
+			new ItemData("Entangling Roots", typeof(ItemEntangle), false, new[] { 250, 250, 250 }, new[] { 0, 0, 0 }),
+			new ItemData("Town Portal", typeof(ItemTeleport), false, new[] { 80, 80, 80 }, new[] { 0, 0, 0 }),
+			new ItemData("Pilgrim Boots", typeof(ItemTeleportHeroBuffPassive), true, new[] { 0, 0, 0 }, new[] { 15, 30, 45 }),
+			new ItemData("Battle Banner", typeof(ItemAreaBuff), false, new[] { 300, 300, 300 }, new[] { 0, 0, 0 }),
+			new ItemData("Healing Totem", typeof(ItemAreaBuffAndHealthOverTime), false, new[] { 0, 0, 0 }, new[] { 10, 10, 10 }),
+			new ItemData("Sacred Spring", typeof(ItemAreaHealthOverTime), false, new[] { 350, 350, 350 }, new[] { 0, 0, 0 }),
+			new ItemData("Void Orb", typeof(ItemBlackHole), false, new[] { 0, 0, 0 }, new[] { 12, 12, 12 }),
+			new ItemData("Concussion Bomb", typeof(ItemConcussionBomb), false, new[] { 220, 220, 220 }, new[] { 0, 0, 0 }),
+			new ItemData("Thunder Bomb", typeof(ItemConcussionBombHeroBuff), false, new[] { 0, 0, 0 }, new[] { 9, 9, 9 }),
+		};
+
+		public static void Register()
+		{
+			for (int i = 0; i < All.Length; i++)
+			{
+				ItemData d = All[i];
+				int index = i;
+				Resources.Register("Items/" + index.ToString("00") + d.script.Name, () => Prefab(d, index));
+			}
+		}
+
+		static GameObject Prefab(ItemData d, int index)
+		{
+			GameObject go = Build.Object(d.script.Name);
+			Build.Add<Skill>(go, s =>
+			{
+				s.sName = d.name;
+				s.isItem = true;
+				s.isPassive = d.passive;
+				s.itemMaxLevel = d.passive ? Levels : 1;
+				s.itemGold = d.gold;
+				s.itemCrystal = d.crystals;
+				s.itemPremiumGold = d.gold;
+				s.picture = new Rect(64 * index, 0, 64, 64);
+				s.grayPicture = new Rect(64 * index, 64, 64, 64);
+				s.itemCardImage = new Rect(128 * index, 0, 128, 128);
+			});
+			return go;
+		}
+	}
+}
