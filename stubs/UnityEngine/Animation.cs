@@ -27,11 +27,9 @@ namespace UnityEngine
 		public bool enabled;
 		public float speed = 1;
 		public float time;
-		public float weight = 1;
 		public int layer;
 		public WrapMode wrapMode;
 		public float length { get { return clip.length; } }
-		public float normalizedTime { get { return time / clip.length; } set { time = value * clip.length; } }
 	}
 
 	internal interface ITicking { void Tick(); }
@@ -63,7 +61,6 @@ namespace UnityEngine
 		public AnimationState this[string name] { get { AnimationState s; return States.TryGetValue(name, out s) ? s : null; } }
 		public bool isPlaying { get { foreach (AnimationState s in States.Values) if (s.enabled) return true; return false; } }
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
-		public void AddClip(AnimationClip c, string name) { clips.Add(c); if (states != null) states[name] = new AnimationState { name = name, clip = c, wrapMode = c.wrapMode }; }
 
 		public bool Play() { return clip != null && Play(clip.name); }
 		public bool Play(string name)
@@ -129,7 +126,6 @@ namespace UnityEngine
 	public class LightmapData
 	{
 		public Texture2D lightmapFar { get; set; }
-		public Texture2D lightmapNear { get; set; }
 	}
 
 	public static class LightmapSettings

@@ -32,7 +32,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1;
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
 		public static int frameCount { get; private set; }
 
 		internal static void Advance(float real)
@@ -55,11 +54,8 @@ namespace UnityEngine
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	public enum KeyCode { None, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Equals, Minus, Escape, Space, Return }
@@ -70,10 +66,8 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 
 		public static int touchCount { get { return current.Count; } }
-		public static Touch[] touches { get { return current.ToArray(); } }
 		public static Touch GetTouch(int i) { return current[i]; }
 		public static Vector3 mousePosition { get { return current.Count > 0 ? (Vector3)current[0].position : Vector3.zero; } }
-		public static bool GetMouseButton(int b) { return b == 0 && current.Count > 0 && current[0].phase != TouchPhase.Ended; }
 		public static bool GetMouseButtonDown(int b) { return b == 0 && current.Count > 0 && current[0].phase == TouchPhase.Began; }
 		public static bool GetMouseButtonUp(int b) { return b == 0 && current.Count > 0 && current[0].phase == TouchPhase.Ended; }
 		public static bool GetKey(KeyCode k) { return keysDown.Contains(k); }
@@ -84,7 +78,7 @@ namespace UnityEngine
 		public static void TouchDown(float x, float y)
 		{
 			current.Clear();
-			current.Add(new Touch { position = new Vector2(x, y), phase = TouchPhase.Began, tapCount = 1 });
+			current.Add(new Touch { position = new Vector2(x, y), phase = TouchPhase.Began });
 		}
 		public static void TouchUp()
 		{
@@ -146,7 +140,6 @@ namespace UnityEngine
 		public static void SetFloat(string key, float v) { values[key] = v; }
 		public static void SetString(string key, string v) { values[key] = v; }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { values.Remove(key); }
 		public static void DeleteAll() { values.Clear(); }
 
 		public static IEnumerable<KeyValuePair<string, object>> All() { return values; }

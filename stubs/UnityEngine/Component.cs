@@ -22,7 +22,6 @@ namespace UnityEngine
 		public Transform transform { get { return m_gameObject.transform; } }
 		public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
 		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
-		public bool CompareTag(string t) { return m_gameObject.tag == t; }
 
 		public T GetComponent<T>() where T : class { return m_gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
@@ -62,9 +61,6 @@ namespace UnityEngine
 		public void BroadcastMessage(string method, object value) { m_gameObject.BroadcastMessage(method, value); }
 		public void BroadcastMessage(string method, SendMessageOptions options) { m_gameObject.BroadcastMessage(method, options); }
 		public void BroadcastMessage(string method, object value, SendMessageOptions options) { m_gameObject.BroadcastMessage(method, value, options); }
-		public void SendMessageUpwards(string method) { m_gameObject.SendMessageUpwards(method); }
-		public void SendMessageUpwards(string method, object value) { m_gameObject.SendMessageUpwards(method, value); }
-		public void SendMessageUpwards(string method, object value, SendMessageOptions options) { m_gameObject.SendMessageUpwards(method, value, options); }
 
 		public Renderer renderer { get { return m_gameObject.renderer; } }
 		public Camera camera { get { return m_gameObject.camera; } }
@@ -108,8 +104,6 @@ namespace UnityEngine
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public class MonoBehaviour : Behaviour
 	{
@@ -130,7 +124,5 @@ namespace UnityEngine
 		{
 			return Engine.StartCoroutine(this, (IEnumerator)Engine.Call(this, method, value), method);
 		}
-		public void StopCoroutine(string method) { Engine.StopCoroutines(this, method); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
 	}
 }

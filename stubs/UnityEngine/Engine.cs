@@ -255,12 +255,6 @@ namespace UnityEngine
 			return co;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, string method)
-		{
-			foreach (Coroutine co in coroutines.FindAll(c => c.owner == owner && (method == null || c.method == method))) co.done = true;
-			coroutines.RemoveAll(c => c.done);
-		}
-
 		static void Step(Coroutine co)
 		{
 			bool more;

@@ -43,12 +43,7 @@ namespace UnityEngine
 			m_active = value;
 			Engine.ActivityChanged(before, Engine.ActiveSubtree(this));
 		}
-		public void SetActiveRecursively(bool value)
-		{
-			foreach (Transform t in transform.GetComponentsInChildren<Transform>(true)) t.gameObject.SetActive(value);
-		}
 
-		public bool CompareTag(string t) { return tag == t; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)
@@ -96,15 +91,6 @@ namespace UnityEngine
 			foreach (Transform t in transform.GetComponentsInChildren<Transform>(false)) found |= Engine.Send(t.gameObject, method, value);
 			Engine.Require(found, method, options);
 		}
-		public void SendMessageUpwards(string method) { SendMessageUpwards(method, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string method, object value) { SendMessageUpwards(method, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string method, SendMessageOptions options) { SendMessageUpwards(method, null, options); }
-		public void SendMessageUpwards(string method, object value, SendMessageOptions options)
-		{
-			bool found = false;
-			for (Transform t = transform; t != null; t = t.parent) found |= Engine.Send(t.gameObject, method, value);
-			Engine.Require(found, method, options);
-		}
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
@@ -131,12 +117,6 @@ namespace UnityEngine
 			}
 			foreach (GameObject go in Engine.SceneObjects()) if (go.name == name && go.activeInHierarchy) return go;
 			return null;
-		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
 		}
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{

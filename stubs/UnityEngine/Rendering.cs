@@ -10,23 +10,15 @@ namespace UnityEngine
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public Material material { get { return m_material; } set { m_material = value; } }
 		public Material sharedMaterial { get { return m_material; } set { m_material = value; } }
-		public Material[] materials { get { return new[] { m_material }; } set { if (value.Length > 0) m_material = value[0]; } }
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 	}
 	public class MeshRenderer : Renderer { }
-
-	public class Shader : Object
-	{
-		public static Shader Find(string name) { return new Shader { name = name }; }
-	}
 
 	public class Material : Object
 	{
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-		public Shader shader;
 		public Material() { name = "Default-Material"; }
-		public Material(Material source) { name = source.name; shader = source.shader; colors = new Dictionary<string, Color>(source.colors); textures = new Dictionary<string, Texture>(source.textures); }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Color GetColor(string prop) { Color c; return colors.TryGetValue(prop, out c) ? c : Color.white; }
@@ -52,8 +44,6 @@ namespace UnityEngine
 		public string text { get; private set; }
 		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 	}
-
-	public class Font : Object { }
 }
 
 namespace UnityEngine
@@ -64,8 +54,6 @@ namespace UnityEngine
 		public float fieldOfView = 60;
 		public bool orthographic;
 		public float orthographicSize = 5;
-		public float depth;
-		public int cullingMask = -1;
 
 		public static Camera main
 		{
