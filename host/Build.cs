@@ -1,5 +1,6 @@
 // Helpers for building scene objects and prefabs in code, as the editor's scene and prefab files would.
 using System;
+using System.Reflection;
 using UnityEngine;
 
 namespace GameHost
@@ -21,14 +22,39 @@ namespace GameHost
 				}
 				t = next;
 			}
-			foreach (Type c in components) t.gameObject.AddComponent(c);
+			foreach (Type c in components) Serialized(t.gameObject.AddComponent(c));
 			return t.gameObject;
+		}
+
+		// A new object under parent, even where one of that name is there already.
+		public static GameObject New(string name, Transform parent)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.parent = parent;
+			return go;
 		}
 
 		public static T Add<T>(GameObject go, Action<T> setup = null) where T : Component
 		{
-			T c = go.GetComponent<T>() ?? go.AddComponent<T>();
+			T c = go.GetComponent<T>() ?? (T)Serialized(go.AddComponent<T>());
 			if (setup != null) setup(c);
+			return c;
+		}
+
+		// What the editor's serialization gives a component in a scene or prefab: its serialized lists, arrays,
+		// strings and plain classes are never null.
+		static Component Serialized(Component c)
+		{
+			for (Type t = c.GetType(); t != null && t.Assembly != typeof(Component).Assembly; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsNotSerialized || f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(c) != null) continue;
+					Type type = f.FieldType;
+					if (type == typeof(string)) f.SetValue(c, "");
+					else if (type.IsArray) f.SetValue(c, Array.CreateInstance(type.GetElementType(), 0));
+					else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)) f.SetValue(c, Activator.CreateInstance(type));
+					else if (type.IsClass && type.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null) f.SetValue(c, Activator.CreateInstance(type));
+				}
 			return c;
 		}
 

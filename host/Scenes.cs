@@ -16,7 +16,8 @@ namespace GameHost
 			Engine.RegisterScene(First, Logo);
 			Engine.RegisterScene(Splash, SplashScene);
 			Engine.RegisterScene(Constants.LEVEL_MENU, Menu);
-			Engine.RegisterScene(Constants.LEVEL_INITIAL_SCENE, Battlefield);
+			RegisterBattle();
+			Units.Reset();
 			heroCard = mapCard = unlockAllCard = pillbugCard = endOfList = itemCard = storeRow = null;
 			packs = null;
 			Heroes.RegisterStats();
@@ -83,6 +84,5 @@ namespace GameHost
 			});
 		}
 
-		static void Battlefield() { }
 	}
 }

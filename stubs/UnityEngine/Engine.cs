@@ -175,7 +175,13 @@ namespace UnityEngine
 			if (ps.Length == 1)
 				args[0] = value == null && ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : value;
 			try { return m.Invoke(target, args); }
-			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
+			catch (TargetInvocationException e)
+			{
+				Component c = target as Component;
+				if (c != null) Debug.LogError(m.DeclaringType.Name + "." + m.Name + " on " + c.gameObject.name + ":");
+				Debug.LogException(e.InnerException);
+				return null;
+			}
 			catch (ArgumentException e) { Debug.LogError(m.Name + " can't take " + value + ": " + e.Message); return null; }
 		}
 

@@ -101,16 +101,17 @@ namespace UnityEngine
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 
-		// Find by name, or by path "A/B" ("/A/B" from a root); active objects only.
+		// Find by name, or by path "A/B" from any object named A ("/A/B" from a root); active objects only.
 		public static GameObject Find(string name)
 		{
 			if (name.Contains("/"))
 			{
+				bool fromRoot = name.StartsWith("/");
 				string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-				foreach (GameObject root in Engine.SceneObjects())
+				foreach (GameObject top in Engine.SceneObjects())
 				{
-					if (root.transform.parent != null || root.name != parts[0] || !root.activeInHierarchy) continue;
-					Transform t = parts.Length > 1 ? root.transform.Find(parts[1]) : root.transform;
+					if ((fromRoot && top.transform.parent != null) || top.name != parts[0] || !top.activeInHierarchy) continue;
+					Transform t = parts.Length > 1 ? top.transform.Find(parts[1]) : top.transform;
 					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
 				}
 				return null;

@@ -60,6 +60,7 @@ namespace UnityEngine
 			return all.Length > 0 ? all[0] : null;
 		}
 		public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
+		// An array of the type asked for, as Unity's is.
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			List<Object> found = new List<Object>();
@@ -69,7 +70,9 @@ namespace UnityEngine
 				if (type.IsAssignableFrom(typeof(GameObject))) found.Add(go);
 				foreach (Component c in go.components) if (type.IsInstanceOfType(c)) found.Add(c);
 			}
-			return found.ToArray();
+			Object[] result = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(result);
+			return result;
 		}
 
 		public static Object Instantiate(Object original) { return Clone(original, null); }

@@ -1,0 +1,161 @@
+// The battle scene (Constants.LEVEL_INITIAL_SCENE) with its HUD, the map scenes it loads, and the units' prefabs.
+using HutongGames.PlayMaker;
+using UnityEngine;
+
+namespace GameHost
+{
+	public static partial class Scenes
+	{
+		static void RegisterBattle()
+		{
+			Engine.RegisterScene(Constants.LEVEL_INITIAL_SCENE, Battlefield);
+			Engine.RegisterScene("Map1", () => Map(8));
+			Engine.RegisterScene("Map2", () => Map(6));
+			foreach (HeroData d in Heroes.All)
+			{
+				HeroData data = d;
+				Resources.Register("Heroes/" + d.prefab, () => Units.Hero(data, false));
+			}
+			string[] bosses = { "51ImprovedOrc", "52ImprovedPaladin", "53ImprovedSoultaker", "54ImprovedSandQueen", "55ImprovedMindEater", "56ImprovedPhoenix", "57ImprovedPillBug", "58ImprovedRedStorm", "59ImprovedEmperor", "60ImprovedCountess" };
+			for (int i = 0; i < bosses.Length; i++)
+			{
+				HeroData data = Heroes.All[i];
+				string name = bosses[i];
+				Resources.Register("Heroes/" + name, () => { GameObject boss = Units.Hero(data, true); boss.name = name; return boss; });
+			}
+			Resources.Register("Minions/MinionBlue", () => Units.Minion("MinionBlue", 0));
+			Resources.Register("Minions/MinionRed", () => Units.Minion("MinionRed", 1));
+		}
+
+		static void Battlefield()
+		{
+			Camera main = Build.MainCamera(new Vector3(0, 12, -12), Vector3.zero);
+			Build.Add<SmoothFollow>(main.gameObject, f => { f.height = 12; f.distance = 12; });
+			Build.Object("AudioListener");
+			GameObject guiCamera = Build.Object("GUICamera");
+			Camera gui = Build.Add<Camera>(guiCamera, c => { c.orthographic = true; c.transform.position = new Vector3(0, 0, -500); });
+			Build.Add<Analytics>(Build.Object("Analytics"));
+			PopUps.Manager(gui);
+			Build.Add<TutorialManager>(Build.Object("TutorialManager"));
+			Build.Add<ItemManager>(Build.Object("ItemManager"));
+			Hud(guiCamera.transform);
+
+			GameObject stats = Build.Object("AIStats");
+			Build.Text("Timer", stats.transform);
+			GameObject store = Build.Object("HUDPanel/GameStore/BtnStore", guiCamera.transform);
+			Build.Add<AIStats>(stats, a => a.glowEffect = Build.Add<BtnStoreGlowEffect>(store, g =>
+			{
+				g.whiteButton = Build.Quad("White", store.transform);
+				g.glowRenderer = Build.Quad("Glow", store.transform);
+				g.glow = g.glowRenderer.transform;
+			}));
+			Build.Text("HUDPanel/GameStore/BtnStore/Text", guiCamera.transform);
+
+			GameObject input = Build.Object("InputManager");
+			Build.Add<InputController>(input, i => i.setas = Build.Object("Arrows", input.transform));
+			Build.Add<SceneInitializer>(Build.Object("SceneInitializer"), s =>
+			{
+				s.Heroes01 = new System.Collections.Generic.List<GameObject> { null, null, null };
+				s.hudCamera = guiCamera;
+				s.xMap = new[] { new Texture2D(16, 16) { name = "blue x" }, new Texture2D(16, 16) { name = "red x" } };
+				s.feedbackMessagesLabel = Build.Text("HUDPanel/Messages", guiCamera.transform);
+			});
+		}
+
+		// The battle HUD the units and the input controller look up.
+		static void Hud(Transform gui)
+		{
+			Transform hud = Build.Object("HUDPanel", gui).transform;
+			for (int i = 1; i <= 4; i++)
+			{
+				Transform slot = Build.Button("Skill0" + i + "Slot", hud, null, "").transform;
+				Build.Add<UIProgressBar>(Build.Object("Cooldown", slot));
+				Build.Add<UIProgressBar>(Build.Object("SkillLevelBar", slot));
+				Build.Button("LevelUp", slot, null, "");
+				Build.Add<SimpleSprite>(Build.Object("Icon", slot));
+				Build.Button("Cancel", slot, null, "");
+			}
+			Transform slots = Build.Object("HeroSlots", hud).transform;
+			Build.Quad("HeroButtonPanel/Up", slots);
+			Build.Quad("HeroButtonPanel/Down", slots);
+			Build.Object("Selected", slots, typeof(BoxCollider));
+			for (int i = 1; i <= 3; i++)
+			{
+				Transform slot = Build.Button("_PlayerSlot" + i, slots, null, "").transform;
+				Build.Add<SimpleSprite>(Build.Object("HeroIcon", slot));
+				Build.Text("BackgroundLevel/HeroLevel", slot);
+				Build.Text("RespawnHero", slot);
+				Build.Object("RespawnBlackScreen", slot);
+				Build.Quad("FeedbackNearDeath", slot);
+			}
+			for (int i = 1; i <= 5; i++)
+			{
+				Transform slot = Build.Button("Item0" + i + "Slot", hud, null, "").transform;
+				Build.Add<SimpleSprite>(Build.Object("Icon", slot));
+				Build.Text("QuantityIcon/Quantity", slot);
+				Build.Text("BackgroundLevel/ItemLevel", slot);
+			}
+			Build.Text("HeroHUDName", hud);
+			Build.Text("HeroHUDHP", hud);
+			Build.Text("HeroHUDXP", hud);
+			Build.Add<UIProgressBar>(Build.Object("HPBar", hud));
+			Build.Add<UIProgressBar>(Build.Object("XPBar", hud));
+			Build.Quad("FeedbackDeath_Player", hud);
+			Build.Quad("FeedbackNearDeath_Player", hud);
+			Build.Add<Camera>(Build.Object("MinimapCamera"));
+			Build.Object("PauseButton", hud);
+		}
+
+		// A map: ground, the two lanes with their waypoints, spawn points, the towers and nexus of each side, altars.
+		static void Map(int waypoints)
+		{
+			LightmapSettings.lightmaps = new[] { new LightmapData() };
+			GameObject ground = Build.Object("Ground", null, typeof(BoxCollider));
+			ground.layer = LayerMask.NameToLayer("Ground");
+			ground.GetComponent<BoxCollider>().size = new Vector3(200, 1, 200);
+			ground.transform.position = new Vector3(0, -0.5f, 0);
+			Build.Object("Targets");
+			GameObject spawn = Build.Object("SpawnController");
+			for (int lane = 0; lane < 2; lane++)
+			{
+				string name = lane == 0 ? "LaneA" : "LaneB";
+				float x = lane == 0 ? -10 : 10;
+				Transform laneT = Build.Object("Lanes/" + name, spawn.transform).transform;
+				for (int w = 0; w < waypoints; w++)
+				{
+					GameObject point = Build.Object("waypoint" + w, laneT, typeof(BoxCollider));
+					point.layer = LayerMask.NameToLayer("Waypoints");
+					point.transform.position = new Vector3(x, 0, -30 + 60f * w / (waypoints - 1));
+					point.GetComponent<BoxCollider>().isTrigger = true;
+					Build.Add<LaneWaypoint>(point, p => p.laneNumber = lane + 1);
+				}
+				Build.Add<LaneWaypointController>(laneT.gameObject);
+			}
+			foreach (string side in new[] { "LaneBlueA", "LaneBlueB", "LaneRedA", "LaneRedB" })
+				for (int i = 0; i < 6; i++) Build.Object("SpawnPoints/" + side + "/Point" + i, spawn.transform).transform.position = new Vector3(side.EndsWith("A") ? -10 : 10, 0, side.Contains("Blue") ? -32 - i : 32 + i);
+			Build.Add<SpawnMinion>(spawn);
+			for (int i = 1; i <= 3; i++)
+			{
+				Build.Object("BlueSpawn" + i).transform.position = new Vector3(-2 + 2 * i, 0, -36);
+				Build.Object("RedSpawn" + i).transform.position = new Vector3(-2 + 2 * i, 0, 36);
+			}
+			Transform structures = Build.Object("NEXUS E TORRES").transform;
+			Units.Tower(structures, "BlueTower", true, new Vector3(-10, 0, -15));
+			Units.Tower(structures, "BlueTower", true, new Vector3(10, 0, -15));
+			Units.Tower(structures, "RedTower", false, new Vector3(-10, 0, 15));
+			Units.Tower(structures, "RedTower", false, new Vector3(10, 0, 15));
+			Units.Nexus(structures, "NexusBlue", true, new Vector3(0, 0, -40));
+			Units.Nexus(structures, "NexusRed", false, new Vector3(0, 0, 40));
+			Units.Altar("AltarRegenerationBlue", AltarRegeneration.AltarSide.Blue, new Vector3(0, 0, -36));
+			Units.Altar("AltarRegenerationRed", AltarRegeneration.AltarSide.Red, new Vector3(0, 0, 36));
+			GameObject quality = Build.Object("Quality");
+			Build.Add<QualitySettings>(quality, q =>
+			{
+				q.HighScenario = Build.Object("High", quality.transform);
+				q.MidScenario = Build.Object("Mid", quality.transform);
+				q.LowScenario = Build.Object("Low", quality.transform);
+				q.lightmapsFolder = "Lightmaps/";
+			});
+		}
+	}
+}

@@ -1,0 +1,277 @@
+// The battle units' prefabs and scene objects: heroes (with generic skill prefabs), minions, towers, nexus, altars,
+// and the PlayMaker graphs the scripts drive by event and state name.
+using System;
+using System.Collections.Generic;
+using HutongGames.PlayMaker;
+using UnityEngine;
+
+namespace GameHost
+{
+	public static class Units
+	{
+		static GameObject healthBar, ammunition;
+
+		public static void Reset() { healthBar = ammunition = null; }
+
+		static GameObject HealthBar()
+		{
+			if (healthBar == null)
+				healthBar = Engine.BuildAsset(() =>
+				{
+					GameObject go = Build.Object("HealthBar");
+					Build.Add<MeshRenderer>(go);
+					Build.Add<UIProgressBar>(go);
+					Build.Add<HealthBar>(go, h => h.redMaterial = new Material { name = "red bar" });
+					Build.Button("LevelBG", go.transform, null, "");
+					return go;
+				});
+			return healthBar;
+		}
+
+		static GameObject Ammunition()
+		{
+			if (ammunition == null)
+				ammunition = Engine.BuildAsset(() =>
+				{
+					GameObject go = Build.Object("Ammunition");
+					Build.Add<Ammunition>(go, a => a.speed = 20);
+					return go;
+				});
+			return ammunition;
+		}
+
+		static void Unit(GameObject go, string tag, float radius)
+		{
+			go.tag = tag;
+			Build.Add<SphereCollider>(go, c => c.radius = radius);
+			Build.Add<Rigidbody>(go);
+			Build.Add<HealthManager>(go, h => h.healthBarPrefab = HealthBar());
+			Build.Add<MeshRenderer>(Build.Object("x_minimap", go.transform, typeof(keepRotation)));
+			Build.Add<AudioSource>(Build.Object("SoundEffect", go.transform));
+			Build.Object("target", go.transform);
+		}
+
+		static Animation Graphics(GameObject go, params string[] clips)
+		{
+			Animation a = Build.Add<Animation>(Build.Object("Graphics", go.transform));
+			foreach (string c in clips) a.clips.Add(new AnimationClip { name = c, length = 1, wrapMode = c == "idle" || c == "run" ? WrapMode.Loop : WrapMode.Once });
+			return a;
+		}
+
+		static void Range(GameObject go, string name, float radius, bool player)
+		{
+			GameObject range = Build.Object(name, go.transform, typeof(SphereCollider));
+			SphereCollider c = range.GetComponent<SphereCollider>();
+			c.isTrigger = true;
+			c.radius = radius;
+			if (player) Build.Add<TriggerPlayer>(range, t => t.range = TriggerPlayer.tipo.Attack);
+			Build.Add<TriggerControllers>(range, t => t.range = name == "AttackRange" ? TriggerControllers.tipo.Attack : TriggerControllers.tipo.View);
+		}
+
+		public static GameObject Hero(HeroData d, bool boss)
+		{
+			GameObject go = Build.Object(d.prefab);
+			Unit(go, "Hero", 0.5f);
+			HeroStats stats = ((GameObject)Resources.Load("HeroesStats/" + d.prefab)).GetComponent<HeroStats>();
+			Graphics(go, "idle", "run", "attack", "death", "skill1", "skill2", "skill3", "skill4");
+			Build.Object("Graphics/levelup", go.transform);
+			Build.Object("Graphics/stun", go.transform);
+			Build.Object("Graphics/altarEffect", go.transform);
+			Build.Quad("Graphics/_high/shadow", go.transform);
+			Build.Add<SkinAttributes>(Build.Object("Skins/Skin0", go.transform), s => { s.skinMaterial = stats.heroSkinsMaterial; s.skinRenders = new Renderer[0]; s.setMaterialOnly = new Renderer[0]; });
+			Build.Object("ancora1", go.transform);
+			Range(go, "AttackRange", d.range, true);
+			Range(go, "ViewRange", 6, true);
+			Build.Add<SphereCollider>(Build.Object("AISensor", go.transform), c => { c.isTrigger = true; c.radius = 0.2f; });
+			foreach (string color in new[] { "Red", "Blue" })
+				foreach (string kind in new[] { "", "Tower", "Source" }) Build.Object("Feedback/Selection" + color + kind, go.transform);
+			Pivot(go, "PivotHead", AnchorPivot.PivotPosition.head, 2);
+			Pivot(go, "PivotTop", AnchorPivot.PivotPosition.top, 2.5f);
+			Pivot(go, "PivotRip", AnchorPivot.PivotPosition.rip, 0);
+			Pivot(go, "PivotFeet", AnchorPivot.PivotPosition.feet, 0);
+			Pivot(go, "CameraTarget", AnchorPivot.PivotPosition.cameraTarget, 0);
+			Build.Add<SteeringAgentComponent>(go);
+			Build.Add<Interaction_Chase>(go);
+			Build.Add<AttributesController>(go, a =>
+			{
+				a.heroStats = stats;
+				a.LaneNumber = 1;
+				a.sName = stats.sName;
+				a.iconSmall = stats.iconSmall;
+				a.hpMax = stats.hpMax;
+				a.hpMaxIncreasePerLevel = stats.hpMaxIncreasePerLevel;
+				a.damage = stats.damage;
+				a.damageIncreasePerLevel = stats.damageIncreasePerLevel;
+				a.movement = stats.movement;
+				a.movementIncreasePerLevel = stats.movementIncreasePerLevel;
+				a.armor = stats.armor;
+				a.armorIncreasePerLevel = stats.armorIncreasePerLevel;
+				a.attackRange = stats.attackRange;
+				a.attackIncreasePerLevel = stats.attackIncreasePerLevel;
+				a.isRanged = d.range > 2;
+				a.isBoss = boss;
+				a.levelCurrent = 1;
+				a.viewRange = 6;
+				a.chaseRange = 8;
+				a.cooldownSkills = new float[4];
+				a.cooldownToCast = new float[4];
+				if (a.isRanged) a.lstAmmunition.Add(Ammunition().GetComponent<Ammunition>());
+			});
+			SkillController skills = Build.Add<SkillController>(go);
+			skills.skillState = new SkillController.state[4];
+			for (int i = 0; i < 4; i++)
+			{
+				int index = i;
+				skills.skill[i] = Engine.BuildAsset(() => Skill(d.prefab + "Skill" + (index + 1), index));
+			}
+			Build.Add<Brain>(go);
+			Build.Add<AISensor>(go.transform.Find("AISensor").gameObject);
+			Fsm(go, "AI", HeroStates);
+			Fsm(go, "Player", HeroStates);
+			return go;
+		}
+
+		static void Pivot(GameObject go, string name, AnchorPivot.PivotPosition position, float height)
+		{
+			GameObject p = Build.Object(name, go.transform);
+			p.transform.localPosition = new Vector3(0, height, 0);
+			Build.Add<AnchorPivot>(p, a => a.pivotPosition = position);
+		}
+
+		// A skill with no hero-specific script: its Skill, aim and targets, and one effect.
+		static GameObject Skill(string name, int index)
+		{
+			GameObject root = Build.Object(name);
+			GameObject skill = Build.Object("Skill", root.transform);
+			Build.Add<Skill>(skill, s => { s.sName = name; s.sounds = new AudioClip[8]; s.skillRange = 5; });
+			GameObject position = Build.Object("Position", skill.transform, typeof(SphereCollider), typeof(AudioSource));
+			position.GetComponent<SphereCollider>().isTrigger = true;
+			Build.Add<SkillPosition>(position);
+			Build.Add<SkillTargets>(position);
+			Build.Add<SkillEffect>(Build.Object("Effects/Effect", skill.transform));
+			return root;
+		}
+
+		public static GameObject Minion(string name, int side)
+		{
+			GameObject go = Build.Object(name);
+			Unit(go, "Minion", 0.4f);
+			Graphics(go, "run", "idle", "attack", "death");
+			Range(go, "AttackRange", 1.2f, false);
+			Range(go, "ViewRange", 5, false);
+			Build.Add<SteeringAgentComponent>(go);
+			Build.Add<Interaction_Chase>(go);
+			Build.Add<AttributesController>(go, a =>
+			{
+				a.sName = name;
+				a.minionSide = side;
+				a.hpMax = 120;
+				a.hpMaxIncreasePerLevel = 12;
+				a.damage = 8;
+				a.damageIncreasePerLevel = 1;
+				a.movement = 100;
+				a.attackRange = 1.2f;
+				a.viewRange = 5;
+				a.levelCurrent = 1;
+			});
+			Fsm(go, "FSM", MinionStates);
+			return go;
+		}
+
+		public static void Tower(Transform parent, string name, bool blue, Vector3 position)
+		{
+			GameObject go = Build.New(name, parent);
+			go.transform.position = position;
+			go.layer = LayerMask.NameToLayer(blue ? "BlueStructures" : "RedStructures");
+			Unit(go, "Tower", 1);
+			go.GetComponent<Rigidbody>().isKinematic = true;
+			Graphics(go, "idle");
+			Build.Add<AttributesController>(go, a =>
+			{
+				a.sName = name;
+				a.hpMax = 1500;
+				a.hpMaxIncreasePerLevel = 150;
+				a.armor = 5;
+				a.levelCurrent = 1;
+				a.lstAmmunition.Add(Ammunition().GetComponent<Ammunition>());
+			});
+			GameObject range = Build.Object("Range", go.transform, typeof(SphereCollider), typeof(AudioSource));
+			range.GetComponent<SphereCollider>().isTrigger = true;
+			range.GetComponent<SphereCollider>().radius = 6;
+			range.layer = go.layer;
+			Build.Add<TowerBehaviour>(range, t =>
+			{
+				t.radial = Build.Object("radial", go.transform, typeof(Animation));
+				t.towerStatic = Build.Object("towerStatic", go.transform);
+				t.towerAnim = Build.Object("towerAnim", go.transform);
+				t.lstAmmunition.Add(Ammunition().GetComponent<Ammunition>());
+			});
+			Fsm(go, "FSM", StructureStates);
+		}
+
+		public static void Nexus(Transform parent, string name, bool blue, Vector3 position)
+		{
+			GameObject go = Build.New(name, parent);
+			go.transform.position = position;
+			go.layer = LayerMask.NameToLayer(blue ? "BlueStructures" : "RedStructures");
+			Unit(go, "Nexus", 2);
+			go.GetComponent<Rigidbody>().isKinematic = true;
+			Graphics(go, "idle");
+			Build.Object("Pivots/Pivot0", go.transform);
+			Build.Add<AttributesController>(go, a => { a.sName = name; a.hpMax = 3000; a.hpMaxIncreasePerLevel = 300; a.armor = 8; a.levelCurrent = 1; });
+			Build.Add<global::Nexus>(go, n => { n.sourceStatic = Build.Object("sourceStatic", go.transform); n.sourceAnim = Build.Object("sourceAnim", go.transform); });
+			Fsm(go, "FSM", StructureStates);
+		}
+
+		public static void Altar(string name, AltarRegeneration.AltarSide side, Vector3 position)
+		{
+			GameObject go = Build.Object(name, null, typeof(SphereCollider));
+			go.transform.position = position;
+			go.GetComponent<SphereCollider>().isTrigger = true;
+			go.GetComponent<SphereCollider>().radius = 3;
+			Build.Add<AltarRegeneration>(go, a => { a.altarTeam = side; a.effectFrequency = 1; a.effectHP = 20; });
+		}
+
+		static readonly string[] HeroStates = { "start", "Idle", "Check Idle", "Move To Target", "Chase", "ChaseSkill", "Attack", "Skill Anticipation", "Skill", "Stun", "Zero HP", "Dead", "Waiting Respawn", "Spawn", "Flee", "Find Minions", "Follow Minions" };
+		static readonly string[] MinionStates = { "start", "Spawn", "Idle", "Move To Target", "Chase", "Attack", "Stun", "Zero HP", "Dead" };
+		static readonly string[] StructureStates = { "start", "Idle", "Zero HP", "Dead" };
+
+		// The graph: its states, the events that lead to them from anywhere, and the variables the scripts read.
+		static void Fsm(GameObject go, string name, string[] states)
+		{
+			PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
+			fsm.Fsm.Name = name;
+			fsm.Fsm.StartState = "start";
+			fsm.Fsm.States = Array.ConvertAll(states, s => new FsmState(s));
+			Dictionary<string, string> to = fsm.Fsm.GlobalTransitions;
+			foreach (string e in new[] { "AIIdle", "InvalidOpponent", "OnFinishedSkill", "OnFailSkill", "OnNavigationRequestSucceeded", "EndDead" }) to[e] = "Idle";
+			to["Target Set"] = "Move To Target";
+			foreach (string e in new[] { "SetChase", "AIChase", "OnViewRange" }) to[e] = "Chase";
+			foreach (string e in new[] { "OnAttackRange", "OnPlayerAttackRange", "AIAttack" }) to[e] = "Attack";
+			to["AIFindMinions"] = "Find Minions";
+			to["AIFollowMinions"] = "Follow Minions";
+			to["AIFlee"] = "Flee";
+			to["OnTapSkill"] = "Skill Anticipation";
+			to["FinishAnticipation"] = "Skill";
+			to["ToStun"] = "Stun";
+			to["ZeroHP"] = "Zero HP";
+			to["Spawn"] = "Spawn";
+			FsmVariables v = fsm.Fsm.Variables;
+			v.GetFsmBool("isValid").Value = true;
+			v.GetFsmFloat("timeToRespawn").Value = 10;
+			foreach (string g in new[] { "Opponent", "target", "currentSkill", "statistics", "characterModel", "SpawnPoint", "friendMinion", "myGameObject" }) v.GetFsmGameObject(g);
+			foreach (string i in new[] { "damage", "indexSkill", "myLayer" }) v.GetFsmInt(i);
+			foreach (string b in new[] { "isDead", "started", "isPlayer" }) v.GetFsmBool(b);
+			v.GetFsmFloat("stunTime");
+			fsm.Fsm.GetState("start").OnEnter = f => f.Event(f.GetState("Spawn") != null && f.GetFsmGameObject("SpawnPoint").Value != null ? "Spawn" : "AIIdle");
+			FsmState spawn = fsm.Fsm.GetState("Spawn");
+			// A unit spawns at its spawn point, then waits for orders.
+			if (spawn != null) spawn.OnEnter = f =>
+			{
+				GameObject point = f.GetFsmGameObject("SpawnPoint").Value;
+				if (point != null) f.GameObject.transform.position = point.transform.position;
+				f.Event("AIIdle");
+			};
+		}
+	}
+}
