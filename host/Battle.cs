@@ -52,7 +52,13 @@ namespace GameHost
 			Build.Text("HUDPanel/GameStore/BtnStore/Text", guiCamera.transform);
 
 			GameObject input = Build.Object("InputManager");
-			Build.Add<InputController>(input, i => i.setas = Build.Object("Arrows", input.transform));
+			Build.Add<InputController>(input, i =>
+			{
+				i.setas = Build.Object("Arrows", input.transform);
+				i.movementMask = Mask("Ground");
+				i.all = Mask("Ground", "GUI", "BlueSide", "RedSide", "BlueStructures", "RedStructures");
+				i.skillMask = Mask("Ground", "BlueSide", "RedSide", "BlueStructures", "RedStructures");
+			});
 			Build.Add<SceneInitializer>(Build.Object("SceneInitializer"), s =>
 			{
 				s.Heroes01 = new System.Collections.Generic.List<GameObject> { null, null, null };
@@ -60,6 +66,13 @@ namespace GameHost
 				s.xMap = new[] { new Texture2D(16, 16) { name = "blue x" }, new Texture2D(16, 16) { name = "red x" } };
 				s.feedbackMessagesLabel = Build.Text("HUDPanel/Messages", guiCamera.transform);
 			});
+		}
+
+		static LayerMask Mask(params string[] layers)
+		{
+			int mask = 0;
+			foreach (string l in layers) mask |= 1 << LayerMask.NameToLayer(l);
+			return mask;
 		}
 
 		// The battle HUD the units and the input controller look up.

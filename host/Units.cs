@@ -81,7 +81,7 @@ namespace GameHost
 			Build.Add<SkinAttributes>(Build.Object("Skins/Skin0", go.transform), s => { s.skinMaterial = stats.heroSkinsMaterial; s.skinRenders = new Renderer[0]; s.setMaterialOnly = new Renderer[0]; });
 			Build.Object("ancora1", go.transform);
 			Range(go, "AttackRange", d.range, true);
-			Range(go, "ViewRange", 6, true);
+			Range(go, "ViewRange", 6, false);
 			Build.Add<SphereCollider>(Build.Object("AISensor", go.transform), c => { c.isTrigger = true; c.radius = 0.2f; });
 			foreach (string color in new[] { "Red", "Blue" })
 				foreach (string kind in new[] { "", "Tower", "Source" }) Build.Object("Feedback/Selection" + color + kind, go.transform);
@@ -236,6 +236,44 @@ namespace GameHost
 		static readonly string[] MinionStates = { "start", "Spawn", "Idle", "Move To Target", "Chase", "Attack", "Stun", "Zero HP", "Dead" };
 		static readonly string[] StructureStates = { "start", "Idle", "Zero HP", "Dead" };
 
+		const float AttackPeriod = 1f;
+
+		// The states' actions, as the graphs' PlayMaker actions did: walk to the target, chase and hit the opponent.
+		static void Actions(Fsm fsm)
+		{
+			FsmState move = fsm.GetState("Move To Target");
+			if (move != null) move.OnUpdate = f =>
+			{
+				GameObject target = f.GetFsmGameObject("target").Value;
+				if (target == null) return;
+				Vector3 d = target.transform.position - f.GameObject.transform.position;
+				d.y = 0;
+				if (d.magnitude < 0.6f) f.Event("OnNavigationRequestSucceeded");
+			};
+			FsmState chase = fsm.GetState("Chase");
+			if (chase != null) chase.OnEnter = f =>
+			{
+				GameObject opponent = f.GetFsmGameObject("Opponent").Value;
+				Interaction_Chase c = f.GameObject.GetComponent<Interaction_Chase>();
+				if (opponent != null && c != null) c.SetChaseTarget(opponent);
+			};
+			FsmState attack = fsm.GetState("Attack");
+			// The attacker keeps closing in on its opponent while it hits.
+			if (attack != null) attack.OnUpdate = f =>
+			{
+				if (f.StateTime < AttackPeriod) return;
+				f.StateTime = 0;
+				AttributesController a = f.GameObject.GetComponent<AttributesController>();
+				if (a != null && a.behavior != null && a.behavior.Fsm == f) a.Attack(1, false);
+			};
+			FsmState skill = fsm.GetState("Skill");
+			if (skill != null) skill.OnEnter = f =>
+			{
+				GameObject current = f.GetFsmGameObject("currentSkill").Value;
+				if (current != null) current.SendMessage("ActivateSkill", f.GetFsmInt("indexSkill").Value, SendMessageOptions.DontRequireReceiver);
+			};
+		}
+
 		// The graph: its states, the events that lead to them from anywhere, and the variables the scripts read.
 		static void Fsm(GameObject go, string name, string[] states)
 		{
@@ -263,6 +301,7 @@ namespace GameHost
 			foreach (string i in new[] { "damage", "indexSkill", "myLayer" }) v.GetFsmInt(i);
 			foreach (string b in new[] { "isDead", "started", "isPlayer" }) v.GetFsmBool(b);
 			v.GetFsmFloat("stunTime");
+			Actions(fsm.Fsm);
 			fsm.Fsm.GetState("start").OnEnter = f => f.Event(f.GetState("Spawn") != null && f.GetFsmGameObject("SpawnPoint").Value != null ? "Spawn" : "AIIdle");
 			FsmState spawn = fsm.Fsm.GetState("Spawn");
 			// A unit spawns at its spawn point, then waits for orders.

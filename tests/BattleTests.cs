@@ -27,4 +27,46 @@ public class BattleTests
 		Assert.Equal("RAVAGER", Play.Text("GUICamera/HUDPanel/HeroHUDName"));
 		Assert.False(LoadingManager.instance.loadingScreen.activeSelf);
 	}
+
+	static AttributesController StartMatch()
+	{
+		Play.ToMenu();
+		Play.Tap(Play.Maps + "MapCard(Clone)[0]/Card/Button/Available");
+		Play.Tap("Menu/MainMenu/Play");
+		Engine.Seconds(3);
+		return SceneInitializer.instance.Heroes01[0].GetComponent<AttributesController>();
+	}
+
+	static void Touch(Vector3 world)
+	{
+		Vector3 screen = Camera.main.WorldToScreenPoint(world);
+		Input.TouchDown(screen.x, screen.y);
+		Engine.Frame();
+		Input.TouchUp();
+		Engine.Frame();
+	}
+
+	[Fact]
+	public void ATouchOnTheGroundWalksTheHeroThereAndOnAnEnemyAttacksIt()
+	{
+		AttributesController hero = StartMatch();
+		Vector3 start = hero.transform.position;
+		Vector3 spot = start + new Vector3(2, 0, 3);
+		Touch(spot);
+		Engine.Seconds(4);
+		Assert.True(Vector3.Distance(hero.transform.position, spot) < 0.7f);
+
+		AttributesController enemy = SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>();
+		enemy.GetComponent<SteeringAgentComponent>().m_maxSpeed = 0;
+		enemy.transform.position = hero.transform.position + new Vector3(0, 0, 3);
+		Engine.Frames(2);
+		int hp = enemy.hpCurrent;
+		Touch(enemy.transform.position);
+		Assert.Equal(enemy.gameObject, hero.behavior.FsmVariables.GetFsmGameObject("Opponent").Value);
+		Engine.Seconds(4);
+		Assert.Equal("Attack", hero.behavior.ActiveStateName);
+		// Each hit takes the hero's damage less the enemy's armor.
+		int hit = Mathf.FloorToInt(hero.damage) - Mathf.FloorToInt(enemy.armor);
+		Assert.True(hp - enemy.hpCurrent >= hit && (hp - enemy.hpCurrent) % hit == 0);
+	}
 }

@@ -136,7 +136,8 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsNotSerialized || f.IsInitOnly) continue;
-					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+					// The engine's own properties (a collider's isTrigger, radius) are serialized too.
+					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null && !(t.Namespace == "UnityEngine" && f.Name.EndsWith("k__BackingField"))) continue;
 					f.SetValue(to, CopyValue(f.GetValue(from), map));
 				}
 			if (from is Behaviour) ((Behaviour)to).enabledField = ((Behaviour)from).enabledField;
