@@ -189,7 +189,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
                     skillController.Grayscale(skill, true);
                 }
                 string stateName = behavior.ActiveStateName;
-                bool skillsBlocked = stateName == "Skill" || stateName == "Skill Anticipation" || stateName == "Dead" || stateName == "ZeroHP" || stateName == "Stun";
+                bool skillsBlocked = stateName == "Skill" || stateName == "Skill Anticipation" || stateName == "Dead" || stateName == "Zero HP" || stateName == "Stun";
                 if (skillsBlocked && !skillController.inGray[skill]) {
                     skillController.Grayscale(skill, true);
                 }
@@ -672,6 +672,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
             }
         }
         hpCurrent += hpValue;
+        if (hpValue < 0) CheckDamagedMessages();
         if (hpCurrent > hpMax + hpMaxBuff) {
             hpCurrent = hpMax + hpMaxBuff;
         }
@@ -1000,7 +1001,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
         if (targetOpponent == null) {
             return;
         }
-        Shoot(transform.position, behavior.Fsm.Variables.GetFsmInt("damage").Value);
+        Shoot(transform.position, -behavior.Fsm.Variables.GetFsmInt("damage").Value);
     }
 
     void Shoot(UnityEngine.Vector3 origin, int shotDamage) {

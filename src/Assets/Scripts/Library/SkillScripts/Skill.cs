@@ -346,7 +346,7 @@ using System.Collections.Generic;public class Skill : MonoBehaviour
                 timeToFail += Time.deltaTime;
                 if (timeToFail > 1f &&
                     hero.GetComponent<AttributesController>().behavior.ActiveStateName != "Dead" &&
-                    hero.GetComponent<AttributesController>().behavior.ActiveStateName != "ZeroHP"
+                    hero.GetComponent<AttributesController>().behavior.ActiveStateName != "Zero HP"
                     )
                 {
                     timeToFail = 0;

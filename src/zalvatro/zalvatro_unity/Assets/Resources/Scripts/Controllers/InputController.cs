@@ -827,7 +827,7 @@ public class InputController : MonoBehaviour
 						if (heroInfo.behavior.ActiveStateName == SKILL || 
 						     heroInfo.behavior.ActiveStateName == "Stun" || 
 						      heroInfo.behavior.ActiveStateName == "Dead" ||
-						       heroInfo.behavior.ActiveStateName == "ZeroHP")
+						       heroInfo.behavior.ActiveStateName == "Zero HP")
 						{
 							return;
 						}
