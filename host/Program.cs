@@ -131,7 +131,7 @@ namespace GameHost
 			GameObject go = Find(path);
 			if (go == null) return "no object at " + path + "\n";
 			string s = go.name + ": active " + go.activeSelf + "/" + go.activeInHierarchy + ", shown " + IsShown(go) + ", position " + go.transform.position
-				+ ", layer " + LayerMask.LayerToName(go.layer) + ", tag " + go.tag + "\n";
+				+ (Camera.main != null ? ", on screen " + Camera.main.WorldToScreenPoint(go.transform.position) : "") + ", layer " + LayerMask.LayerToName(go.layer) + ", tag " + go.tag + "\n";
 			foreach (SpriteText t in go.GetComponentsInChildren<SpriteText>(true))
 				if (t.Text != "" && t.gameObject != go) s += "  text " + Path(t.transform, go.transform) + ": " + t.Text + "\n";
 			foreach (Component c in go.GetComponents<Component>())

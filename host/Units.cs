@@ -266,6 +266,16 @@ namespace GameHost
 				AttributesController a = f.GameObject.GetComponent<AttributesController>();
 				if (a != null && a.behavior != null && a.behavior.Fsm == f) a.Attack(1, false);
 			};
+			// At zero HP a unit stops counting as a target and, after its death animation, is dead; a hero waits for its respawn.
+			FsmState zero = fsm.GetState("Zero HP");
+			zero.Transitions["FINISHED"] = "Dead";
+			zero.OnEnter = f =>
+			{
+				f.GetFsmBool("isValid").Value = false;
+				f.GetFsmBool("isDead").Value = f.GetState("Waiting Respawn") != null;
+				f.GameObject.layer = LayerMask.NameToLayer("Morto");
+			};
+			zero.OnUpdate = f => { if (f.StateTime >= 1) f.Event("FINISHED"); };
 			FsmState skill = fsm.GetState("Skill");
 			if (skill != null) skill.OnEnter = f =>
 			{
@@ -304,11 +314,12 @@ namespace GameHost
 			Actions(fsm.Fsm);
 			fsm.Fsm.GetState("start").OnEnter = f => f.Event(f.GetState("Spawn") != null && f.GetFsmGameObject("SpawnPoint").Value != null ? "Spawn" : "AIIdle");
 			FsmState spawn = fsm.Fsm.GetState("Spawn");
-			// A unit spawns at its spawn point, then waits for orders.
+			// A unit spawns at its spawn point (a hero through its scripts' RespawnHero), then waits for orders.
 			if (spawn != null) spawn.OnEnter = f =>
 			{
 				GameObject point = f.GetFsmGameObject("SpawnPoint").Value;
 				if (point != null) f.GameObject.transform.position = point.transform.position;
+				if (f.GameObject.tag == "Hero") f.GameObject.SendMessage("RespawnHero", SendMessageOptions.DontRequireReceiver);
 				f.Event("AIIdle");
 			};
 		}

@@ -69,4 +69,23 @@ public class BattleTests
 		int hit = Mathf.FloorToInt(hero.damage) - Mathf.FloorToInt(enemy.armor);
 		Assert.True(hp - enemy.hpCurrent >= hit && (hp - enemy.hpCurrent) % hit == 0);
 	}
+
+	[Fact]
+	public void AHeroAtZeroHpDiesShowsItsCountdownAndRespawnsAtItsSpawnPoint()
+	{
+		AttributesController hero = StartMatch();
+		hero.transform.position += new Vector3(4, 0, 4);
+		hero.SetCurrentHealth(-10000, true);
+		Engine.Frame();
+		Assert.Equal("Zero HP", hero.behavior.ActiveStateName);
+		Assert.Equal(LayerMask.NameToLayer("Morto"), hero.gameObject.layer);
+		Assert.True(Play.Shown("GUICamera/HUDPanel/HeroSlots/_PlayerSlot1/RespawnBlackScreen"));
+		Engine.Seconds(4);
+		Assert.Equal("6", Play.Text("GUICamera/HUDPanel/HeroSlots/_PlayerSlot1/RespawnHero"));
+		Engine.Seconds(7);
+		Assert.Equal(hero.hpMax, hero.hpCurrent);
+		Assert.Equal(GameObject.Find("BlueSpawn1").transform.position, hero.transform.position);
+		Assert.Equal(LayerMask.NameToLayer("BlueSide"), hero.gameObject.layer);
+		Assert.False(hero.behavior.FsmVariables.GetFsmBool("isDead").Value);
+	}
 }
