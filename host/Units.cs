@@ -264,7 +264,9 @@ namespace GameHost
 				if (f.StateTime < AttackPeriod) return;
 				f.StateTime = 0;
 				AttributesController a = f.GameObject.GetComponent<AttributesController>();
-				if (a != null && a.behavior != null && a.behavior.Fsm == f) a.Attack(1, false);
+				if (a == null || a.behavior == null || a.behavior.Fsm != f) return;
+				if (a.isRanged) a.RangedAttack();
+				else a.Attack(1, false);
 			};
 			// At zero HP a unit stops counting as a target and, after its death animation, is dead; a hero waits for its respawn.
 			FsmState zero = fsm.GetState("Zero HP");

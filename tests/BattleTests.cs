@@ -28,9 +28,9 @@ public class BattleTests
 		Assert.False(LoadingManager.instance.loadingScreen.activeSelf);
 	}
 
-	static AttributesController StartMatch()
+	static AttributesController StartMatch(Dictionary<string, int> profile = null)
 	{
-		Play.ToMenu();
+		Play.ToMenu(profile);
 		Play.Tap(Play.Maps + "MapCard(Clone)[0]/Card/Button/Available");
 		Play.Tap("Menu/MainMenu/Play");
 		Engine.Seconds(3);
@@ -55,7 +55,19 @@ public class BattleTests
 		Touch(spot);
 		Engine.Seconds(4);
 		Assert.True(Vector3.Distance(hero.transform.position, spot) < 0.7f);
+		TouchAnEnemyAndSeeItHit(hero);
+	}
 
+	[Fact]
+	public void ARangedHeroShootsAndItsShotsDamage()
+	{
+		AttributesController hero = StartMatch(new Dictionary<string, int> { { SaveKey.PLAYER_HERO_1, 2 } });
+		Assert.True(hero.isRanged);
+		TouchAnEnemyAndSeeItHit(hero);
+	}
+
+	static void TouchAnEnemyAndSeeItHit(AttributesController hero)
+	{
 		AttributesController enemy = SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>();
 		enemy.GetComponent<SteeringAgentComponent>().m_maxSpeed = 0;
 		enemy.transform.position = hero.transform.position + new Vector3(0, 0, 3);
