@@ -100,4 +100,17 @@ public class BattleTests
 		Assert.Equal(LayerMask.NameToLayer("BlueSide"), hero.gameObject.layer);
 		Assert.False(hero.behavior.FsmVariables.GetFsmBool("isDead").Value);
 	}
+
+	[Fact]
+	public void AnAllyTowerUnderAttackShowsTheBannerWhichFades()
+	{
+		StartMatch();
+		AttributesController tower = System.Array.Find(Object.FindObjectsOfType<AttributesController>(), a => a.sName == "BlueTower");
+		tower.SetCurrentHealth(-100, false);
+		SpriteText banner = GameHost.Program.Find("GUICamera/HUDPanel/Messages").GetComponent<SpriteText>();
+		Assert.Equal(Strings.EVENT_FEEDBACK_ALLY_TOWER_UNDER_ATTACK.ToUpper(), banner.Text);
+		Assert.Equal(1f, banner.color.a);
+		Engine.Seconds(6);
+		Assert.True(banner.color.a < 0.1f);
+	}
 }
