@@ -113,4 +113,23 @@ public class BattleTests
 		Engine.Seconds(6);
 		Assert.True(banner.color.a < 0.1f);
 	}
+
+	[Fact]
+	public void BuffsAndHealthOverTimeTickAndEndOnTime()
+	{
+		StartMatch();
+		AttributesController enemy = SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>();
+		enemy.transform.position = Vector3.zero;
+		Engine.Frame();
+		int hp = enemy.hpCurrent;
+		enemy.SetHealthOverTime(7, null, AttributesController.EffectManagement.Duration, -10, 0, 4, 0.5f, 5, true, false, false, false);
+		enemy.SetBuff(8, null, AttributesController.BuffType.ArmorBuff, 5, AttributesController.EffectManagement.Duration, 1, 1, 1, true, false);
+		Assert.Equal(5, enemy.armorBuff);
+		Engine.Seconds(1.1f);
+		Assert.Equal(hp - 20, enemy.hpCurrent);
+		Engine.Seconds(0.5f);
+		Assert.Equal(0, enemy.armorBuff);
+		Engine.Seconds(3);
+		Assert.Equal(hp - 40, enemy.hpCurrent);
+	}
 }
