@@ -43,12 +43,18 @@ namespace GameHost
 			GameObject stats = Build.Object("AIStats");
 			Build.Text("Timer", stats.transform);
 			GameObject store = Build.Object("HUDPanel/GameStore/BtnStore", guiCamera.transform);
-			Build.Add<AIStats>(stats, a => a.glowEffect = Build.Add<BtnStoreGlowEffect>(store, g =>
+			Build.Add<AIStats>(stats, a =>
 			{
-				g.whiteButton = Build.Quad("White", store.transform);
-				g.glowRenderer = Build.Quad("Glow", store.transform);
-				g.glow = g.glowRenderer.transform;
-			}));
+				a.glowEffect = Build.Add<BtnStoreGlowEffect>(store, g =>
+				{
+					g.whiteButton = Build.Quad("White", store.transform);
+					g.glowRenderer = Build.Quad("Glow", store.transform);
+					g.glow = g.glowRenderer.transform;
+				});
+				a.xpPerMinion = 20; a.goldPerMinion = 10;
+				a.xpPerTower = 150; a.goldPerTower = 75;
+				a.xpPerHero = 100; a.goldPerHero = 50;
+			});
 			Build.Text("HUDPanel/GameStore/BtnStore/Text", guiCamera.transform);
 
 			GameObject input = Build.Object("InputManager");

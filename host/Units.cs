@@ -268,13 +268,17 @@ namespace GameHost
 				if (a.isRanged) a.RangedAttack();
 				else a.Attack(1, false);
 			};
-			// At zero HP a unit stops counting as a target and, after its death animation, is dead; a hero waits for its respawn.
+			// At zero HP a unit stops counting as a target, its kill goes to the statistics and, after its death animation,
+			// it is dead; a hero waits for its respawn.
 			FsmState zero = fsm.GetState("Zero HP");
 			zero.Transitions["FINISHED"] = "Dead";
 			zero.OnEnter = f =>
 			{
 				f.GetFsmBool("isValid").Value = false;
 				f.GetFsmBool("isDead").Value = f.GetState("Waiting Respawn") != null;
+				GameObject stats = f.GetFsmGameObject("statistics").Value;
+				string tag = f.GameObject.tag;
+				if (stats != null && (tag == "Hero" || tag == "Minion" || tag == "Tower")) stats.SendMessage("SetDead" + tag, f.GameObject);
 				f.GameObject.layer = LayerMask.NameToLayer("Morto");
 			};
 			zero.OnUpdate = f => { if (f.StateTime >= 1) f.Event("FINISHED"); };

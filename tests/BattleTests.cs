@@ -132,4 +132,21 @@ public class BattleTests
 		Engine.Seconds(3);
 		Assert.Equal(hp - 40, enemy.hpCurrent);
 	}
+
+	[Fact]
+	public void KillingAnEnemyHeroGivesXpToThePlayersTeamAndCanLevelItUp()
+	{
+		AttributesController hero = StartMatch();
+		AttributesController enemy = SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>();
+		int level = hero.levelCurrent;
+		AttributesController ally = SceneInitializer.instance.Heroes01[1].GetComponent<AttributesController>();
+		int allyLevel = ally.levelCurrent;
+		hero.xpCurrent = hero.xpNextLevel - 1;
+		enemy.SetCurrentHealth(-10000, true);
+		Engine.Frame();
+		Assert.Equal(level + 1, hero.levelCurrent);
+		Assert.Equal(level + 1, PlayerPrefs.GetInt(hero.sName + SaveKey.HERO_CURRENT_LEVEL));
+		Assert.True(ally.levelCurrent > allyLevel || ally.xpCurrent > 0);
+		Assert.Equal(LayerMask.NameToLayer("Morto"), enemy.gameObject.layer);
+	}
 }
