@@ -26,6 +26,9 @@ public class BattleTests
 		Assert.Equal(GameObject.Find("BlueSpawn1").transform.position, ravager.transform.position);
 		Assert.Equal("RAVAGER", Play.Text("GUICamera/HUDPanel/HeroHUDName"));
 		Assert.False(LoadingManager.instance.loadingScreen.activeSelf);
+		string timer = Play.Text("AIStats/Timer");
+		Engine.Seconds(2);
+		Assert.Equal(System.TimeSpan.ParseExact(timer, "\\@mm\\:ss", null).Add(System.TimeSpan.FromSeconds(2)), System.TimeSpan.ParseExact(Play.Text("AIStats/Timer"), "\\@mm\\:ss", null));
 	}
 
 	static AttributesController StartMatch(Dictionary<string, int> profile = null)
