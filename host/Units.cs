@@ -178,14 +178,21 @@ namespace GameHost
 			return go;
 		}
 
-		public static void Tower(Transform parent, string name, bool blue, Vector3 position)
+		// A tower or a nexus: a still unit of its side's structures.
+		static GameObject Structure(Transform parent, string name, bool blue, Vector3 position, string tag, float radius)
 		{
 			GameObject go = Build.New(name, parent);
 			go.transform.position = position;
 			go.layer = LayerMask.NameToLayer(blue ? "BlueStructures" : "RedStructures");
-			Unit(go, "Tower", 1);
+			Unit(go, tag, radius);
 			go.GetComponent<Rigidbody>().isKinematic = true;
 			Graphics(go, "idle");
+			return go;
+		}
+
+		public static void Tower(Transform parent, string name, bool blue, Vector3 position)
+		{
+			GameObject go = Structure(parent, name, blue, position, "Tower", 1);
 			Build.Add<AttributesController>(go, a =>
 			{
 				a.sName = name;
@@ -211,12 +218,7 @@ namespace GameHost
 
 		public static void Nexus(Transform parent, string name, bool blue, Vector3 position)
 		{
-			GameObject go = Build.New(name, parent);
-			go.transform.position = position;
-			go.layer = LayerMask.NameToLayer(blue ? "BlueStructures" : "RedStructures");
-			Unit(go, "Nexus", 2);
-			go.GetComponent<Rigidbody>().isKinematic = true;
-			Graphics(go, "idle");
+			GameObject go = Structure(parent, name, blue, position, "Nexus", 2);
 			Build.Object("Pivots/Pivot0", go.transform);
 			Build.Add<AttributesController>(go, a => { a.sName = name; a.hpMax = 3000; a.hpMaxIncreasePerLevel = 300; a.armor = 8; a.levelCurrent = 1; });
 			Build.Add<global::Nexus>(go, n => { n.sourceStatic = Build.Object("sourceStatic", go.transform); n.sourceAnim = Build.Object("sourceAnim", go.transform); });
