@@ -61,8 +61,9 @@ namespace GameHost
 			Build.Add<InputController>(input, i =>
 			{
 				i.setas = Build.Object("Arrows", input.transform);
-				i.movementMask = Mask("Ground");
+				i.movementMask = Mask("Ground", "GUI");
 				i.all = Mask("Ground", "GUI", "BlueSide", "RedSide", "BlueStructures", "RedStructures");
+				i.minHeight = i.minDistance = 6; i.maxHeight = i.maxDistance = 16; i.currentZoom = 0.6f;
 				i.skillMask = Mask("Ground", "BlueSide", "RedSide", "BlueStructures", "RedStructures");
 			});
 			Build.Add<SceneInitializer>(Build.Object("SceneInitializer"), s =>
@@ -71,6 +72,40 @@ namespace GameHost
 				s.hudCamera = guiCamera;
 				s.xMap = new[] { new Texture2D(16, 16) { name = "blue x" }, new Texture2D(16, 16) { name = "red x" } };
 				s.feedbackMessagesLabel = Build.Text("HUDPanel/Messages", guiCamera.transform);
+				s.postMatch = PostMatchWindow(guiCamera.transform);
+			});
+		}
+
+		// The post-match window: a label, icon, bar or sound for each of PostMatch's fields (three of each list).
+		static PostMatch PostMatchWindow(Transform gui)
+		{
+			GameObject window = Build.Object("PostMatchWindow", gui);
+			foreach (string v in new[] { "Victory", "Victory_ptbr" }) Build.Add<SimpleSprite>(Build.Object("PostMatch/RightSide/" + v + "/FilledIcon/VictoryEffect", window.transform));
+			return Build.Add<PostMatch>(window, p =>
+			{
+				foreach (System.Reflection.FieldInfo f in typeof(PostMatch).GetFields())
+				{
+					System.Type t = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+					if (!typeof(Component).IsAssignableFrom(t) || t == typeof(TrialManager)) continue;
+					if (!f.FieldType.IsArray) { f.SetValue(p, Part(t, f.Name, window.transform)); continue; }
+					System.Array parts = System.Array.CreateInstance(t, 3);
+					for (int i = 0; i < 3; i++) parts.SetValue(Part(t, f.Name + i, window.transform), i);
+					f.SetValue(p, parts);
+				}
+			});
+		}
+
+		static Component Part(System.Type t, string name, Transform parent)
+		{
+			GameObject go = Build.Object(name, parent);
+			if (t == typeof(Transform)) return go.transform;
+			if (t != typeof(IconAnimation)) return go.AddComponent(t);
+			return Build.Add<IconAnimation>(go, a =>
+			{
+				a.blackIcon = Build.Quad("Black", go.transform).transform;
+				a.whiteIcon = Build.Quad("White", go.transform).transform;
+				a.filledIcon = Build.Quad("Filled", go.transform).transform;
+				a.increasingIcon = Build.Quad("Increasing", go.transform).transform;
 			});
 		}
 
@@ -101,6 +136,9 @@ namespace GameHost
 			for (int i = 1; i <= 3; i++)
 			{
 				Transform slot = Build.Button("_PlayerSlot" + i, slots, null, "").transform;
+				slot.gameObject.layer = LayerMask.NameToLayer("GUI");
+				slot.localPosition = new Vector3(-6.5f, 5.2f - 1.2f * i, 10);
+				Build.Add<HeroSlotPress>(slot.gameObject, h => h.index = i - 1);
 				Build.Add<SimpleSprite>(Build.Object("HeroIcon", slot));
 				Build.Text("BackgroundLevel/HeroLevel", slot);
 				Build.Text("RespawnHero", slot);
@@ -175,6 +213,18 @@ namespace GameHost
 				q.LowScenario = Build.Object("Low", quality.transform);
 				q.lightmapsFolder = "Lightmaps/";
 			});
+		}
+	}
+
+	// The hero slot's graph: a finger down on the slot asks to switch to its hero (through TutorialManager in the tutorial,
+	// which gates it); lifting it soon switches, holding it sends that hero to the altar (InputController times it).
+	public class HeroSlotPress : MonoBehaviour
+	{
+		public int index;
+		void OnPress()
+		{
+			GameObject tutorial = GameObject.Find("TutorialManager");
+			(tutorial != null ? tutorial : GameObject.Find("InputManager")).SendMessage("Switch", index);
 		}
 	}
 }

@@ -55,8 +55,16 @@ namespace GameHost
 			{
 				case "frames": Engine.Frames(int.Parse(arg)); break;
 				case "seconds": Engine.Seconds(F(arg)); break;
-				case "touch": Input.TouchDown(F(a[0]), F(a[1])); Engine.Frame(); Input.TouchUp(); Engine.Frame(); break;
-				case "hold": Input.TouchDown(F(a[0]), F(a[1])); Engine.Frame(); Engine.Seconds(F(a[2])); Input.TouchUp(); Engine.Frame(); break;
+				case "touch": Press(F(a[0]), F(a[1])); Engine.Frame(); Input.TouchUp(); Engine.Frame(); break;
+				case "hold": Press(F(a[0]), F(a[1])); Engine.Frame(); Engine.Seconds(F(a[2])); Input.TouchUp(); Engine.Frame(); break;
+				case "pinch":
+					for (int i = 0; i <= 10; i++)
+					{
+						float d = (F(a[0]) + (F(a[1]) - F(a[0])) * i / 10) / 2;
+						Input.TouchDown(new Vector2(480 - d, 320), new Vector2(480 + d, 320));
+						Engine.Frame();
+					}
+					Input.TouchUp(); Engine.Frame(); break;
 				case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg)); Engine.Frame(); break;
 				case "tap": Tap(arg); Engine.Frame(); break;
 				case "show": Console.Write(Show(arg)); break;
@@ -64,6 +72,16 @@ namespace GameHost
 				case "scene": Console.Write(SceneText()); break;
 				default: Console.WriteLine("unknown command: " + p[0]); break;
 			}
+		}
+
+		// A finger down: the GUI object under it (by the GUI camera) hears OnPress, as EZGUI's touch on a collider.
+		static void Press(float x, float y)
+		{
+			Input.TouchDown(new Vector2(x, y));
+			GameObject gui = GameObject.Find("GUICamera");
+			RaycastHit hit;
+			if (gui != null && gui.camera != null && Physics.Raycast(gui.camera.ScreenPointToRay(new Vector3(x, y, 0)), out hit, 1000f, 1 << LayerMask.NameToLayer("GUI")))
+				hit.collider.gameObject.SendMessage("OnPress", SendMessageOptions.DontRequireReceiver);
 		}
 
 		// An object by path from a root, inactive ones too; "name[N]" is the Nth child of that name (from 0).

@@ -43,10 +43,7 @@ public class BattleTests
 	static void Touch(Vector3 world)
 	{
 		Vector3 screen = Camera.main.WorldToScreenPoint(world);
-		Input.TouchDown(screen.x, screen.y);
-		Engine.Frame();
-		Input.TouchUp();
-		Engine.Frame();
+		GameHost.Program.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "touch {0} {1}", screen.x, screen.y));
 	}
 
 	[Fact]
@@ -151,5 +148,59 @@ public class BattleTests
 		Assert.Equal(level + 1, PlayerPrefs.GetInt(hero.sName + SaveKey.HERO_CURRENT_LEVEL));
 		Assert.True(ally.levelCurrent > allyLevel || ally.xpCurrent > 0);
 		Assert.Equal(LayerMask.NameToLayer("Morto"), enemy.gameObject.layer);
+	}
+
+	[Fact]
+	public void AHoldOnTheHeroSlotSendsItToTheAltarATouchSwitchesHeroAndAPinchZooms()
+	{
+		AttributesController hero = StartMatch();
+		hero.transform.position += new Vector3(0, 0, 4);
+		GameHost.Program.Run("hold 64 576 1.5");
+		Assert.Equal(Strings.EVENT_FEEDBACK_RETURN_TO_ALTAR_PLAYER.ToUpper(), Play.Text("GUICamera/HUDPanel/Messages"));
+		Engine.Seconds(4);
+		Assert.True(Vector3.Distance(hero.transform.position, GameObject.Find("BlueSpawn1").transform.position) < 1);
+		GameHost.Program.Run("touch 64 499");
+		Engine.Frame();
+		Assert.Equal(SceneInitializer.instance.Heroes01[1].GetComponent<AttributesController>(), InputController.instance.heroInfo);
+		SmoothFollow view = Camera.main.GetComponent<SmoothFollow>();
+		float height = view.height;
+		GameHost.Program.Run("pinch 100 300");
+		Assert.True(view.height < height);
+	}
+
+	[Fact]
+	public void AHeroStopsLevellingAtThirty()
+	{
+		AttributesController hero = StartMatch(new Dictionary<string, int> { { "Ravager" + SaveKey.HERO_CURRENT_LEVEL, 30 } });
+		Assert.Equal(30, hero.levelCurrent);
+		hero.xpCurrent = hero.xpNextLevel - 1;
+		SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>().SetCurrentHealth(-10000, true);
+		Engine.Frame();
+		Assert.Equal(30, hero.levelCurrent);
+		Assert.Equal(hero.xpNextLevel - 1, hero.xpCurrent);
+	}
+
+	[Fact]
+	public void ATimeAttackCountsDownRaisesEnemyLevelsWarnsAndEndsOnTimeWithTheKillsCounted()
+	{
+		Play.ToMenu();
+		Play.Tap(Play.Maps + "MapCard(Clone)[0]/Card/Button/Available");
+		Play.Tap("Menu/MainMenu/Play");
+		MapInfoLoader.primaryObjective = MapInfoLoader.PrimaryObjective.TIME_ATTACK;
+		MapInfoLoader.matchTime = 35;
+		MapInfoLoader.enemyLevelUpTimeHeroes = 2;
+		Engine.Seconds(2.5f);
+		AttributesController enemy = SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>();
+		int level = enemy.levelCurrent;
+		Engine.Seconds(2);
+		Assert.Equal(level + 1, enemy.levelCurrent);
+		Assert.Equal("@00:30", Play.Text("AIStats/Timer"));
+		Assert.Equal(Strings.EVENT_FEEDBACK_TIME_RUNNING_OUT.ToUpper(), Play.Text("GUICamera/HUDPanel/Messages"));
+		enemy.SetCurrentHealth(-10000, true);
+		Assert.False(Play.Shown("GUICamera/PostMatchWindow"));
+		Engine.Seconds(31);
+		Assert.True(SceneInitializer.instance.matchOver);
+		Assert.True(Play.Shown("GUICamera/PostMatchWindow"));
+		Assert.Equal("1" + Strings.PM_HEROES_KILLED + ":", Play.Text("GUICamera/PostMatchWindow/heroesKilled"));
 	}
 }

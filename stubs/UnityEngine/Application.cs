@@ -74,11 +74,11 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode k) { return keysDown.Contains(k); }
 		public static float GetAxis(string axis) { return 0; }
 
-		// The host's hand: a finger goes down, stays, and lifts; a key is pressed for one frame.
-		public static void TouchDown(float x, float y)
+		// The host's hand: fingers go down, stay, and lift; a key is pressed for one frame.
+		public static void TouchDown(params Vector2[] fingers)
 		{
 			current.Clear();
-			current.Add(new Touch { position = new Vector2(x, y), phase = TouchPhase.Began });
+			foreach (Vector2 f in fingers) current.Add(new Touch { position = f, phase = TouchPhase.Began });
 		}
 		public static void TouchUp()
 		{

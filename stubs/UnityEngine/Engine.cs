@@ -19,7 +19,7 @@ namespace UnityEngine
 		static readonly List<Invocation> invokes = new List<Invocation>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<KeyValuePair<string, bool>> loads = new List<KeyValuePair<string, bool>>();
-		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, Type), MethodInfo> methods = new Dictionary<(Type, string, Type), MethodInfo>();
 		static int loadingDepth;
 		static float fixedAccumulator;
 		internal static int buildingAssets;
@@ -152,7 +152,7 @@ namespace UnityEngine
 		static MethodInfo Find(Type type, string name, object value)
 		{
 			Type valueType = value == null ? null : value.GetType();
-			string key = type.FullName + ":" + name + ":" + valueType;
+			var key = (type, name, valueType);
 			MethodInfo m;
 			if (methods.TryGetValue(key, out m)) return m;
 			int best = -1;

@@ -167,16 +167,18 @@ namespace UnityEngine
 			Move();
 			List<Collider> all = Live();
 			HashSet<long> now = new HashSet<long>();
+			// Each collider's body and bounds once a step; bounds that miss rule a pair out before the exact test.
+			object[] body = all.ConvertAll(c => (object)c.attachedRigidbody).ToArray();
+			bool[] still = Array.ConvertAll(body, r => r == null || ((Rigidbody)r).isKinematic);
+			int[] layer = all.ConvertAll(c => c.gameObject.layer).ToArray();
+			Bounds[] box = all.ConvertAll(c => c.bounds).ToArray();
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++)
 				{
+					if (body[i] == body[j] || ignored[layer[i], layer[j]] || !box[i].Intersects(box[j])) continue;
 					Collider a = all[i], b = all[j];
-					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-					if (ra == null && rb == null || ra == rb) continue;
-					if (ignored[a.gameObject.layer, b.gameObject.layer]) continue;
 					bool trigger = a.isTrigger || b.isTrigger;
-					if (!trigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)) continue;
-					if (!Collider.Overlap(a, b)) continue;
+					if (!trigger && still[i] && still[j] || !Collider.Overlap(a, b)) continue;
 					long key = Key(a, b);
 					now.Add(key);
 					pairs[key] = new KeyValuePair<Collider, Collider>(a, b);
