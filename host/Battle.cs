@@ -23,7 +23,7 @@ namespace GameHost
 				string name = bosses[i];
 				Resources.Register("Heroes/" + name, () => { GameObject boss = Units.Hero(data, true); boss.name = name; return boss; });
 			}
-			Resources.Register("Minions/MinionBlue", () => Units.Minion("MinionBlue", 0));
+			Resources.Register("Minions/MinionBlue", () => Units.Minion("MinionBlue", 2));
 			Resources.Register("Minions/MinionRed", () => Units.Minion("MinionRed", 1));
 		}
 
@@ -163,7 +163,7 @@ namespace GameHost
 			Build.Object("PauseButton", hud);
 		}
 
-		// A map: ground, the two lanes with their waypoints, spawn points, the towers and nexus of each side, altars.
+		// A map: ground, the two lanes with their waypoints (from the red side), spawn points, the towers and nexus of each side, altars.
 		static void Map(int waypoints)
 		{
 			LightmapSettings.lightmaps = new[] { new LightmapData() };
@@ -182,7 +182,7 @@ namespace GameHost
 				{
 					GameObject point = Build.Object("waypoint" + w, laneT, typeof(BoxCollider));
 					point.layer = LayerMask.NameToLayer("Waypoints");
-					point.transform.position = new Vector3(x, 0, -30 + 60f * w / (waypoints - 1));
+					point.transform.position = new Vector3(x, 0, 30 - 60f * w / (waypoints - 1));
 					point.GetComponent<BoxCollider>().isTrigger = true;
 					Build.Add<LaneWaypoint>(point, p => p.laneNumber = lane + 1);
 				}

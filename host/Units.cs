@@ -71,7 +71,7 @@ namespace GameHost
 		public static GameObject Hero(HeroData d, bool boss)
 		{
 			GameObject go = Build.Object(d.prefab);
-			Unit(go, "Hero", 0.5f);
+			Unit(go, "Hero", 0.1f);
 			HeroStats stats = ((GameObject)Resources.Load("HeroesStats/" + d.prefab)).GetComponent<HeroStats>();
 			Graphics(go, "idle", "run", "attack", "death", "skill1", "skill2", "skill3", "skill4");
 			Build.Object("Graphics/levelup", go.transform);
@@ -155,10 +155,12 @@ namespace GameHost
 		public static GameObject Minion(string name, int side)
 		{
 			GameObject go = Build.Object(name);
-			Unit(go, "Minion", 0.4f);
+			Unit(go, "Minion", 0.1f);
 			Graphics(go, "run", "idle", "attack", "death");
 			Range(go, "AttackRange", 1.2f, false);
 			Range(go, "ViewRange", 5, false);
+			// Each side's minion prefab has its ranges on its side's trigger layer.
+			foreach (string r in new[] { "AttackRange", "ViewRange" }) go.transform.Find(r).gameObject.layer = LayerMask.NameToLayer(side == 2 ? "TriggerBlue" : "TriggerRed");
 			Build.Add<SteeringAgentComponent>(go);
 			Build.Add<Interaction_Chase>(go);
 			Build.Add<AttributesController>(go, a =>
@@ -199,18 +201,19 @@ namespace GameHost
 				a.hpMax = 1500;
 				a.hpMaxIncreasePerLevel = 150;
 				a.armor = 5;
+				a.damage = 40;
 				a.levelCurrent = 1;
 				a.lstAmmunition.Add(Ammunition().GetComponent<Ammunition>());
 			});
 			GameObject range = Build.Object("Range", go.transform, typeof(SphereCollider), typeof(AudioSource));
 			range.GetComponent<SphereCollider>().isTrigger = true;
 			range.GetComponent<SphereCollider>().radius = 6;
-			range.layer = go.layer;
+			range.layer = LayerMask.NameToLayer(blue ? "TriggerBlue" : "TriggerRed");
 			Build.Add<TowerBehaviour>(range, t =>
 			{
 				t.radial = Build.Object("radial", go.transform, typeof(Animation));
-				t.towerStatic = Build.Object("towerStatic", go.transform);
-				t.towerAnim = Build.Object("towerAnim", go.transform);
+				t.towerStatic = Build.Quad("towerStatic", go.transform).gameObject;
+				t.towerAnim = Build.Quad("towerAnim", go.transform, false).gameObject;
 				t.lstAmmunition.Add(Ammunition().GetComponent<Ammunition>());
 			});
 			Fsm(go, "FSM", StructureStates);
@@ -271,7 +274,7 @@ namespace GameHost
 				else a.Attack(1, false);
 			};
 			// At zero HP a unit stops counting as a target, its kill goes to the statistics and, after its death animation,
-			// it is dead; a hero waits for its respawn.
+			// it is dead; a hero waits for its respawn; a tower or nexus breaks down.
 			FsmState zero = fsm.GetState("Zero HP");
 			zero.Transitions["FINISHED"] = "Dead";
 			zero.OnEnter = f =>
@@ -281,7 +284,8 @@ namespace GameHost
 				GameObject stats = f.GetFsmGameObject("statistics").Value;
 				string tag = f.GameObject.tag;
 				if (stats != null && (tag == "Hero" || tag == "Minion" || tag == "Tower")) stats.SendMessage("SetDead" + tag, f.GameObject);
-				f.GameObject.layer = LayerMask.NameToLayer("Morto");
+				if (tag == "Tower" || tag == "Nexus") f.GameObject.BroadcastMessage("Destroy" + tag);
+				else f.GameObject.layer = LayerMask.NameToLayer("Morto");
 			};
 			zero.OnUpdate = f => { if (f.StateTime >= 1) f.Event("FINISHED"); };
 			FsmState skill = fsm.GetState("Skill");
@@ -300,7 +304,7 @@ namespace GameHost
 			fsm.Fsm.StartState = "start";
 			fsm.Fsm.States = Array.ConvertAll(states, s => new FsmState(s));
 			Dictionary<string, string> to = fsm.Fsm.GlobalTransitions;
-			foreach (string e in new[] { "AIIdle", "InvalidOpponent", "OnFinishedSkill", "OnFailSkill", "OnNavigationRequestSucceeded", "EndDead" }) to[e] = "Idle";
+			foreach (string e in new[] { "AIIdle", "InvalidOpponent", "OnFinishedSkill", "OnFailSkill", "OnNavigationRequestSucceeded", "EndDead", "OutOfAttackRange", "OutOfChaseRange" }) to[e] = "Idle";
 			to["Target Set"] = "Move To Target";
 			foreach (string e in new[] { "SetChase", "AIChase", "OnViewRange" }) to[e] = "Chase";
 			foreach (string e in new[] { "OnAttackRange", "OnPlayerAttackRange", "AIAttack" }) to[e] = "Attack";
@@ -312,6 +316,10 @@ namespace GameHost
 			to["ToStun"] = "Stun";
 			to["ZeroHP"] = "Zero HP";
 			to["Spawn"] = "Spawn";
+			// A dying or dead unit hears only what brings it back.
+			foreach (FsmState dead in fsm.Fsm.States)
+				if (dead.Name == "Zero HP" || dead.Name == "Dead")
+					foreach (string e in to.Keys) if (e != "Spawn" && e != "EndDead") dead.Transitions[e] = "";
 			FsmVariables v = fsm.Fsm.Variables;
 			v.GetFsmBool("isValid").Value = true;
 			v.GetFsmFloat("timeToRespawn").Value = 10;
@@ -330,6 +338,24 @@ namespace GameHost
 				if (f.GameObject.tag == "Hero") f.GameObject.SendMessage("RespawnHero", SendMessageOptions.DontRequireReceiver);
 				f.Event("AIIdle");
 			};
+			if (go.tag == "Minion") MinionActions(fsm.Fsm);
+		}
+
+		// A minion of the pool waits ready, as a dead one does; spawned, it walks to its "target" (the lane's waypoints move it on) and walks
+		// on after a fight; dead and moved away, it is ready for the next wave.
+		static void MinionActions(Fsm fsm)
+		{
+			fsm.GetState("start").Transitions["FINISHED"] = "Dead";
+			fsm.GetState("start").OnEnter = f => { f.GameObject.SendMessage("SetReadyToSpawn"); f.Event("FINISHED"); };
+			fsm.GetState("Spawn").OnEnter = f => { f.GetFsmBool("isValid").Value = true; Walk(f); };
+			fsm.GetState("Idle").OnEnter = f => { if (!f.GameObject.GetComponent<AttributesController>().readyToSpawn) Walk(f); };
+			fsm.GetState("Dead").OnUpdate = f => { if (f.StateTime >= 1.5f && !f.GameObject.GetComponent<AttributesController>().readyToSpawn) f.GameObject.SendMessage("SetReadyToSpawn"); };
+		}
+
+		static void Walk(Fsm f)
+		{
+			f.GameObject.GetComponent<Interaction_Chase>().SetChaseTarget(f.GetFsmGameObject("target").Value);
+			f.Event("Target Set");
 		}
 	}
 }

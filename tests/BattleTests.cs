@@ -203,4 +203,59 @@ public class BattleTests
 		Assert.True(Play.Shown("GUICamera/PostMatchWindow"));
 		Assert.Equal("1" + Strings.PM_HEROES_KILLED + ":", Play.Text("GUICamera/PostMatchWindow/heroesKilled"));
 	}
+
+	static AttributesController[] Minions(int side, int lane)
+	{
+		return System.Array.FindAll(Object.FindObjectsOfType<AttributesController>(), a => a.tag == "Minion" && a.minionSide == side && a.LaneNumber == lane && !a.readyToSpawn);
+	}
+
+	[Fact]
+	public void MinionWavesWalkBothLanesTowardTheEnemyAndFight()
+	{
+		StartMatch();
+		Engine.Seconds(18);
+		foreach (int side in new[] { 1, 2 })
+			foreach (int lane in new[] { 1, 2 })
+				Assert.Equal(3, Minions(side, lane).Length);
+		Vector3 start = Minions(2, 1)[0].transform.position;
+		Engine.Seconds(3);
+		Assert.True(Minions(2, 1)[0].transform.position.z > start.z + 1);
+		Engine.Seconds(20);
+		AIStats stats = GameObject.Find("AIStats").GetComponent<AIStats>();
+		Assert.True(stats.GetMatchDeadRedMinion() > 0);
+	}
+
+	[Fact]
+	public void ATowerShootsMinionsBeforeHeroesAndBreaksDownWhenDestroyed()
+	{
+		StartMatch();
+		AttributesController[] towers = System.Array.FindAll(Object.FindObjectsOfType<AttributesController>(), a => a.tag == "Tower");
+		AttributesController tower = System.Array.Find(towers, a => a.sName == "BlueTower");
+		AttributesController hero = SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>();
+		AttributesController minion = System.Array.Find(Object.FindObjectsOfType<AttributesController>(), a => a.minionSide == 1);
+		GameObject.Find("SpawnController").GetComponent<SpawnMinion>().Spawn(minion, false, 1, 0);
+		foreach (AttributesController a in new[] { hero, minion })
+		{
+			a.GetComponent<SteeringAgentComponent>().m_maxSpeed = 0;
+			a.transform.position = tower.transform.position + new Vector3(0, 0, 4);
+		}
+		Engine.Seconds(2);
+		Assert.True(minion.hpCurrent < minion.hpMax);
+		Assert.Equal(hero.hpMax, hero.hpCurrent);
+		minion.SetCurrentHealth(-10000, false);
+		Engine.Seconds(2);
+		Assert.True(hero.hpCurrent < hero.hpMax);
+
+		AIStats stats = GameObject.Find("AIStats").GetComponent<AIStats>();
+		foreach (AttributesController t in new[] { tower, System.Array.Find(towers, a => a.sName == "RedTower") })
+		{
+			t.SetCurrentHealth(-100000, false);
+			Engine.Frame();
+			Assert.Equal(LayerMask.NameToLayer("Morto"), t.gameObject.layer);
+			Assert.False(t.transform.Find("towerStatic").renderer.enabled);
+			Assert.True(t.transform.Find("towerAnim").renderer.enabled);
+		}
+		Assert.Equal(1, stats.GetMatchDeadBlueTower());
+		Assert.Equal(1, stats.GetMatchDeadRedTower());
+	}
 }

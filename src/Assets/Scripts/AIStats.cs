@@ -469,7 +469,7 @@ public class AIStats : MonoBehaviour {
 				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_blitzkrieg", SaveKey.ACHIEVEMENT_BLITZKRIEG, 	1, 1f, 		Strings.ACHIEVEMENT_BLITZKRIEG, false  ) );
 			}				
 
-		}else if(go.layer == blueSideLayer){
+		}else if(go.layer == blueStructuresLayer){
 			matchDeadBlueTower++;
 			SetBonus(go, xpPerTower, goldPerTower);
 		}
