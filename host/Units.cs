@@ -224,7 +224,7 @@ namespace GameHost
 			GameObject go = Structure(parent, name, blue, position, "Nexus", 2);
 			Build.Object("Pivots/Pivot0", go.transform);
 			Build.Add<AttributesController>(go, a => { a.sName = name; a.hpMax = 3000; a.hpMaxIncreasePerLevel = 300; a.armor = 8; a.levelCurrent = 1; });
-			Build.Add<global::Nexus>(go, n => { n.sourceStatic = Build.Object("sourceStatic", go.transform); n.sourceAnim = Build.Object("sourceAnim", go.transform); });
+			Build.Add<global::Nexus>(go, n => { n.sourceStatic = Build.Quad("sourceStatic", go.transform).gameObject; n.sourceAnim = Build.Quad("sourceAnim", go.transform, false).gameObject; Build.Add<Animation>(n.sourceAnim); });
 			Fsm(go, "FSM", StructureStates);
 		}
 

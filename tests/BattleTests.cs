@@ -258,4 +258,38 @@ public class BattleTests
 		Assert.Equal(1, stats.GetMatchDeadBlueTower());
 		Assert.Equal(1, stats.GetMatchDeadRedTower());
 	}
+
+	static void DestroyNexus(string name)
+	{
+		System.Array.Find(Object.FindObjectsOfType<AttributesController>(), a => a.sName == name).SetCurrentHealth(-1000000, false);
+		Engine.Seconds(3);
+	}
+
+	[Fact]
+	public void DestroyingTheRedNexusWinsTheMatchAndShowsThePostMatch()
+	{
+		StartMatch();
+		DestroyNexus("NexusRed");
+		Assert.True(SceneInitializer.instance.matchOver);
+		Assert.Equal(1, PlayerPrefs.GetInt(SaveKey.MAP_PREFIX + MapInfoLoader.id + SaveKey.MAP_MAIN_OBJECTIVE));
+		Assert.Equal(0, PlayerPrefs.GetInt(SaveKey.GAMEFLOW_LOSE_LASTBATTLE));
+		Assert.True(Play.Shown("GUICamera/PostMatchWindow"));
+		Assert.Equal(MapInfoLoader.victoryBonus.ToString(), Play.Text("GUICamera/PostMatchWindow/victoryGold"));
+	}
+
+	[Fact]
+	public void InSurvivalTheRedNexusFallingEndsNothingAndTheBlueOneLosesTheMatch()
+	{
+		Play.ToMenu();
+		Play.Tap(Play.Maps + "MapCard(Clone)[0]/Card/Button/Available");
+		Play.Tap("Menu/MainMenu/Play");
+		MapInfoLoader.primaryObjective = MapInfoLoader.PrimaryObjective.SURVIVAL;
+		Engine.Seconds(3);
+		DestroyNexus("NexusRed");
+		Assert.False(SceneInitializer.instance.matchOver);
+		DestroyNexus("NexusBlue");
+		Assert.True(SceneInitializer.instance.matchOver);
+		Assert.Equal(1, PlayerPrefs.GetInt(SaveKey.GAMEFLOW_LOSE_LASTBATTLE));
+		Assert.Equal(0, PlayerPrefs.GetInt(SaveKey.MAP_PREFIX + MapInfoLoader.id + SaveKey.MAP_MAIN_OBJECTIVE));
+	}
 }

@@ -524,7 +524,7 @@ public class SceneInitializer : MonoBehaviour {
 				Profile.instance.Save (SaveKey.GAMEFLOW_FIRST_LEVEL_COMPLETED, 1);
 			}
 			if (layer == LayerMask.NameToLayer("RedStructures") && !matchOver) {
-				if (MapInfoLoader.primaryObjective == MapInfoLoader.PrimaryObjective.DESTROY_NEXUS) {
+				if (MapInfoLoader.primaryObjective == MapInfoLoader.PrimaryObjective.SOURCE) {
 					OnMatchOver (true);
 					Profile.instance.Save (SaveKey.MAP_PREFIX + MapInfoLoader.id + SaveKey.MAP_MAIN_OBJECTIVE, 1);
 				} else {
@@ -537,7 +537,7 @@ public class SceneInitializer : MonoBehaviour {
 					}
 				}
 			} else if (layer == LayerMask.NameToLayer("BlueStructures") && !matchOver) {
-				if (MapInfoLoader.primaryObjective == MapInfoLoader.PrimaryObjective.DESTROY_NEXUS || MapInfoLoader.primaryObjective == MapInfoLoader.PrimaryObjective.TIME_ATTACK) {
+				if (MapInfoLoader.primaryObjective == MapInfoLoader.PrimaryObjective.SOURCE || MapInfoLoader.primaryObjective == MapInfoLoader.PrimaryObjective.TIME_ATTACK) {
 					OnMatchOver (false);//User Lost
 					return;
 				}
