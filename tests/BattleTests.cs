@@ -292,4 +292,24 @@ public class BattleTests
 		Assert.Equal(1, PlayerPrefs.GetInt(SaveKey.GAMEFLOW_LOSE_LASTBATTLE));
 		Assert.Equal(0, PlayerPrefs.GetInt(SaveKey.MAP_PREFIX + MapInfoLoader.id + SaveKey.MAP_MAIN_OBJECTIVE));
 	}
+
+	[Fact]
+	public void TheAltarHealsItsSideGoingOnPastTheDeadAndSendsAHealedAiHeroBackToItsLane()
+	{
+		AttributesController dead = StartMatch();
+		AttributesController ally = SceneInitializer.instance.Heroes01[1].GetComponent<AttributesController>();
+		Vector3 atAltar = ally.transform.position;
+		ally.transform.position += new Vector3(0, 0, 10);
+		Engine.Frames(2);
+		dead.SetCurrentHealth(-10000, true);
+		ally.transform.position = atAltar;
+		Engine.Frames(2);
+		ally.SetCurrentHealth(-ally.hpMax / 2, true);
+		int hp = ally.hpCurrent;
+		Engine.Seconds(1.1f);
+		Assert.True(ally.hpCurrent > hp);
+		Engine.Seconds(2);
+		Assert.Equal(ally.hpMax, ally.hpCurrent);
+		Assert.Equal("Find Minions", ally.behavior.ActiveStateName);
+	}
 }

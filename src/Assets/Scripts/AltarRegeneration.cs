@@ -40,7 +40,7 @@ public class AltarRegeneration : MonoBehaviour {
 	public void SkillPass1(){
 		foreach(GameObject g in team){
 			if(g.layer==LayerMask.NameToLayer("Morto"))
-				return;
+				continue;
 			AttributesController atrC = g.GetComponent<AttributesController>();
 			atrC.SetCurrentHealth((atrC.hpMax+atrC.hpMaxBuff)/50*effectHP,true);
 			if(atrC.hpCurrent>=atrC.hpMax+atrC.hpMaxBuff){
