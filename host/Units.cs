@@ -262,6 +262,17 @@ namespace GameHost
 				Interaction_Chase c = f.GameObject.GetComponent<Interaction_Chase>();
 				if (opponent != null && c != null) c.SetChaseTarget(opponent);
 			};
+			// An AI hero walks to its "target" (its lane, or its altar when it flees) or follows a friendly minion.
+			foreach (string state in new[] { "Find Minions", "Flee", "Follow Minions" })
+			{
+				FsmState walk = fsm.GetState(state);
+				string goal = state == "Follow Minions" ? "friendMinion" : "target";
+				if (walk != null) walk.OnEnter = f =>
+				{
+					GameObject to = f.GetFsmGameObject(goal).Value;
+					if (to != null) f.GameObject.GetComponent<Interaction_Chase>().SetChaseTarget(to);
+				};
+			}
 			FsmState attack = fsm.GetState("Attack");
 			// The attacker keeps closing in on its opponent while it hits.
 			if (attack != null) attack.OnUpdate = f =>

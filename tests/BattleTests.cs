@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -212,7 +213,8 @@ public class BattleTests
 	[Fact]
 	public void MinionWavesWalkBothLanesTowardTheEnemyAndFight()
 	{
-		StartMatch();
+		StartMatch().transform.position += new Vector3(60, 0, 0);
+		foreach (GameObject hero in SceneInitializer.instance.Heroes01.Skip(1).Concat(SceneInitializer.instance.Heroes02)) hero.SetActive(false);
 		Engine.Seconds(18);
 		foreach (int side in new[] { 1, 2 })
 			foreach (int lane in new[] { 1, 2 })
@@ -298,7 +300,10 @@ public class BattleTests
 	{
 		AttributesController dead = StartMatch();
 		AttributesController ally = SceneInitializer.instance.Heroes01[1].GetComponent<AttributesController>();
-		Vector3 atAltar = ally.transform.position;
+		ally.GetComponent<Brain>().enabled = false;
+		ally.GetComponent<Interaction_Chase>().ClearChaseTarget();
+		ally.behavior.Fsm.Event("AIIdle");
+		Vector3 atAltar = GameObject.Find("BlueSpawn2").transform.position;
 		ally.transform.position += new Vector3(0, 0, 10);
 		Engine.Frames(2);
 		dead.SetCurrentHealth(-10000, true);
@@ -311,5 +316,27 @@ public class BattleTests
 		Engine.Seconds(2);
 		Assert.Equal(ally.hpMax, ally.hpCurrent);
 		Assert.Equal("Find Minions", ally.behavior.ActiveStateName);
+	}
+
+	[Fact]
+	public void AnAiHeroGoesToItsLaneAttacksWhatItMeetsAndFleesWhenLow()
+	{
+		AttributesController hero = StartMatch();
+		AttributesController ai = SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>();
+		Vector3 spawn = ai.transform.position;
+		Engine.Seconds(5);
+		Assert.Equal("Find Minions", ai.behavior.ActiveStateName);
+		Assert.True(Vector3.Distance(ai.transform.position, spawn) > 2);
+		hero.GetComponent<SteeringAgentComponent>().m_maxSpeed = 0;
+		hero.transform.position = ai.transform.position + new Vector3(0, 0, -2);
+		Engine.Seconds(4);
+		Assert.True(hero.hpCurrent < hero.hpMax);
+		hero.transform.position += new Vector3(30, 0, 0);
+		ai.SetCurrentHealth(-ai.hpMax * 7 / 10, true);
+		Engine.Seconds(1);
+		Assert.Equal("Flee", ai.behavior.ActiveStateName);
+		float distance = Vector3.Distance(ai.transform.position, spawn);
+		Engine.Seconds(2);
+		Assert.True(Vector3.Distance(ai.transform.position, spawn) < distance - 1);
 	}
 }

@@ -109,7 +109,7 @@ public class Brain : MonoBehaviour {
 			else if(behavior.Fsm.States[i].Name == "Follow Minions"){STATE_FOLLOW_MINIONS = i;}
 			else if(behavior.Fsm.States[i].Name == "Chase"){STATE_CHASE = i;}
 			else if(behavior.Fsm.States[i].Name == "Attack"){STATE_ATTACK = i;}
-			else if(behavior.Fsm.States[i].Name == "Skill Anticipation "){STATE_SKILL_ANTECIPATION = i;}
+			else if(behavior.Fsm.States[i].Name == "Skill Anticipation"){STATE_SKILL_ANTECIPATION = i;}
 			else if(behavior.Fsm.States[i].Name == "Skill"){STATE_SKILL = i;}
 			else if(behavior.Fsm.States[i].Name == "Stun"){STATE_STUN = i;}
 
