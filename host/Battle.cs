@@ -32,6 +32,7 @@ namespace GameHost
 			Camera main = Build.MainCamera(new Vector3(0, 12, -12), Vector3.zero);
 			Build.Add<SmoothFollow>(main.gameObject, f => { f.height = 12; f.distance = 12; });
 			Build.Object("AudioListener");
+			Build.Add<HUDFPS>(Build.Object("FPS", null, typeof(GUIText)));
 			GameObject guiCamera = Build.Object("GUICamera");
 			Camera gui = Build.Add<Camera>(guiCamera, c => { c.orthographic = true; c.transform.position = new Vector3(0, 0, -500); });
 			Build.Add<Analytics>(Build.Object("Analytics"));
@@ -73,32 +74,35 @@ namespace GameHost
 				s.xMap = new[] { new Texture2D(16, 16) { name = "blue x" }, new Texture2D(16, 16) { name = "red x" } };
 				s.feedbackMessagesLabel = Build.Text("HUDPanel/Messages", guiCamera.transform);
 				s.postMatch = PostMatchWindow(guiCamera.transform);
+				PauseWindows(guiCamera.transform);
 			});
 		}
 
-		// The post-match window: a label, icon, bar or sound for each of PostMatch's fields (three of each list).
-		static PostMatch PostMatchWindow(Transform gui)
+		// A window: a label, icon, bar, button or sound for each of T's public component fields (four of each list).
+		static T Window<T>(string name, Transform gui, System.Action<T> setup = null) where T : Component
 		{
-			GameObject window = Build.Object("PostMatchWindow", gui);
-			foreach (string v in new[] { "Victory", "Victory_ptbr" }) Build.Add<SimpleSprite>(Build.Object("PostMatch/RightSide/" + v + "/FilledIcon/VictoryEffect", window.transform));
-			return Build.Add<PostMatch>(window, p =>
+			GameObject window = Build.Object(name, gui);
+			return Build.Add<T>(window, w =>
 			{
-				foreach (System.Reflection.FieldInfo f in typeof(PostMatch).GetFields())
+				foreach (System.Reflection.FieldInfo f in typeof(T).GetFields())
 				{
 					System.Type t = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
 					if (!typeof(Component).IsAssignableFrom(t) || t == typeof(TrialManager)) continue;
-					if (!f.FieldType.IsArray) { f.SetValue(p, Part(t, f.Name, window.transform)); continue; }
-					System.Array parts = System.Array.CreateInstance(t, 3);
-					for (int i = 0; i < 3; i++) parts.SetValue(Part(t, f.Name + i, window.transform), i);
-					f.SetValue(p, parts);
+					if (!f.FieldType.IsArray) { f.SetValue(w, Part(t, f.Name, window.transform)); continue; }
+					System.Array parts = System.Array.CreateInstance(t, 4);
+					for (int i = 0; i < 4; i++) parts.SetValue(Part(t, f.Name + i, window.transform), i);
+					f.SetValue(w, parts);
 				}
+				if (setup != null) setup(w);
 			});
 		}
 
 		static Component Part(System.Type t, string name, Transform parent)
 		{
-			GameObject go = Build.Object(name, parent);
+			Renderer quad = Build.Quad(name, parent);
+			GameObject go = quad.gameObject;
 			if (t == typeof(Transform)) return go.transform;
+			if (t == typeof(Renderer)) return quad;
 			if (t != typeof(IconAnimation)) return go.AddComponent(t);
 			return Build.Add<IconAnimation>(go, a =>
 			{
@@ -107,6 +111,27 @@ namespace GameHost
 				a.filledIcon = Build.Quad("Filled", go.transform).transform;
 				a.increasingIcon = Build.Quad("Increasing", go.transform).transform;
 			});
+		}
+
+		// The post-match window, and the pause windows: the match stats (Options) and the characters page.
+		static PostMatch PostMatchWindow(Transform gui)
+		{
+			Transform window = Build.Object("PostMatchWindow", gui).transform;
+			foreach (string v in new[] { "Victory", "Victory_ptbr" }) Build.Add<SimpleSprite>(Build.Object("PostMatch/RightSide/" + v + "/FilledIcon/VictoryEffect", window));
+			return Window<PostMatch>("PostMatchWindow", gui);
+		}
+
+		static void PauseWindows(Transform gui)
+		{
+			Options pause = Window<Options>("Pause", gui, o => o.isPause = true);
+			foreach (string[] b in new[] { new[] { "Resume", "Pause" }, new[] { "Characters", "ShowCharacterStats" }, new[] { "MainMenu", "AskToMainMenu" } })
+				Build.Button("Buttons/" + b[0], pause.transform, pause, b[1]);
+			Build.Button("HUDPanel/PauseButton", gui, pause, "Pause");
+			PauseCharacterStats characters = Window<PauseCharacterStats>("PauseCharacter", gui);
+			characters.transform.position = new Vector3(0, -2000, 22);
+			characters.skillLevelUp.scriptWithMethodToInvoke = characters;
+			characters.skillLevelUp.methodToInvoke = "IncreaseSkillLevel";
+			Build.Button("Buttons/Back", characters.transform, characters, "HideCharacterStats");
 		}
 
 		static LayerMask Mask(params string[] layers)
@@ -160,7 +185,6 @@ namespace GameHost
 			Build.Quad("FeedbackDeath_Player", hud);
 			Build.Quad("FeedbackNearDeath_Player", hud);
 			Build.Add<Camera>(Build.Object("MinimapCamera"));
-			Build.Object("PauseButton", hud);
 		}
 
 		// A map: ground, the two lanes with their waypoints (from the red side), spawn points, the towers and nexus of each side, altars.

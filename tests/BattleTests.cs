@@ -339,4 +339,45 @@ public class BattleTests
 		Engine.Seconds(2);
 		Assert.True(Vector3.Distance(ai.transform.position, spawn) < distance - 1);
 	}
+
+	[Fact]
+	public void PauseStopsTimeShowsTheStatsAndTheCharactersPageSpendsAPointAndShowsTheNextLevel()
+	{
+		AttributesController hero = StartMatch(new Dictionary<string, int> { { "Ravager" + SaveKey.HERO_CURRENT_LEVEL, 3 }, { "Ravager" + SaveKey.HERO_SKILL_LEVEL_PREFIX + 0, 1 } });
+		Play.Tap("GUICamera/HUDPanel/PauseButton");
+		Assert.Equal(0, Time.timeScale);
+		string timer = Play.Text("AIStats/Timer");
+		Engine.Seconds(2);
+		Assert.Equal(timer, Play.Text("AIStats/Timer"));
+		Assert.Equal("0" + Strings.PM_MINIONS_KILLED, Play.Text("GUICamera/Pause/minionsKilled"));
+		Play.Tap("GUICamera/Pause/Buttons/Characters");
+		Assert.Equal((hero.attackRange + hero.attackIncreasePerLevel).ToString(), Play.Text("GUICamera/PauseCharacter/heroLevelNextRange"));
+		int points = hero.skillPoints;
+		Play.Tap("GUICamera/PauseCharacter/skillLevelUp");
+		Assert.Equal(points - 1, hero.skillPoints);
+		Assert.Equal(2, hero.skillController.skillLevels[0]);
+		Play.Tap("GUICamera/PauseCharacter/Buttons/Back");
+		Assert.Equal(1, Time.timeScale);
+		Assert.True(Play.Shown("GUICamera/HUDPanel"));
+
+		hero.skillController.skillLevels[0] = hero.skillController.maxSkillLevels[0] - 1;
+		Play.Tap("GUICamera/HUDPanel/PauseButton");
+		Play.Tap("GUICamera/Pause/Buttons/Characters");
+		Assert.NotEqual("", Play.Text("GUICamera/PauseCharacter/skillLevelNextAttributes0"));
+		Play.Tap("GUICamera/PauseCharacter/Buttons/Back");
+		Play.Tap("GUICamera/HUDPanel/PauseButton");
+		Play.Tap("GUICamera/Pause/Buttons/MainMenu");
+		Play.Tap("PopUpManager/ConfirmationPopUp/Buttons/Button0");
+		Engine.Seconds(4);
+		Assert.Equal(Constants.LEVEL_MENU, Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void TheFpsCounterShowsTheFrameRateInItsColour()
+	{
+		StartMatch();
+		GUIText fps = GameObject.Find("FPS").guiText;
+		Assert.Equal("50.00 FPS", fps.text);
+		Assert.Equal(Color.green, fps.material.color);
+	}
 }

@@ -155,7 +155,7 @@ public class PauseCharacterStats : MonoBehaviour {
 			heroLevelNextDamage.Text = ( selectedHeroAttributesController.damage + selectedHeroAttributesController.damageIncreasePerLevel ).ToString();
 			heroLevelNextHealth.Text = ( selectedHeroAttributesController.hpMax + selectedHeroAttributesController.hpMaxIncreasePerLevel ).ToString();
 			heroLevelNextMovement.Text = ( selectedHeroAttributesController.movement + selectedHeroAttributesController.movementIncreasePerLevel ).ToString();
-			heroLevelNextRange.Text = ( selectedHeroAttributesController.attackRange + selectedHeroAttributesController.attackRange ).ToString();
+			heroLevelNextRange.Text = ( selectedHeroAttributesController.attackRange + selectedHeroAttributesController.attackIncreasePerLevel ).ToString();
 		} else {
 			foreach ( Renderer arrowRenderer in heroNextLevelArrows ) {
 				arrowRenderer.enabled = false;
@@ -190,7 +190,7 @@ public class PauseCharacterStats : MonoBehaviour {
 				skillLevelCurrentAttributes[i].Text = string.Empty;
 			}
 
-			if ( selectedHeroAttributesController.skillController.skillLevels[ selectedSkill ] < selectedHeroAttributesController.skillController.maxSkillLevels[ selectedSkill ] - 1 ) {
+			if ( selectedHeroAttributesController.skillController.skillLevels[ selectedSkill ] < selectedHeroAttributesController.skillController.maxSkillLevels[ selectedSkill ] ) {
 				skillLevelNextAttributes[i].Text = Strings.HERO_STRINGS[ selectedHeroID ].SkillsDescriptions[ selectedSkill ].SkillStats[i].SkillStatValues[ selectedHeroAttributesController.skillController.skillLevels[ selectedSkill ] ];
 				skillNextLevelArrows[i].enabled = true;
 			}
