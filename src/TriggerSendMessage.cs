@@ -13,6 +13,6 @@ public class TriggerSendMessage : MonoBehaviour
 	
 	void OnTriggerExit(Collider col) {
  		
-		  go.SetArmyTarget(col);
+		  go.UnsetArmyTarget(col);
  	}
 }

@@ -307,10 +307,9 @@ public class BattleTests
 		ally.transform.position += new Vector3(0, 0, 10);
 		Engine.Frames(2);
 		dead.SetCurrentHealth(-10000, true);
-		ally.transform.position = atAltar;
-		Engine.Frames(2);
 		ally.SetCurrentHealth(-ally.hpMax / 2, true);
 		int hp = ally.hpCurrent;
+		ally.transform.position = atAltar;
 		Engine.Seconds(1.1f);
 		Assert.True(ally.hpCurrent > hp);
 		Engine.Seconds(2);
@@ -379,5 +378,29 @@ public class BattleTests
 		GUIText fps = GameObject.Find("FPS").guiText;
 		Assert.Equal("50.00 FPS", fps.text);
 		Assert.Equal(Color.green, fps.material.color);
+	}
+
+	[Fact]
+	public void HealthBarsFollowTheirUnitsAndARedMinionInSightShowsOnTheMinimap()
+	{
+		AttributesController hero = StartMatch();
+		AttributesController enemy = SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>();
+		enemy.SetCurrentHealth(-100, true);
+		UIProgressBar bar = enemy.healthManager.healthBar;
+		Assert.Equal((float)enemy.hpCurrent / enemy.hpMax, bar.Value, 3);
+		Assert.Equal(enemy.levelCurrent.ToString(), enemy.healthManager.levelLabel.Text);
+		Vector3 at = bar.transform.position;
+		enemy.transform.position += new Vector3(3, 0, 0);
+		Engine.Frames(2);
+		Assert.NotEqual(at, bar.transform.position);
+
+		AttributesController minion = System.Array.Find(Object.FindObjectsOfType<AttributesController>(), a => a.minionSide == 1);
+		GameObject.Find("SpawnController").GetComponent<SpawnMinion>().Spawn(minion, false, 1, 0);
+		Renderer marker = minion.transform.Find("plane_minimap").renderer;
+		Engine.Frames(4);
+		Assert.False(marker.enabled);
+		hero.transform.position = minion.transform.position + new Vector3(0, 0, 2);
+		Engine.Frames(4);
+		Assert.True(marker.enabled);
 	}
 }

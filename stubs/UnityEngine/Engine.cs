@@ -52,6 +52,7 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			Physics.Reset();
+			Random.Reset();
 			Application.loadedLevelName = "";
 		}
 

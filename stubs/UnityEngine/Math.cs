@@ -305,6 +305,8 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random rng = new System.Random(0);
+		// Each start of the game draws the same numbers.
+		internal static void Reset() { rng = new System.Random(0); }
 		public static float value { get { return (float)rng.NextDouble(); } }
 		// Integer form: max exclusive; float form: both inclusive.
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }

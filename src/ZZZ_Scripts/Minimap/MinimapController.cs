@@ -78,5 +78,7 @@ public class MinimapController : MonoBehaviour {
 		}
 		otherGameObject = other.gameObject;
 		otherLayer = otherGameObject.layer;
+		if(otherLayer == unitLayer || otherLayer == structureLayer)
+			visibleOnMap = true;
 	}
 }
