@@ -185,6 +185,13 @@ namespace GameHost
 			Build.Quad("FeedbackDeath_Player", hud);
 			Build.Quad("FeedbackNearDeath_Player", hud);
 			Build.Add<Camera>(Build.Object("MinimapCamera"));
+			GameObject minimap = Build.Button("Minimap", hud, null, "").gameObject;
+			minimap.layer = LayerMask.NameToLayer("GUI");
+			minimap.transform.localPosition = new Vector3(6, -3.5f, 10);
+			minimap.transform.localScale = new Vector3(2, 3, 1);
+			Build.Add<MinimapPress>(minimap);
+			GameObject ping = Build.Object("Ping");
+			Build.Add<PingObject>(ping, p => { p.target_3D = Build.Quad("Target3D", ping.transform).transform; p.target_mini_map = Build.Quad("TargetMiniMap", ping.transform).transform; });
 		}
 
 		// A map: ground, the two lanes with their waypoints (from the red side), spawn points, the towers and nexus of each side, altars.
@@ -249,6 +256,18 @@ namespace GameHost
 		{
 			GameObject tutorial = GameObject.Find("TutorialManager");
 			(tutorial != null ? tutorial : GameObject.Find("InputManager")).SendMessage("Switch", index);
+		}
+	}
+
+	// The minimap's graph: a finger on it pings the map's point under it (the map spans x -20..20, z -45..45).
+	public class MinimapPress : MonoBehaviour
+	{
+		void OnPress()
+		{
+			Camera gui = GameObject.Find("GUICamera").camera;
+			Vector3 p = gui.ScreenToWorldPoint(Input.mousePosition) - transform.position;
+			float u = p.x / transform.lossyScale.x + 0.5f, v = p.y / transform.lossyScale.y + 0.5f;
+			GameObject.Find("Ping").SendMessage("ShowPing", new Vector3(Mathf.Lerp(-20, 20, u), 0, Mathf.Lerp(-45, 45, v)));
 		}
 	}
 }

@@ -381,7 +381,7 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void HealthBarsFollowTheirUnitsAndARedMinionInSightShowsOnTheMinimap()
+	public void HealthBarsFollowTheirUnitsARedMinionInSightShowsOnTheMinimapAndAPingFades()
 	{
 		AttributesController hero = StartMatch();
 		AttributesController enemy = SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>();
@@ -402,5 +402,14 @@ public class BattleTests
 		hero.transform.position = minion.transform.position + new Vector3(0, 0, 2);
 		Engine.Frames(4);
 		Assert.True(marker.enabled);
+
+		GameHost.Program.Run("touch 864 96");
+		Renderer ping = GameObject.Find("Ping/TargetMiniMap").renderer;
+		Assert.True(ping.enabled);
+		Assert.True(Vector3.Distance(Vector3.zero, ping.transform.position) < 0.5f);
+		Engine.Seconds(0.5f);
+		Assert.True(ping.material.color.a < 1);
+		Engine.Seconds(4);
+		Assert.False(ping.enabled);
 	}
 }
