@@ -74,6 +74,7 @@ namespace GameHost
 				s.xMap = new[] { new Texture2D(16, 16) { name = "blue x" }, new Texture2D(16, 16) { name = "red x" } };
 				s.feedbackMessagesLabel = Build.Text("HUDPanel/Messages", guiCamera.transform);
 				s.postMatch = PostMatchWindow(guiCamera.transform);
+				Build.Button("Buttons/Next", s.postMatch.transform, s, "QuitMatch");
 				PauseWindows(guiCamera.transform);
 			});
 		}

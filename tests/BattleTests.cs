@@ -412,4 +412,47 @@ public class BattleTests
 		Engine.Seconds(4);
 		Assert.False(ping.enabled);
 	}
+
+	[Fact]
+	public void ThePostMatchOfAWinSavesItsRewardsAndItsNextButtonShowsTheNewGoldOnTheMenu()
+	{
+		StartMatch();
+		int gold = PlayerPrefs.GetInt(SaveKey.GOLD);
+		SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>().SetCurrentHealth(-10000, true);
+		DestroyNexus("NexusRed");
+		AIStats stats = GameObject.Find("AIStats").GetComponent<AIStats>();
+		int total = (int)stats.goldPerHero + MapInfoLoader.victoryBonus;
+		foreach (string objective in new[] { SaveKey.MAP_SECONDARY_OBJECTIVE_ONE, SaveKey.MAP_SECONDARY_OBJECTIVE_TWO })
+			if (PlayerPrefs.GetInt(SaveKey.MAP_PREFIX + MapInfoLoader.id + objective) == 1) total += (int)(((int)stats.goldPerHero + MapInfoLoader.victoryBonus) * 0.3f);
+		Assert.Equal(gold + total, PlayerPrefs.GetInt(SaveKey.GOLD));
+		Assert.Equal("1" + Strings.PM_HEROES_KILLED + ":", Play.Text("GUICamera/PostMatchWindow/heroesKilled"));
+		Engine.Seconds(10);
+		Assert.Equal(total.ToString(), Play.Text("GUICamera/PostMatchWindow/totalGold"));
+		Play.Tap("GUICamera/PostMatchWindow/Buttons/Next");
+		Engine.Seconds(6);
+		Assert.Equal(Constants.LEVEL_MENU, Application.loadedLevelName);
+		Assert.Equal(1, PlayerPrefs.GetInt(SaveKey.WINS));
+		Assert.Equal(1, PlayerPrefs.GetInt(SaveKey.LEADERBOARD_HEROES_KILLED));
+		Assert.Equal(1, PlayerPrefs.GetInt(SaveKey.GAMEFLOW_VICTORIES_IN_A_ROW));
+		Assert.Equal(1, PlayerPrefs.GetInt(SaveKey.LEADERBOARD_VICTORIES_IN_A_ROW));
+		Assert.Equal((gold + total).ToString(), Play.Text("Menu/MainMenu/Gold"));
+	}
+
+	[Fact]
+	public void TheFirstTowerUnderAMinuteUnlocksItsAchievementWithOneMessage()
+	{
+		StartMatch();
+		List<string> logged = new List<string>();
+		System.Action<LogType, string> listen = (type, text) => logged.Add(text);
+		Debug.logged += listen;
+		foreach (AttributesController tower in System.Array.FindAll(Object.FindObjectsOfType<AttributesController>(), a => a.sName == "RedTower"))
+		{
+			tower.SetCurrentHealth(-100000, false);
+			Engine.Frame();
+		}
+		Debug.logged -= listen;
+		Assert.Equal(1, PlayerPrefs.GetInt(SaveKey.ACHIEVEMENT_BLITZKRIEG));
+		Assert.Single(logged, "Achievement unlocked: " + Strings.ACHIEVEMENT_BLITZKRIEG);
+		Assert.Equal(Strings.ACHIEVEMENT_BLITZKRIEG, Play.Text("PopUpManager/MessagePopUp/Text"));
+	}
 }

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// One achievement's check: current progress against its goal; incremental ones add up over matches.
+// One achievement's check: current progress (the callers' running totals) against its goal.
 public class GameCenterAchievementData
 {
 	public string gcId;
@@ -50,9 +50,8 @@ public class GameCenter : MonoBehaviour
 	public void CheckAchievement(GameCenterAchievementData achievement)
 	{
 		if (Profile.instance.RestoreInt(achievement.saveKey) == 1) return;
-		float progress = achievement.incremental ? Profile.instance.RestoreFloat(achievement.saveKey + PROGRESS) + achievement.current : achievement.current;
-		Profile.instance.Save(achievement.saveKey + PROGRESS, progress);
-		if (progress < achievement.goal) return;
+		Profile.instance.Save(achievement.saveKey + PROGRESS, achievement.current);
+		if (achievement.current < achievement.goal) return;
 		Profile.instance.Save(achievement.saveKey, 1, true);
 		Debug.Log("Achievement unlocked: " + achievement.message);
 		GameObject popUps = GameObject.Find("PopUpManager");

@@ -505,7 +505,7 @@ public class PostMatch : MonoBehaviour {
             }
             if (Profile.instance.RestoreInt(SaveKey.GAMEFLOW_VICTORIES_IN_A_ROW) > Profile.instance.RestoreInt(SaveKey.LEADERBOARD_VICTORIES_IN_A_ROW)) {
                 victoryRow = true;
-                Profile.instance.Save(SaveKey.GAMEFLOW_VICTORIES_IN_A_ROW, Profile.instance.RestoreInt(SaveKey.GAMEFLOW_VICTORIES_IN_A_ROW), false);
+                Profile.instance.Save(SaveKey.LEADERBOARD_VICTORIES_IN_A_ROW, Profile.instance.RestoreInt(SaveKey.GAMEFLOW_VICTORIES_IN_A_ROW), true);
             }
         }
 
