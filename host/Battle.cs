@@ -65,7 +65,7 @@ namespace GameHost
 				i.movementMask = Mask("Ground", "GUI");
 				i.all = Mask("Ground", "GUI", "BlueSide", "RedSide", "BlueStructures", "RedStructures");
 				i.minHeight = i.minDistance = 6; i.maxHeight = i.maxDistance = 16; i.currentZoom = 0.6f;
-				i.skillMask = Mask("Ground", "BlueSide", "RedSide", "BlueStructures", "RedStructures");
+				i.skillMask = Mask("Ground", "GUI", "BlueSide", "RedSide", "BlueStructures", "RedStructures");
 			});
 			Build.Add<SceneInitializer>(Build.Object("SceneInitializer"), s =>
 			{
@@ -148,10 +148,10 @@ namespace GameHost
 			Transform hud = Build.Object("HUDPanel", gui).transform;
 			for (int i = 1; i <= 4; i++)
 			{
-				Transform slot = Build.Button("Skill0" + i + "Slot", hud, null, "").transform;
+				Transform slot = Slot("Skill0" + i + "Slot", hud, "UseSkill", i, new Vector3(-1.5f + 1.2f * i, -4, 10));
 				Build.Add<UIProgressBar>(Build.Object("Cooldown", slot));
 				Build.Add<UIProgressBar>(Build.Object("SkillLevelBar", slot));
-				Build.Button("LevelUp", slot, null, "");
+				Slot("LevelUp", slot, "IncreaseSkillLevel", i, new Vector3(0, 0.8f, 0));
 				Build.Add<SimpleSprite>(Build.Object("Icon", slot));
 				Build.Button("Cancel", slot, null, "");
 			}
@@ -161,10 +161,7 @@ namespace GameHost
 			Build.Object("Selected", slots, typeof(BoxCollider));
 			for (int i = 1; i <= 3; i++)
 			{
-				Transform slot = Build.Button("_PlayerSlot" + i, slots, null, "").transform;
-				slot.gameObject.layer = LayerMask.NameToLayer("GUI");
-				slot.localPosition = new Vector3(-6.5f, 5.2f - 1.2f * i, 10);
-				Build.Add<HeroSlotPress>(slot.gameObject, h => h.index = i - 1);
+				Transform slot = Slot("_PlayerSlot" + i, slots, "Switch", i - 1, new Vector3(-6.5f, 5.2f - 1.2f * i, 10));
 				Build.Add<SimpleSprite>(Build.Object("HeroIcon", slot));
 				Build.Text("BackgroundLevel/HeroLevel", slot);
 				Build.Text("RespawnHero", slot);
@@ -173,7 +170,7 @@ namespace GameHost
 			}
 			for (int i = 1; i <= 5; i++)
 			{
-				Transform slot = Build.Button("Item0" + i + "Slot", hud, null, "").transform;
+				Transform slot = Slot("Item0" + i + "Slot", hud, "UseItem", i, new Vector3(2.5f + 0.9f * i, -1.2f, 10));
 				Build.Add<SimpleSprite>(Build.Object("Icon", slot));
 				Build.Text("QuantityIcon/Quantity", slot);
 				Build.Text("BackgroundLevel/ItemLevel", slot);
@@ -193,6 +190,16 @@ namespace GameHost
 			Build.Add<MinimapPress>(minimap);
 			GameObject ping = Build.Object("Ping");
 			Build.Add<PingObject>(ping, p => { p.target_3D = Build.Quad("Target3D", ping.transform).transform; p.target_mini_map = Build.Quad("TargetMiniMap", ping.transform).transform; });
+		}
+
+		// A HUD slot at its place on screen, pressed by a finger.
+		static Transform Slot(string name, Transform parent, string method, int index, Vector3 at)
+		{
+			Transform slot = Build.Button(name, parent, null, "").transform;
+			slot.gameObject.layer = LayerMask.NameToLayer("GUI");
+			slot.localPosition = at;
+			Build.Add<SlotPress>(slot.gameObject, p => { p.method = method; p.index = index; });
+			return slot;
 		}
 
 		// A map: ground, the two lanes with their waypoints (from the red side), spawn points, the towers and nexus of each side, altars.
@@ -248,15 +255,17 @@ namespace GameHost
 		}
 	}
 
-	// The hero slot's graph: a finger down on the slot asks to switch to its hero (through TutorialManager in the tutorial,
-	// which gates it); lifting it soon switches, holding it sends that hero to the altar (InputController times it).
-	public class HeroSlotPress : MonoBehaviour
+	// The HUD slots' graph: a finger down on a slot sends its method (Switch, UseSkill, IncreaseSkillLevel, UseItem) with
+	// its number to TutorialManager in the tutorial, which gates it, else to InputController. A hero slot switches when the
+	// finger lifts soon and sends that hero to the altar when held (InputController times it).
+	public class SlotPress : MonoBehaviour
 	{
+		public string method;
 		public int index;
 		void OnPress()
 		{
 			GameObject tutorial = GameObject.Find("TutorialManager");
-			(tutorial != null ? tutorial : GameObject.Find("InputManager")).SendMessage("Switch", index);
+			(tutorial != null ? tutorial : GameObject.Find("InputManager")).SendMessage(method, index);
 		}
 	}
 

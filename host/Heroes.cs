@@ -1,4 +1,5 @@
 // The eleven heroes' inspector values, shared by their menu stats (HeroesStats/*) and their battle prefabs (Heroes/*).
+using System;
 using UnityEngine;
 
 namespace GameHost
@@ -9,11 +10,28 @@ namespace GameHost
 		public int hp, gold, crystals;
 		public float damage, movement, armor, range;
 		public bool playable;
+		public SkillData[] skills;
 
 		public HeroData(string prefab, string name, int hp, float damage, float movement, float armor, float range, int gold, int crystals, bool playable)
 		{
 			this.prefab = prefab; this.name = name; this.hp = hp; this.damage = damage; this.movement = movement;
 			this.armor = armor; this.range = range; this.gold = gold; this.crystals = crystals; this.playable = playable;
+		}
+	}
+
+	// A hero's skill: its script, how it aims, and its effect: on whom, health change (damage negative), buff, over time.
+	public class SkillData
+	{
+		public Type script;
+		public SkillEffect.typeTarget target;
+		public float health, buffValue;
+		public AttributesController.BuffType buff;
+		public bool overTime;
+		public Skill.typePosition position;
+
+		public SkillData(Type script, Skill.typePosition position, SkillEffect.typeTarget target, float health, AttributesController.BuffType buff = AttributesController.BuffType.NoBuff, float buffValue = 0, bool overTime = false)
+		{
+			this.script = script; this.position = position; this.target = target; this.health = health; this.buff = buff; this.buffValue = buffValue; this.overTime = overTime;
 		}
 	}
 
@@ -24,7 +42,11 @@ namespace GameHost
 		// In the order of SceneInitializer's hero names (PLAYER_HERO_n is the index).
 		public static readonly HeroData[] All =
 		{
-			new HeroData("01Orc", "Ravager", 480, 38, 120, 12, 1, 0, 0, true),
+			new HeroData("01Orc", "Ravager", 480, 38, 120, 12, 1, 0, 0, true) { skills = new[] {
+				new SkillData(typeof(OrcLeap), Skill.typePosition.Local, SkillEffect.typeTarget.EnemyTeam, -40),
+				new SkillData(typeof(OrcPossession), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 0, AttributesController.BuffType.DamageBuff, 10),
+				new SkillData(typeof(OrcRegeneration), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 20, overTime: true),
+				new SkillData(typeof(OrcViciousSwing), Skill.typePosition.Rotation, SkillEffect.typeTarget.EnemyTeam, -80) } },
 			new HeroData("02Paladin", "Crusader", 420, 30, 110, 16, 1, 0, 0, true),
 			new HeroData("03Soultaker", "Soultaker", 320, 34, 130, 8, 3.5f, 0, 0, true),
 			new HeroData("04SandQueen", "Sand Queen", 300, 36, 115, 7, 3, 5000, 250, false),

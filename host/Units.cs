@@ -75,6 +75,7 @@ namespace GameHost
 			HeroStats stats = ((GameObject)Resources.Load("HeroesStats/" + d.prefab)).GetComponent<HeroStats>();
 			Graphics(go, "idle", "run", "attack", "death", "skill1", "skill2", "skill3", "skill4");
 			Build.Object("Graphics/levelup", go.transform);
+			Fx("ViciousSwing_particle", go.transform.Find("Graphics"));
 			Build.Object("Graphics/stun", go.transform);
 			Build.Object("Graphics/altarEffect", go.transform);
 			Build.Quad("Graphics/_high/shadow", go.transform);
@@ -122,7 +123,7 @@ namespace GameHost
 			for (int i = 0; i < 4; i++)
 			{
 				int index = i;
-				skills.skill[i] = Engine.BuildAsset(() => Skill(d.prefab + "Skill" + (index + 1), index));
+				skills.skill[i] = Engine.BuildAsset(() => Skill(d.prefab + "Skill" + (index + 1), index, d.skills == null ? null : d.skills[index]));
 			}
 			Build.Add<Brain>(go);
 			Build.Add<AISensor>(go.transform.Find("AISensor").gameObject);
@@ -138,18 +139,56 @@ namespace GameHost
 			Build.Add<AnchorPivot>(p, a => a.pivotPosition = position);
 		}
 
-		// A skill with no hero-specific script: its Skill, aim and targets, and one effect.
-		static GameObject Skill(string name, int index)
+		// A skill: its Skill and the hero's skill script (none yet for some heroes), aim and targets, and its effect with
+		// values per level.
+		static GameObject Skill(string name, int index, SkillData data)
 		{
 			GameObject root = Build.Object(name);
 			GameObject skill = Build.Object("Skill", root.transform);
 			Build.Add<Skill>(skill, s => { s.sName = name; s.sounds = new AudioClip[8]; s.skillRange = 5; });
-			GameObject position = Build.Object("Position", skill.transform, typeof(SphereCollider), typeof(AudioSource));
+			GameObject position = Build.Object("Position", skill.transform, typeof(SphereCollider), typeof(AudioSource), typeof(MeshRenderer));
 			position.GetComponent<SphereCollider>().isTrigger = true;
+			position.GetComponent<SphereCollider>().radius = 3;
 			Build.Add<SkillPosition>(position);
 			Build.Add<SkillTargets>(position);
-			Build.Add<SkillEffect>(Build.Object("Effects/Effect", skill.transform));
+			SkillEffect effect = Build.Add<SkillEffect>(Build.Object("Effects/Effect", skill.transform));
+			if (data == null) return root;
+			skill.GetComponent<Skill>().positionType = data.position;
+			Component script = skill.AddComponent(data.script);
+			PerLevel(script);
+			System.Reflection.FieldInfo fx = data.script.GetField("FX");
+			if (fx != null) fx.SetValue(script, Fx("FX"));
+			PerLevel(effect);
+			effect.targetType = data.target;
+			effect.isHealthOverTime = data.overTime;
+			effect.buffType = data.buff;
+			effect.effectHealthValue = Levels(data.health);
+			effect.effectBuffValue = Levels(data.buffValue);
+			effect.applicationTimes = new[] { 3, 3, 3, 3, 3, 3, 3, 3 };
+			effect.applicationIntervals = Levels(data.overTime ? 1 : 0);
 			return root;
+		}
+
+		// Placeholder effect art, shown and hidden by Activate and Deactivate.
+		public static GameObject Fx(string name, Transform parent = null)
+		{
+			GameObject go = parent != null ? Build.Quad(name, parent, false).gameObject : Engine.BuildAsset(() => Build.Quad(name, null, false).gameObject);
+			Build.Add<Fx>(go);
+			return go;
+		}
+
+		static float[] Levels(float value) { float[] v = new float[8]; for (int i = 0; i < 8; i++) v[i] = value; return v; }
+
+		// A script's per-level arrays get eight levels, its times short ones (the effect before the end): the prefab's
+		// inspector values.
+		static void PerLevel(Component c)
+		{
+			foreach (System.Reflection.FieldInfo f in c.GetType().GetFields())
+			{
+				if (f.FieldType == typeof(float[]) && ((float[])f.GetValue(c) ?? new float[0]).Length < 8) f.SetValue(c, Levels(f.Name.StartsWith("cooldown") ? 5 : 1));
+				else if (f.FieldType == typeof(float) && (float)f.GetValue(c) == 0) f.SetValue(c, f.Name == "timeToFinish" ? 1.2f : f.Name == "timeToEffect" ? 0.7f : 0.5f);
+				else if (f.FieldType.IsArray && f.GetValue(c) == null) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 8));
+			}
 		}
 
 		public static GameObject Minion(string name, int side)
@@ -371,5 +410,12 @@ namespace GameHost
 			f.GameObject.GetComponent<Interaction_Chase>().SetChaseTarget(f.GetFsmGameObject("target").Value);
 			f.Event("Target Set");
 		}
+	}
+
+	// The game's effect objects: Activate shows one, Deactivate hides it.
+	public class Fx : MonoBehaviour
+	{
+		void Activate() { foreach (Renderer r in GetComponentsInChildren<Renderer>()) r.enabled = true; }
+		void Deactivate() { foreach (Renderer r in GetComponentsInChildren<Renderer>()) r.enabled = false; }
 	}
 }

@@ -455,4 +455,75 @@ public class BattleTests
 		Assert.Single(logged, "Achievement unlocked: " + Strings.ACHIEVEMENT_BLITZKRIEG);
 		Assert.Equal(Strings.ACHIEVEMENT_BLITZKRIEG, Play.Text("PopUpManager/MessagePopUp/Text"));
 	}
+
+	static Dictionary<string, int> Ravager(int level, int skillLevel)
+	{
+		Dictionary<string, int> profile = new Dictionary<string, int> { { "Ravager" + SaveKey.HERO_CURRENT_LEVEL, level } };
+		for (int i = 0; i < 4; i++) profile["Ravager" + SaveKey.HERO_SKILL_LEVEL_PREFIX + i] = i < 3 || level >= 5 ? skillLevel : 0;
+		return profile;
+	}
+
+	static void TouchSlot(int slot) { GameHost.Program.Run("touch " + (int)(384 + 76.8f * slot) + " 64"); }
+
+	[Fact]
+	public void TheRavagersFourSkillsCastFromTheirSlotsOnTheirTargetsAndCoolDown()
+	{
+		AttributesController hero = StartMatch(Ravager(7, 1));
+		AttributesController enemy = SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>();
+		enemy.GetComponent<Brain>().enabled = false;
+		enemy.GetComponent<Interaction_Chase>().ClearChaseTarget();
+		enemy.transform.position = hero.transform.position + new Vector3(0, 0, 4);
+		Engine.Frames(2);
+		int hp = enemy.hpCurrent;
+
+		TouchSlot(1);
+		Assert.Equal("Skill Anticipation", hero.behavior.ActiveStateName);
+		Touch(enemy.transform.position);
+		Engine.Seconds(2);
+		Assert.True(Vector3.Distance(hero.transform.position, enemy.transform.position) < 1);
+		Assert.Equal(hp - 40, enemy.hpCurrent);
+		Engine.Seconds(1.5f);
+		Assert.Equal(SkillController.state.InCooldown, hero.skillController.skillState[0]);
+		TouchSlot(1);
+		Assert.NotEqual("Skill Anticipation", hero.behavior.ActiveStateName);
+
+		TouchSlot(2);
+		Engine.Frames(2);
+		Assert.True(hero.damageBuff > 0);
+		Engine.Seconds(1.5f);
+
+		enemy.transform.position += new Vector3(10, 0, 0);
+		hero.SetCurrentHealth(-200, true);
+		hp = hero.hpCurrent;
+		TouchSlot(3);
+		Engine.Seconds(1.1f);
+		Assert.True(hero.hpCurrent >= hp + 20);
+
+		enemy.transform.position = hero.transform.position + new Vector3(0, 0, 1);
+		Engine.Frames(2);
+		hp = enemy.hpCurrent;
+		TouchSlot(4);
+		Touch(enemy.transform.position);
+		Engine.Seconds(1.5f);
+		Assert.True(enemy.hpCurrent <= hp - 80);
+		Assert.Equal(SkillController.state.InCooldown, hero.skillController.skillState[3]);
+	}
+
+	[Fact]
+	public void ASkillAtLevelZeroIsRefusedAndSkillPointsRaiseSkillsWithinTheLevelRules()
+	{
+		AttributesController hero = StartMatch(new Dictionary<string, int> { { "Ravager" + SaveKey.HERO_CURRENT_LEVEL, 3 }, { "Ravager" + SaveKey.HERO_SKILL_LEVEL_PREFIX + 0, 1 } });
+		Assert.Equal(0, hero.skillController.skillLevels[3]);
+		TouchSlot(4);
+		Assert.Equal(SkillController.state.Ready, hero.skillController.skillState[3]);
+		Assert.NotEqual("Skill Anticipation", hero.behavior.ActiveStateName);
+		int points = hero.skillPoints;
+		GameHost.Program.Run("touch 691 115");
+		Assert.Equal(0, hero.skillController.skillLevels[3]);
+		GameHost.Program.Run("touch 460 115");
+		Assert.Equal(2, hero.skillController.skillLevels[0]);
+		Assert.Equal(points - 1, hero.skillPoints);
+		GameHost.Program.Run("touch 460 115");
+		Assert.Equal(2, hero.skillController.skillLevels[0]);
+	}
 }
