@@ -9,6 +9,7 @@ namespace GameHost
 		public System.Type script;
 		public bool passive;
 		public int[] gold, crystals;
+		public SkillData effect;
 
 		public ItemData(string name, System.Type script, bool passive, int[] gold, int[] crystals)
 		{
@@ -23,7 +24,7 @@ namespace GameHost
 		// In the order of the language table's items: the order of Resources "Items".
 		public static readonly ItemData[] All =
 		{
-			new ItemData("Health Potion", typeof(ItemHealth), false, new[] { 100, 100, 100 }, new[] { 0, 0, 0 }),
+			new ItemData("Health Potion", typeof(ItemHealth), false, new[] { 100, 100, 100 }, new[] { 0, 0, 0 }) { effect = new SkillData(typeof(ItemHealth), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 100) },
 			new ItemData("Elixir of Might", typeof(ItemHealthAndBuff), false, new[] { 0, 0, 0 }, new[] { 5, 5, 5 }),
 			new ItemData("Regeneration Flask", typeof(ItemHealthOverTime), false, new[] { 150, 150, 150 }, new[] { 0, 0, 0 }),
 			new ItemData("Troll Heart", typeof(ItemHealthOverTimeHeroBuffPassive), true, new[] { 0, 0, 0 }, new[] { 20, 40, 60 }),
@@ -58,6 +59,7 @@ namespace GameHost
 			{
 				s.sName = d.name;
 				s.isItem = true;
+				s.sounds = new AudioClip[8];
 				s.isPassive = d.passive;
 				s.itemMaxLevel = d.passive ? Levels : 1;
 				s.itemGold = d.gold;
@@ -67,6 +69,7 @@ namespace GameHost
 				s.grayPicture = new Rect(64 * index, 64, 64, 64);
 				s.itemCardImage = new Rect(128 * index, 0, 128, 128);
 			});
+			Units.Equip(go, d.effect ?? new SkillData(d.script, Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 0));
 			return go;
 		}
 	}

@@ -146,27 +146,33 @@ namespace GameHost
 			GameObject root = Build.Object(name);
 			GameObject skill = Build.Object("Skill", root.transform);
 			Build.Add<Skill>(skill, s => { s.sName = name; s.sounds = new AudioClip[8]; s.skillRange = 5; });
+			Equip(skill, data);
+			return root;
+		}
+
+		// What a skill or item object holds under its Skill: the aim and targets area, its effect and its script.
+		public static void Equip(GameObject skill, SkillData data)
+		{
 			GameObject position = Build.Object("Position", skill.transform, typeof(SphereCollider), typeof(AudioSource), typeof(MeshRenderer));
 			position.GetComponent<SphereCollider>().isTrigger = true;
 			position.GetComponent<SphereCollider>().radius = 3;
 			Build.Add<SkillPosition>(position);
 			Build.Add<SkillTargets>(position);
 			SkillEffect effect = Build.Add<SkillEffect>(Build.Object("Effects/Effect", skill.transform));
-			if (data == null) return root;
+			if (data == null) return;
 			skill.GetComponent<Skill>().positionType = data.position;
 			Component script = skill.AddComponent(data.script);
 			PerLevel(script);
 			System.Reflection.FieldInfo fx = data.script.GetField("FX");
-			if (fx != null) fx.SetValue(script, Fx("FX"));
+			if (fx != null && fx.FieldType == typeof(GameObject)) fx.SetValue(script, Fx("FX"));
 			PerLevel(effect);
 			effect.targetType = data.target;
 			effect.isHealthOverTime = data.overTime;
 			effect.buffType = data.buff;
 			effect.effectHealthValue = Levels(data.health);
 			effect.effectBuffValue = Levels(data.buffValue);
-			effect.applicationTimes = new[] { 3, 3, 3, 3, 3, 3, 3, 3 };
+			effect.applicationTimes = Array.ConvertAll(Levels(data.overTime ? 3 : 1), v => (int)v);
 			effect.applicationIntervals = Levels(data.overTime ? 1 : 0);
-			return root;
 		}
 
 		// Placeholder effect art, shown and hidden by Activate and Deactivate.
@@ -187,7 +193,7 @@ namespace GameHost
 			{
 				if (f.FieldType == typeof(float[]) && ((float[])f.GetValue(c) ?? new float[0]).Length < 8) f.SetValue(c, Levels(f.Name.StartsWith("cooldown") ? 5 : 1));
 				else if (f.FieldType == typeof(float) && (float)f.GetValue(c) == 0) f.SetValue(c, f.Name == "timeToFinish" ? 1.2f : f.Name == "timeToEffect" ? 0.7f : 0.5f);
-				else if (f.FieldType.IsArray && f.GetValue(c) == null) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 8));
+				else if (f.FieldType.IsArray && f.GetValue(c) == null) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), typeof(Component).IsAssignableFrom(f.FieldType.GetElementType()) ? 0 : 8));
 			}
 		}
 

@@ -526,4 +526,32 @@ public class BattleTests
 		GameHost.Program.Run("touch 460 115");
 		Assert.Equal(2, hero.skillController.skillLevels[0]);
 	}
+
+	[Fact]
+	public void AnOwnedItemUsedFromItsSlotHealsUsesUpAUnitAndCoolsDownThenIsRefused()
+	{
+		AttributesController hero = StartMatch(new Dictionary<string, int> { { SaveKey.ITEM_QUANTITY_PREFIX + "Health Potion", 2 } });
+		hero.transform.position += new Vector3(0, 0, 8);
+		Assert.Equal("2", Play.Text("GUICamera/HUDPanel/Item01Slot/QuantityIcon/Quantity"));
+		hero.SetCurrentHealth(-300, true);
+		int hp = hero.hpCurrent;
+		GameHost.Program.Run("touch 697 243");
+		Engine.Seconds(0.5f);
+		Assert.Equal(hp + 100, hero.hpCurrent);
+		Assert.Equal(1, PlayerPrefs.GetInt(SaveKey.ITEM_QUANTITY_PREFIX + "Health Potion"));
+		Assert.True(ItemManager.instance.cooldownLst[0] > 0);
+		GameHost.Program.Run("touch 697 243");
+		Engine.Seconds(0.5f);
+		Assert.Equal(hp + 100, hero.hpCurrent);
+		Engine.Seconds(1);
+		GameHost.Program.Run("touch 697 243");
+		Engine.Seconds(2);
+		Assert.Equal(hp + 200, hero.hpCurrent);
+		Assert.Equal(0, PlayerPrefs.GetInt(SaveKey.ITEM_QUANTITY_PREFIX + "Health Potion"));
+		hero.SetCurrentHealth(-300, true);
+		hp = hero.hpCurrent;
+		GameHost.Program.Run("touch 697 243");
+		Engine.Seconds(1);
+		Assert.Equal(hp, hero.hpCurrent);
+	}
 }
