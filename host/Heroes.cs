@@ -19,7 +19,8 @@ namespace GameHost
 		}
 	}
 
-	// A hero's skill: its script, how it aims, and its effect: on whom, health change (damage negative), buff, over time.
+	// A hero's skill: its script, how it aims, and its effect: on whom, health change (damage negative), buff, over time;
+	// a lasting area (Stay) and an inspector switch of the script (flag) where the prefab has them.
 	public class SkillData
 	{
 		public Type script;
@@ -28,6 +29,8 @@ namespace GameHost
 		public AttributesController.BuffType buff;
 		public bool overTime;
 		public Skill.typePosition position;
+		public Skill.typeSkill type;
+		public string flag;
 
 		public SkillData(Type script, Skill.typePosition position, SkillEffect.typeTarget target, float health, AttributesController.BuffType buff = AttributesController.BuffType.NoBuff, float buffValue = 0, bool overTime = false)
 		{

@@ -161,10 +161,19 @@ namespace GameHost
 			SkillEffect effect = Build.Add<SkillEffect>(Build.Object("Effects/Effect", skill.transform));
 			if (data == null) return;
 			skill.GetComponent<Skill>().positionType = data.position;
+			skill.GetComponent<Skill>().skillType = data.type;
 			Component script = skill.AddComponent(data.script);
+			if (data.flag != null) data.script.GetField(data.flag).SetValue(script, true);
 			PerLevel(script);
-			System.Reflection.FieldInfo fx = data.script.GetField("FX");
-			if (fx != null && fx.FieldType == typeof(GameObject)) fx.SetValue(script, Fx("FX"));
+			// Its effect art and markers: a placeholder for each linked object, renderer or animation.
+			foreach (System.Reflection.FieldInfo f in data.script.GetFields())
+			{
+				if (f.GetValue(script) as UnityEngine.Object != null) continue;
+				if (f.FieldType == typeof(GameObject)) f.SetValue(script, Fx(f.Name));
+				else if (f.FieldType == typeof(Transform)) f.SetValue(script, Fx(f.Name, skill.transform).transform);
+				else if (f.FieldType == typeof(Renderer)) f.SetValue(script, Fx(f.Name, skill.transform).renderer);
+				else if (f.FieldType == typeof(Animation)) f.SetValue(script, Fx(f.Name, skill.transform).AddComponent<Animation>());
+			}
 			PerLevel(effect);
 			effect.targetType = data.target;
 			effect.isHealthOverTime = data.overTime;

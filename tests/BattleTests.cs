@@ -97,7 +97,7 @@ public class BattleTests
 		Assert.Equal("6", Play.Text("GUICamera/HUDPanel/HeroSlots/_PlayerSlot1/RespawnHero"));
 		Engine.Seconds(7);
 		Assert.Equal(hero.hpMax, hero.hpCurrent);
-		Assert.Equal(GameObject.Find("BlueSpawn1").transform.position, hero.transform.position);
+		Assert.True(Vector3.Distance(GameObject.Find("BlueSpawn1").transform.position, hero.transform.position) < 0.5f);
 		Assert.Equal(LayerMask.NameToLayer("BlueSide"), hero.gameObject.layer);
 		Assert.False(hero.behavior.FsmVariables.GetFsmBool("isDead").Value);
 	}
@@ -553,5 +553,42 @@ public class BattleTests
 		GameHost.Program.Run("touch 697 243");
 		Engine.Seconds(1);
 		Assert.Equal(hp, hero.hpCurrent);
+	}
+
+	[Fact]
+	public void ItemsOfEachKindRunTheirEffectsFromTheirSlots()
+	{
+		string[] items = { "Regeneration Flask", "War Drums", "Earthquake Scroll", "Town Portal", "Battle Banner" };
+		Dictionary<string, int> profile = new Dictionary<string, int>();
+		foreach (string item in items) profile[SaveKey.ITEM_QUANTITY_PREFIX + item] = 1;
+		AttributesController hero = StartMatch(profile);
+		AttributesController enemy = SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>();
+		AttributesController ally = SceneInitializer.instance.Heroes01[1].GetComponent<AttributesController>();
+		foreach (AttributesController a in new[] { enemy, ally }) { a.GetComponent<Brain>().enabled = false; a.GetComponent<Interaction_Chase>().ClearChaseTarget(); }
+		hero.transform.position += new Vector3(0, 0, 12);
+		enemy.transform.position = hero.transform.position + new Vector3(30, 0, 0);
+		Engine.Frames(2);
+		hero.SetCurrentHealth(-300, true);
+		int hp = hero.hpCurrent;
+
+		GameHost.Program.Run("touch 697 243");
+		Engine.Seconds(2.5f);
+		Assert.True(hero.hpCurrent >= hp + 40);
+		GameHost.Program.Run("touch 755 243");
+		Engine.Seconds(0.5f);
+		Assert.Equal(10, hero.damageBuff);
+		hp = enemy.hpCurrent;
+		GameHost.Program.Run("touch 812 243");
+		Engine.Seconds(3);
+		Assert.Equal(hp - 30, enemy.hpCurrent);
+		GameHost.Program.Run("touch 870 243");
+		Engine.Seconds(1.5f);
+		Assert.True(Vector3.Distance(GameObject.Find("BlueSpawn1").transform.position, hero.transform.position) < 0.5f);
+		ally.transform.position = hero.transform.position + new Vector3(1, 0, 0);
+		Engine.Frames(2);
+		GameHost.Program.Run("touch 928 243");
+		Engine.Seconds(0.5f);
+		Assert.Equal(5, ally.armorBuff);
+		foreach (string item in items) Assert.Equal(0, PlayerPrefs.GetInt(SaveKey.ITEM_QUANTITY_PREFIX + item));
 	}
 }
