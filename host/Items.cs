@@ -29,7 +29,7 @@ namespace GameHost
 			new ItemData("Regeneration Flask", typeof(ItemHealthOverTime), false, new[] { 150, 150, 150 }, new[] { 0, 0, 0 }) { effect = new SkillData(typeof(ItemHealthOverTime), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 20, overTime: true) },
 			new ItemData("Troll Heart", typeof(ItemHealthOverTimeHeroBuffPassive), true, new[] { 0, 0, 0 }, new[] { 20, 40, 60 }),
 			new ItemData("War Drums", typeof(ItemHeroBuff), false, new[] { 200, 200, 200 }, new[] { 0, 0, 0 }) { effect = new SkillData(typeof(ItemHeroBuff), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 0, AttributesController.BuffType.DamageBuff, 10) },
-			new ItemData("Iron Amulet", typeof(ItemHeroBuffPassive), true, new[] { 1000, 2000, 3000 }, new[] { 0, 0, 0 }),
+			new ItemData("Iron Amulet", typeof(ItemHeroBuffPassive), true, new[] { 1000, 2000, 3000 }, new[] { 0, 0, 0 }) { effect = new SkillData(typeof(ItemHeroBuffPassive), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.AllyTeam, 0, AttributesController.BuffType.ArmorBuff, 4) },
 			new ItemData("Earthquake Scroll", typeof(ItemEarthquake), false, new[] { 0, 0, 0 }, new[] { 8, 8, 8 }) { effect = new SkillData(typeof(ItemEarthquake), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.EnemyTeam, -30) { flag = "affectUnits" } },
 			new ItemData("Entangling Roots", typeof(ItemEntangle), false, new[] { 250, 250, 250 }, new[] { 0, 0, 0 }),
 			new ItemData("Town Portal", typeof(ItemTeleport), false, new[] { 80, 80, 80 }, new[] { 0, 0, 0 }) { effect = new SkillData(typeof(ItemTeleport), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 0) { flag = "isTowngate" } },
@@ -70,6 +70,7 @@ namespace GameHost
 				s.itemCardImage = new Rect(128 * index, 0, 128, 128);
 			});
 			Units.Equip(go, d.effect ?? new SkillData(d.script, Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 0));
+			if (d.passive) go.GetComponentInChildren<SkillEffect>().effectManagement = AttributesController.EffectManagement.Permanent;
 			return go;
 		}
 	}

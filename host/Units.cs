@@ -396,7 +396,8 @@ namespace GameHost
 			foreach (string b in new[] { "isDead", "started", "isPlayer" }) v.GetFsmBool(b);
 			v.GetFsmFloat("stunTime");
 			Actions(fsm.Fsm);
-			fsm.Fsm.GetState("start").OnEnter = f => f.Event(f.GetState("Spawn") != null && f.GetFsmGameObject("SpawnPoint").Value != null ? "Spawn" : "AIIdle");
+			// The graph leaves its start state on its first update, once every object of the scene has started.
+			fsm.Fsm.GetState("start").OnUpdate = f => f.Event(f.GetState("Spawn") != null && f.GetFsmGameObject("SpawnPoint").Value != null ? "Spawn" : "AIIdle");
 			FsmState spawn = fsm.Fsm.GetState("Spawn");
 			// A unit spawns at its spawn point (a hero through its scripts' RespawnHero), then waits for orders.
 			if (spawn != null) spawn.OnEnter = f =>

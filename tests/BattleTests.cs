@@ -591,4 +591,19 @@ public class BattleTests
 		Assert.Equal(5, ally.armorBuff);
 		foreach (string item in items) Assert.Equal(0, PlayerPrefs.GetInt(SaveKey.ITEM_QUANTITY_PREFIX + item));
 	}
+
+	[Fact]
+	public void APassiveItemBuffsThePlayersHeroesLeavesOnDeathAndComesBackOnRespawn()
+	{
+		AttributesController hero = StartMatch(new Dictionary<string, int> { { SaveKey.ITEM_QUANTITY_PREFIX + "Iron Amulet", 1 } });
+		Engine.Frame();
+		Assert.Equal(new[] { 4, 4, 4 }, SceneInitializer.instance.Heroes01.Select(h => h.GetComponent<AttributesController>().armorBuff).ToArray());
+		hero.transform.position += new Vector3(4, 0, 4);
+		hero.SetCurrentHealth(-10000, true);
+		Engine.Seconds(1);
+		Assert.Equal(0, hero.armorBuff);
+		Engine.Seconds(11);
+		Assert.Equal(LayerMask.NameToLayer("BlueSide"), hero.gameObject.layer);
+		Assert.Equal(4, hero.armorBuff);
+	}
 }

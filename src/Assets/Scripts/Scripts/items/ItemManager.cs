@@ -71,6 +71,13 @@ public class ItemManager : MonoBehaviour
 			if (Profile.instance.RestoreInt(SaveKey.ITEM_QUANTITY_PREFIX + item.sName) > 0) AddItem((GameObject)o);
 		}
 		UpdateShowItemSlots();
+		Invoke("EnablePassives", 0.1f);
+	}
+
+	// The passive items work on the heroes once the items have started.
+	void EnablePassives()
+	{
+		foreach (GameObject item in lstItens) item.GetComponent<Skill>().EnablePassive();
 	}
 
 	// The tutorial gives one health potion for its item lesson, usable once the lesson allows it.
@@ -97,7 +104,6 @@ public class ItemManager : MonoBehaviour
 		cooldownLst.Add(0f);
 		itemQuantity.Add(Profile.instance.RestoreInt(SaveKey.ITEM_QUANTITY_PREFIX + skill.sName));
 		item.SendMessage("StartMe", SendMessageOptions.DontRequireReceiver);
-		skill.EnablePassive();
 	}
 
 	public void EnableItemUsage(bool enable) { itemUsageEnabled = enable; }
@@ -136,13 +142,18 @@ public class ItemManager : MonoBehaviour
 		UpdateShowItemSlots();
 	}
 
-	// With every hero of the player dead, no item can be used.
+	// With every hero of the player dead, no item can be used; a dead hero loses its passive items until it respawns.
 	public void CheckDeadHeros()
 	{
 		int dead = 0;
-		foreach (AttributesController hero in InputController.instance.myHeroes)
-			if (hero == null || hero.gameObject.layer == LayerMask.NameToLayer("Morto")) dead++;
-		EnableItemUsage(dead < InputController.instance.myHeroes.Length);
+		AttributesController[] heroes = InputController.instance.myHeroes;
+		for (int i = 0; i < heroes.Length; i++)
+		{
+			if (heroes[i] != null && heroes[i].gameObject.layer != LayerMask.NameToLayer("Morto")) continue;
+			dead++;
+			if (heroes[i] != null) DeactivateAllPassives(i);
+		}
+		EnableItemUsage(dead < heroes.Length);
 	}
 
 	public void ActivateAllPassives(int heroIndex)
