@@ -11,6 +11,7 @@ namespace GameHost
 		public float damage, movement, armor, range;
 		public bool playable;
 		public SkillData[] skills;
+		public string[] parts = new string[0];
 
 		public HeroData(string prefab, string name, int hp, float damage, float movement, float armor, float range, int gold, int crystals, bool playable)
 		{
@@ -20,7 +21,7 @@ namespace GameHost
 	}
 
 	// A hero's skill: its script, how it aims, and its effect: on whom, health change (damage negative), buff, over time;
-	// a lasting area (Stay) and an inspector switch of the script (flag) where the prefab has them.
+	// a lasting area (Stay), an inspector switch of the script (flag) and the effect art its script finds by path (parts).
 	public class SkillData
 	{
 		public Type script;
@@ -31,6 +32,7 @@ namespace GameHost
 		public Skill.typePosition position;
 		public Skill.typeSkill type;
 		public string flag;
+		public string[] parts = new string[0];
 
 		public SkillData(Type script, Skill.typePosition position, SkillEffect.typeTarget target, float health, AttributesController.BuffType buff = AttributesController.BuffType.NoBuff, float buffValue = 0, bool overTime = false)
 		{
@@ -49,8 +51,14 @@ namespace GameHost
 				new SkillData(typeof(OrcLeap), Skill.typePosition.Local, SkillEffect.typeTarget.EnemyTeam, -40),
 				new SkillData(typeof(OrcPossession), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 0, AttributesController.BuffType.DamageBuff, 10),
 				new SkillData(typeof(OrcRegeneration), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 20, overTime: true),
-				new SkillData(typeof(OrcViciousSwing), Skill.typePosition.Rotation, SkillEffect.typeTarget.EnemyTeam, -80) } },
-			new HeroData("02Paladin", "Crusader", 420, 30, 110, 16, 1, 0, 0, true),
+				new SkillData(typeof(OrcViciousSwing), Skill.typePosition.Rotation, SkillEffect.typeTarget.EnemyTeam, -80) },
+				parts = new[] { "Graphics/ViciousSwing_particle" } },
+			new HeroData("02Paladin", "Crusader", 420, 30, 110, 16, 1, 0, 0, true) { skills = new[] {
+				new SkillData(typeof(PaladinEagleFlight), Skill.typePosition.Local, SkillEffect.typeTarget.EnemyTeam, -50) { parts = new[] { "BrightSword/big_sword", "BrightSword/big_sword/swordcometa", "BrightSword/big_sword/swordexplosion", "BrightSword/big_sword/pivotFire/swordfire" } },
+				new SkillData(typeof(PaladinLayOnHands), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.AllyTeam, 60),
+				new SkillData(typeof(PaladinSweep), Skill.typePosition.Rotation, SkillEffect.typeTarget.EnemyTeam, -45),
+				new SkillData(typeof(PaladinBlindingLight), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.EnemyTeam, 0, AttributesController.BuffType.DamageBuff, -10) { type = Skill.typeSkill.Stay } },
+				parts = new[] { "Graphics/EagleFlight", "Graphics/blindingball/blinding_fire", "Graphics/blindingball/blinding_plane1", "Graphics/blindingball/blinding_plane2", "Graphics/blinding_meshsky", "Graphics/root/spine/chest/r_cravicle/r_forarm/r_arm/r_hand/sword/sword0/heal_sword", "Graphics/root/spine/chest/r_cravicle/r_forarm/r_arm/r_hand/sword/sword0/sword_mesh" } },
 			new HeroData("03Soultaker", "Soultaker", 320, 34, 130, 8, 3.5f, 0, 0, true),
 			new HeroData("04SandQueen", "Sand Queen", 300, 36, 115, 7, 3, 5000, 250, false),
 			new HeroData("05MindEater", "Mind-Eater", 340, 32, 110, 9, 2.5f, 6000, 250, false),

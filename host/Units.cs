@@ -75,7 +75,7 @@ namespace GameHost
 			HeroStats stats = ((GameObject)Resources.Load("HeroesStats/" + d.prefab)).GetComponent<HeroStats>();
 			Graphics(go, "idle", "run", "attack", "death", "skill1", "skill2", "skill3", "skill4");
 			Build.Object("Graphics/levelup", go.transform);
-			Fx("ViciousSwing_particle", go.transform.Find("Graphics"));
+			foreach (string part in d.parts) Fx(part, go.transform);
 			Build.Object("Graphics/stun", go.transform);
 			Build.Object("Graphics/altarEffect", go.transform);
 			Build.Quad("Graphics/_high/shadow", go.transform);
@@ -165,6 +165,7 @@ namespace GameHost
 			Component script = skill.AddComponent(data.script);
 			if (data.flag != null) data.script.GetField(data.flag).SetValue(script, true);
 			PerLevel(script);
+			foreach (string part in data.parts) Fx(part, skill.transform);
 			// Its effect art and markers: a placeholder for each linked object, renderer or animation.
 			foreach (System.Reflection.FieldInfo f in data.script.GetFields())
 			{
@@ -172,7 +173,7 @@ namespace GameHost
 				if (f.FieldType == typeof(GameObject)) f.SetValue(script, Fx(f.Name));
 				else if (f.FieldType == typeof(Transform)) f.SetValue(script, Fx(f.Name, skill.transform).transform);
 				else if (f.FieldType == typeof(Renderer)) f.SetValue(script, Fx(f.Name, skill.transform).renderer);
-				else if (f.FieldType == typeof(Animation)) f.SetValue(script, Fx(f.Name, skill.transform).AddComponent<Animation>());
+				else if (f.FieldType == typeof(Animation)) f.SetValue(script, Fx(f.Name, skill.transform).GetComponent<Animation>());
 			}
 			PerLevel(effect);
 			effect.targetType = data.target;
@@ -184,11 +185,12 @@ namespace GameHost
 			effect.applicationIntervals = Levels(data.overTime ? 1 : 0);
 		}
 
-		// Placeholder effect art, shown and hidden by Activate and Deactivate.
+		// Placeholder effect art, shown and hidden by Activate and Deactivate, with its animation.
 		public static GameObject Fx(string name, Transform parent = null)
 		{
 			GameObject go = parent != null ? Build.Quad(name, parent, false).gameObject : Engine.BuildAsset(() => Build.Quad(name, null, false).gameObject);
 			Build.Add<Fx>(go);
+			Build.Add<Animation>(go);
 			return go;
 		}
 

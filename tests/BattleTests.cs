@@ -606,4 +606,40 @@ public class BattleTests
 		Assert.Equal(LayerMask.NameToLayer("BlueSide"), hero.gameObject.layer);
 		Assert.Equal(4, hero.armorBuff);
 	}
+
+	[Fact]
+	public void TheCrusadersFourSkillsCastFromTheirSlotsOnTheirTargets()
+	{
+		Dictionary<string, int> profile = new Dictionary<string, int> { { SaveKey.PLAYER_HERO_1, 1 }, { "Crusader" + SaveKey.HERO_CURRENT_LEVEL, 7 } };
+		for (int i = 0; i < 4; i++) profile["Crusader" + SaveKey.HERO_SKILL_LEVEL_PREFIX + i] = 1;
+		AttributesController hero = StartMatch(profile);
+		AttributesController enemy = SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>();
+		AttributesController ally = SceneInitializer.instance.Heroes01[1].GetComponent<AttributesController>();
+		foreach (AttributesController a in new[] { enemy, ally }) { a.GetComponent<Brain>().enabled = false; a.GetComponent<Interaction_Chase>().ClearChaseTarget(); }
+		hero.transform.position += new Vector3(0, 0, 8);
+		enemy.transform.position = hero.transform.position + new Vector3(0, 0, 3);
+		ally.transform.position = hero.transform.position + new Vector3(1, 0, 0);
+		Engine.Frames(2);
+		ally.SetCurrentHealth(-200, true);
+		int hp = enemy.hpCurrent, allyHp = ally.hpCurrent;
+
+		TouchSlot(1);
+		Touch(enemy.transform.position);
+		Engine.Seconds(2.5f);
+		Assert.True(enemy.hpCurrent <= hp - 50);
+		Assert.Equal(SkillController.state.InCooldown, hero.skillController.skillState[0]);
+		TouchSlot(2);
+		Touch(enemy.transform.position);
+		Engine.Seconds(1);
+		Assert.True(ally.hpCurrent >= allyHp + 60);
+		hp = enemy.hpCurrent;
+		TouchSlot(3);
+		Touch(enemy.transform.position);
+		Engine.Seconds(1.5f);
+		Assert.True(enemy.hpCurrent <= hp - 45);
+		TouchSlot(4);
+		Touch(enemy.transform.position);
+		Engine.Seconds(0.5f);
+		Assert.Equal(-10, enemy.damageBuff);
+	}
 }
