@@ -463,6 +463,12 @@ public class BattleTests
 		return profile;
 	}
 
+	// AI heroes held still: no orders from their Brain, no walk.
+	static void Hold(params AttributesController[] units)
+	{
+		foreach (AttributesController a in units) { a.GetComponent<Brain>().enabled = false; a.GetComponent<Interaction_Chase>().ClearChaseTarget(); }
+	}
+
 	static void TouchSlot(int slot) { GameHost.Program.Run("touch " + (int)(384 + 76.8f * slot) + " 64"); }
 
 	[Fact]
@@ -470,8 +476,7 @@ public class BattleTests
 	{
 		AttributesController hero = StartMatch(Ravager(7, 1));
 		AttributesController enemy = SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>();
-		enemy.GetComponent<Brain>().enabled = false;
-		enemy.GetComponent<Interaction_Chase>().ClearChaseTarget();
+		Hold(enemy);
 		enemy.transform.position = hero.transform.position + new Vector3(0, 0, 4);
 		Engine.Frames(2);
 		int hp = enemy.hpCurrent;
@@ -564,7 +569,7 @@ public class BattleTests
 		AttributesController hero = StartMatch(profile);
 		AttributesController enemy = SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>();
 		AttributesController ally = SceneInitializer.instance.Heroes01[1].GetComponent<AttributesController>();
-		foreach (AttributesController a in new[] { enemy, ally }) { a.GetComponent<Brain>().enabled = false; a.GetComponent<Interaction_Chase>().ClearChaseTarget(); }
+		Hold(enemy, ally);
 		hero.transform.position += new Vector3(0, 0, 12);
 		enemy.transform.position = hero.transform.position + new Vector3(30, 0, 0);
 		Engine.Frames(2);
@@ -615,7 +620,7 @@ public class BattleTests
 		AttributesController hero = StartMatch(profile);
 		AttributesController enemy = SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>();
 		AttributesController ally = SceneInitializer.instance.Heroes01[1].GetComponent<AttributesController>();
-		foreach (AttributesController a in new[] { enemy, ally }) { a.GetComponent<Brain>().enabled = false; a.GetComponent<Interaction_Chase>().ClearChaseTarget(); }
+		Hold(enemy, ally);
 		hero.transform.position += new Vector3(0, 0, 8);
 		enemy.transform.position = hero.transform.position + new Vector3(0, 0, 3);
 		ally.transform.position = hero.transform.position + new Vector3(1, 0, 0);
