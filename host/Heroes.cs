@@ -11,7 +11,7 @@ namespace GameHost
 		public float damage, movement, armor, range;
 		public bool playable;
 		public SkillData[] skills;
-		public string[] parts = new string[0];
+		public string[] parts = new string[0], clips = new string[0];
 
 		public HeroData(string prefab, string name, int hp, float damage, float movement, float armor, float range, int gold, int crystals, bool playable)
 		{
@@ -42,6 +42,11 @@ namespace GameHost
 
 	public static class Heroes
 	{
+		// The Soultaker's knife in one hand (L or R), down its bone path.
+		static string Knife(string side)
+		{
+			return "Graphics/Base HumanPelvis/Base HumanSpine1/Base HumanSpine2/Base HumanSpine3/Base HumanRibcage/Base Human" + side + "Collarbone/Base Human" + side + "Upperarm/Base Human" + side + "Forearm/Base Human" + side + "Palm/rending leap_knife";
+		}
 		public const int Skins = 3;
 
 		// In the order of SceneInitializer's hero names (PLAYER_HERO_n is the index).
@@ -59,7 +64,13 @@ namespace GameHost
 				new SkillData(typeof(PaladinSweep), Skill.typePosition.Rotation, SkillEffect.typeTarget.EnemyTeam, -45),
 				new SkillData(typeof(PaladinBlindingLight), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.EnemyTeam, 0, AttributesController.BuffType.DamageBuff, -10) { type = Skill.typeSkill.Stay } },
 				parts = new[] { "Graphics/EagleFlight", "Graphics/blindingball/blinding_fire", "Graphics/blindingball/blinding_plane1", "Graphics/blindingball/blinding_plane2", "Graphics/blinding_meshsky", "Graphics/root/spine/chest/r_cravicle/r_forarm/r_arm/r_hand/sword/sword0/heal_sword", "Graphics/root/spine/chest/r_cravicle/r_forarm/r_arm/r_hand/sword/sword0/sword_mesh" } },
-			new HeroData("03Soultaker", "Soultaker", 320, 34, 130, 8, 3.5f, 0, 0, true),
+			new HeroData("03Soultaker", "Soultaker", 320, 34, 130, 8, 3.5f, 0, 0, true) { skills = new[] {
+				new SkillData(typeof(SoultakerHornetNest), Skill.typePosition.Local, SkillEffect.typeTarget.EnemyTeam, -10, overTime: true),
+				new SkillData(typeof(SoultakerCalledShot), Skill.typePosition.Opponent, SkillEffect.typeTarget.EnemyTeam, -60) { parts = new[] { "GFX_ParalyzeFX", "Hit_Effect" } },
+				new SkillData(typeof(SoultakerRendingDash), Skill.typePosition.Rotation, SkillEffect.typeTarget.EnemyTeam, -40),
+				new SkillData(typeof(SoultakerSacrificialDagger), Skill.typePosition.Opponent, SkillEffect.typeTarget.EnemyTeam, -15, overTime: true) { parts = new[] { "Hit_Effect" } } },
+				parts = new[] { "Graphics/AttackPivot", "Graphics/rending_dash_trails", Knife("L"), Knife("R") },
+				clips = new[] { "attack3", "attack4", "hornet nest", "rending leap_start", "rending leap_end" } },
 			new HeroData("04SandQueen", "Sand Queen", 300, 36, 115, 7, 3, 5000, 250, false),
 			new HeroData("05MindEater", "Mind-Eater", 340, 32, 110, 9, 2.5f, 6000, 250, false),
 			new HeroData("06Phoenix", "Sunbird", 310, 33, 125, 7, 3, 0, 250, false),

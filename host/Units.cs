@@ -73,7 +73,7 @@ namespace GameHost
 			GameObject go = Build.Object(d.prefab);
 			Unit(go, "Hero", 0.1f);
 			HeroStats stats = ((GameObject)Resources.Load("HeroesStats/" + d.prefab)).GetComponent<HeroStats>();
-			Graphics(go, "idle", "run", "attack", "death", "skill1", "skill2", "skill3", "skill4");
+			Graphics(go, "idle", "run", "attack", "death", "skill1", "skill2", "skill3", "skill4").clips.AddRange(Array.ConvertAll(d.clips, c => new AnimationClip { name = c, length = 1, wrapMode = WrapMode.Once }));
 			Build.Object("Graphics/levelup", go.transform);
 			foreach (string part in d.parts) Fx(part, go.transform);
 			Build.Object("Graphics/stun", go.transform);
@@ -159,6 +159,7 @@ namespace GameHost
 			Build.Add<SkillPosition>(position);
 			Build.Add<SkillTargets>(position);
 			SkillEffect effect = Build.Add<SkillEffect>(Build.Object("Effects/Effect", skill.transform));
+			Build.Add<SkillEffectManager>(skill.transform.Find("Effects").gameObject);
 			if (data == null) return;
 			skill.GetComponent<Skill>().positionType = data.position;
 			skill.GetComponent<Skill>().skillType = data.type;
@@ -174,6 +175,7 @@ namespace GameHost
 				else if (f.FieldType == typeof(Transform)) f.SetValue(script, Fx(f.Name, skill.transform).transform);
 				else if (f.FieldType == typeof(Renderer)) f.SetValue(script, Fx(f.Name, skill.transform).renderer);
 				else if (f.FieldType == typeof(Animation)) f.SetValue(script, Fx(f.Name, skill.transform).GetComponent<Animation>());
+				else if (f.FieldType == typeof(List<Transform>) && ((List<Transform>)f.GetValue(script)).Count == 0) ((List<Transform>)f.GetValue(script)).Add(Fx(f.Name, skill.transform).transform);
 			}
 			PerLevel(effect);
 			effect.targetType = data.target;
@@ -185,12 +187,13 @@ namespace GameHost
 			effect.applicationIntervals = Levels(data.overTime ? 1 : 0);
 		}
 
-		// Placeholder effect art, shown and hidden by Activate and Deactivate, with its animation.
+		// Placeholder effect art, shown and hidden by Activate and Deactivate, with its animation and particles.
 		public static GameObject Fx(string name, Transform parent = null)
 		{
 			GameObject go = parent != null ? Build.Quad(name, parent, false).gameObject : Engine.BuildAsset(() => Build.Quad(name, null, false).gameObject);
 			Build.Add<Fx>(go);
 			Build.Add<Animation>(go);
+			Build.Add<ParticleEmitter>(go);
 			return go;
 		}
 

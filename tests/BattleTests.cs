@@ -647,4 +647,28 @@ public class BattleTests
 		Engine.Seconds(0.5f);
 		Assert.Equal(-10, enemy.damageBuff);
 	}
+
+	[Fact]
+	public void TheSoultakersFourSkillsCastFromTheirSlotsOnTheirTargets()
+	{
+		Dictionary<string, int> profile = new Dictionary<string, int> { { SaveKey.PLAYER_HERO_1, 2 }, { "Soultaker" + SaveKey.HERO_CURRENT_LEVEL, 7 } };
+		for (int i = 0; i < 4; i++) profile["Soultaker" + SaveKey.HERO_SKILL_LEVEL_PREFIX + i] = 1;
+		AttributesController hero = StartMatch(profile);
+		AttributesController enemy = SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>();
+		Hold(enemy);
+		hero.transform.position += new Vector3(0, 0, 8);
+		enemy.transform.position = hero.transform.position + new Vector3(0, 0, 3);
+		Engine.Frames(2);
+		int[] hits = { 10, 60, 40, 15 };
+		for (int slot = 1; slot <= 4; slot++)
+		{
+			int hp = enemy.hpCurrent;
+			TouchSlot(slot);
+			Touch(enemy.transform.position);
+			Engine.Seconds(1.5f);
+			Assert.True(enemy.hpCurrent <= hp - hits[slot - 1]);
+			Engine.Seconds(1.5f);
+			Assert.Equal(SkillController.state.InCooldown, hero.skillController.skillState[slot - 1]);
+		}
+	}
 }
