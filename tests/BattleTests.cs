@@ -469,6 +469,25 @@ public class BattleTests
 		foreach (AttributesController a in units) { a.GetComponent<Brain>().enabled = false; a.GetComponent<Interaction_Chase>().ClearChaseTarget(); }
 	}
 
+	// A match with this hero of the team (PLAYER_HERO_1) at level 7, its skills at level 1, out of its base.
+	static AttributesController SkilledHero(string name, int index)
+	{
+		Dictionary<string, int> profile = new Dictionary<string, int> { { SaveKey.PLAYER_HERO_1, index }, { name + SaveKey.HERO_CURRENT_LEVEL, 7 } };
+		for (int i = 0; i < 4; i++) profile[name + SaveKey.HERO_SKILL_LEVEL_PREFIX + i] = 1;
+		AttributesController hero = StartMatch(profile);
+		hero.transform.position += new Vector3(0, 0, 8);
+		return hero;
+	}
+
+	// The first enemy hero, held still in front of the hero.
+	static AttributesController EnemyBefore(AttributesController hero)
+	{
+		AttributesController enemy = SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>();
+		Hold(enemy);
+		enemy.transform.position = hero.transform.position + new Vector3(0, 0, 3);
+		return enemy;
+	}
+
 	static void TouchSlot(int slot) { GameHost.Program.Run("touch " + (int)(384 + 76.8f * slot) + " 64"); }
 
 	[Fact]
@@ -615,14 +634,10 @@ public class BattleTests
 	[Fact]
 	public void TheCrusadersFourSkillsCastFromTheirSlotsOnTheirTargets()
 	{
-		Dictionary<string, int> profile = new Dictionary<string, int> { { SaveKey.PLAYER_HERO_1, 1 }, { "Crusader" + SaveKey.HERO_CURRENT_LEVEL, 7 } };
-		for (int i = 0; i < 4; i++) profile["Crusader" + SaveKey.HERO_SKILL_LEVEL_PREFIX + i] = 1;
-		AttributesController hero = StartMatch(profile);
-		AttributesController enemy = SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>();
+		AttributesController hero = SkilledHero("Crusader", 1);
+		AttributesController enemy = EnemyBefore(hero);
 		AttributesController ally = SceneInitializer.instance.Heroes01[1].GetComponent<AttributesController>();
-		Hold(enemy, ally);
-		hero.transform.position += new Vector3(0, 0, 8);
-		enemy.transform.position = hero.transform.position + new Vector3(0, 0, 3);
+		Hold(ally);
 		ally.transform.position = hero.transform.position + new Vector3(1, 0, 0);
 		Engine.Frames(2);
 		ally.SetCurrentHealth(-200, true);
@@ -651,13 +666,8 @@ public class BattleTests
 	[Fact]
 	public void TheSoultakersFourSkillsCastFromTheirSlotsOnTheirTargets()
 	{
-		Dictionary<string, int> profile = new Dictionary<string, int> { { SaveKey.PLAYER_HERO_1, 2 }, { "Soultaker" + SaveKey.HERO_CURRENT_LEVEL, 7 } };
-		for (int i = 0; i < 4; i++) profile["Soultaker" + SaveKey.HERO_SKILL_LEVEL_PREFIX + i] = 1;
-		AttributesController hero = StartMatch(profile);
-		AttributesController enemy = SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>();
-		Hold(enemy);
-		hero.transform.position += new Vector3(0, 0, 8);
-		enemy.transform.position = hero.transform.position + new Vector3(0, 0, 3);
+		AttributesController hero = SkilledHero("Soultaker", 2);
+		AttributesController enemy = EnemyBefore(hero);
 		Engine.Frames(2);
 		int[] hits = { 10, 60, 40, 15 };
 		for (int slot = 1; slot <= 4; slot++)
