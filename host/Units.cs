@@ -76,6 +76,7 @@ namespace GameHost
 			Graphics(go, "idle", "run", "attack", "death", "skill1", "skill2", "skill3", "skill4").clips.AddRange(Array.ConvertAll(d.clips, c => new AnimationClip { name = c, length = 1, wrapMode = WrapMode.Once }));
 			Build.Object("Graphics/levelup", go.transform);
 			foreach (string part in d.parts) Fx(part, go.transform);
+			Build.Add<TrailRenderer>(Build.Object("Graphics/trail", go.transform), t => t.enabled = false);
 			Build.Object("Graphics/stun", go.transform);
 			Build.Object("Graphics/altarEffect", go.transform);
 			Build.Quad("Graphics/_high/shadow", go.transform);
@@ -167,13 +168,14 @@ namespace GameHost
 			if (data.flag != null) data.script.GetField(data.flag).SetValue(script, true);
 			PerLevel(script);
 			foreach (string part in data.parts) Fx(part, skill.transform);
-			// Its effect art and markers: a placeholder for each linked object, renderer or animation.
+			// Its effect art and markers: a placeholder for each linked object, renderer, trail or animation.
 			foreach (System.Reflection.FieldInfo f in data.script.GetFields())
 			{
 				if (f.GetValue(script) as UnityEngine.Object != null) continue;
 				if (f.FieldType == typeof(GameObject)) f.SetValue(script, Fx(f.Name));
 				else if (f.FieldType == typeof(Transform)) f.SetValue(script, Fx(f.Name, skill.transform).transform);
 				else if (f.FieldType == typeof(Renderer)) f.SetValue(script, Fx(f.Name, skill.transform).renderer);
+				else if (f.FieldType == typeof(TrailRenderer)) f.SetValue(script, Fx(f.Name, skill.transform).AddComponent<TrailRenderer>());
 				else if (f.FieldType == typeof(Animation)) f.SetValue(script, Fx(f.Name, skill.transform).GetComponent<Animation>());
 				else if (f.FieldType == typeof(List<Transform>) && ((List<Transform>)f.GetValue(script)).Count == 0) ((List<Transform>)f.GetValue(script)).Add(Fx(f.Name, skill.transform).transform);
 			}

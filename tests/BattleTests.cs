@@ -469,10 +469,10 @@ public class BattleTests
 		foreach (AttributesController a in units) { a.GetComponent<Brain>().enabled = false; a.GetComponent<Interaction_Chase>().ClearChaseTarget(); }
 	}
 
-	// A match with this hero of the team (PLAYER_HERO_1) at level 7, its skills at level 1, out of its base.
+	// A match with this hero (owned) leading the team at level 7, its skills at level 1, out of its base.
 	static AttributesController SkilledHero(string name, int index)
 	{
-		Dictionary<string, int> profile = new Dictionary<string, int> { { SaveKey.PLAYER_HERO_1, index }, { name + SaveKey.HERO_CURRENT_LEVEL, 7 } };
+		Dictionary<string, int> profile = new Dictionary<string, int> { { SaveKey.PLAYER_HERO_1, index }, { name + SaveKey.HERO_CURRENT_LEVEL, 7 }, { name + SaveKey.HERO_UNLOCKED, 1 } };
 		for (int i = 0; i < 4; i++) profile[name + SaveKey.HERO_SKILL_LEVEL_PREFIX + i] = 1;
 		AttributesController hero = StartMatch(profile);
 		hero.transform.position += new Vector3(0, 0, 8);
@@ -666,10 +666,21 @@ public class BattleTests
 	[Fact]
 	public void TheSoultakersFourSkillsCastFromTheirSlotsOnTheirTargets()
 	{
-		AttributesController hero = SkilledHero("Soultaker", 2);
+		CastEachOnTheEnemy(SkilledHero("Soultaker", 2), 10, 60, 40, 15);
+	}
+
+	[Fact]
+	public void TheSandQueensFourSkillsCastFromTheirSlotsOnTheirTargets()
+	{
+		AttributesController enemy = CastEachOnTheEnemy(SkilledHero("Sand Queen", 3), 40, 10, 30, 50);
+		Assert.True(enemy.armorBuff < 0);
+	}
+
+	// Each skill slot in turn, aimed at the enemy held in front: each takes at least its hit off it and cools down.
+	static AttributesController CastEachOnTheEnemy(AttributesController hero, params int[] hits)
+	{
 		AttributesController enemy = EnemyBefore(hero);
 		Engine.Frames(2);
-		int[] hits = { 10, 60, 40, 15 };
 		for (int slot = 1; slot <= 4; slot++)
 		{
 			int hp = enemy.hpCurrent;
@@ -680,5 +691,6 @@ public class BattleTests
 			Engine.Seconds(1.5f);
 			Assert.Equal(SkillController.state.InCooldown, hero.skillController.skillState[slot - 1]);
 		}
+		return enemy;
 	}
 }
