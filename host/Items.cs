@@ -37,8 +37,8 @@ namespace GameHost
 			new ItemData("Battle Banner", typeof(ItemAreaBuff), false, new[] { 300, 300, 300 }, new[] { 0, 0, 0 }) { effect = new SkillData(typeof(ItemAreaBuff), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.AllyTeam, 0, AttributesController.BuffType.ArmorBuff, 5) { type = Skill.typeSkill.Stay } },
 			new ItemData("Healing Totem", typeof(ItemAreaBuffAndHealthOverTime), false, new[] { 0, 0, 0 }, new[] { 10, 10, 10 }),
 			new ItemData("Sacred Spring", typeof(ItemAreaHealthOverTime), false, new[] { 350, 350, 350 }, new[] { 0, 0, 0 }),
-			new ItemData("Void Orb", typeof(ItemBlackHole), false, new[] { 0, 0, 0 }, new[] { 12, 12, 12 }),
-			new ItemData("Concussion Bomb", typeof(ItemConcussionBomb), false, new[] { 220, 220, 220 }, new[] { 0, 0, 0 }),
+			new ItemData("Void Orb", typeof(ItemBlackHole), false, new[] { 0, 0, 0 }, new[] { 12, 12, 12 }) { effect = new SkillData(typeof(ItemBlackHole), Skill.typePosition.Local, SkillEffect.typeTarget.EnemyTeam, -10) },
+			new ItemData("Concussion Bomb", typeof(ItemConcussionBomb), false, new[] { 220, 220, 220 }, new[] { 0, 0, 0 }) { effect = new SkillData(typeof(ItemConcussionBomb), Skill.typePosition.Local, SkillEffect.typeTarget.EnemyTeam, -20) },
 			new ItemData("Thunder Bomb", typeof(ItemConcussionBombHeroBuff), false, new[] { 0, 0, 0 }, new[] { 9, 9, 9 }),
 		};
 

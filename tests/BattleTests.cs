@@ -693,4 +693,33 @@ public class BattleTests
 		}
 		return enemy;
 	}
+
+	[Fact]
+	public void TheVoidOrbPullsItsTargetsAndHitsThemOnceATickAndTheConcussionBombPushesThemAway()
+	{
+		Dictionary<string, int> profile = new Dictionary<string, int>();
+		foreach (string item in new[] { "Void Orb", "Concussion Bomb" }) profile[SaveKey.ITEM_QUANTITY_PREFIX + item] = 1;
+		AttributesController hero = StartMatch(profile);
+		hero.transform.position += new Vector3(0, 0, 8);
+		AttributesController enemy = EnemyBefore(hero);
+		Engine.Frames(2);
+		int hp = enemy.hpCurrent;
+		Vector3 orb = enemy.transform.position + new Vector3(1, 0, 0);
+		GameHost.Program.Run("touch 697 243");
+		Touch(orb);
+		Engine.Seconds(0.6f);
+		Assert.Equal(hp - 10, enemy.hpCurrent);
+		Engine.Seconds(0.5f);
+		Assert.Equal(hp - 20, enemy.hpCurrent);
+		Assert.True(Vector3.Distance(enemy.transform.position, orb) < 0.9f);
+		Engine.Seconds(3);
+
+		hp = enemy.hpCurrent;
+		Vector3 bomb = enemy.transform.position + new Vector3(1, 0, 0);
+		GameHost.Program.Run("touch 755 243");
+		Touch(bomb);
+		Engine.Seconds(2);
+		Assert.True(Vector3.Distance(enemy.transform.position, bomb) > 1.5f);
+		Assert.Equal(hp - 20, enemy.hpCurrent);
+	}
 }

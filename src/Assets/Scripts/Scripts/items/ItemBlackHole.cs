@@ -169,7 +169,6 @@ public class ItemBlackHole : MonoBehaviour
 			foreach (GameObject targ in skillTargets.GetEnemyTargets(allyLayer))
 			{
 				affectedTargets.Add(targ);
-				skill.ApplyEffectCurrentAgent(targ);
 				targ.rigidbody.isKinematic = false;
 				iTween.MoveTo (targ, iTween.Hash (POSITION, destinationPos, "name","itemblackhole", TIME, ImpulseDuration, EASE_TYPE, easeType));
 			}
