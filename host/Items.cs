@@ -25,9 +25,9 @@ namespace GameHost
 		public static readonly ItemData[] All =
 		{
 			new ItemData("Health Potion", typeof(ItemHealth), false, new[] { 100, 100, 100 }, new[] { 0, 0, 0 }) { effect = new SkillData(typeof(ItemHealth), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 100) },
-			new ItemData("Elixir of Might", typeof(ItemHealthAndBuff), false, new[] { 0, 0, 0 }, new[] { 5, 5, 5 }),
+			new ItemData("Elixir of Might", typeof(ItemHealthAndBuff), false, new[] { 0, 0, 0 }, new[] { 5, 5, 5 }) { effect = new SkillData(typeof(ItemHealthAndBuff), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 80, AttributesController.BuffType.DamageBuff, 8) },
 			new ItemData("Regeneration Flask", typeof(ItemHealthOverTime), false, new[] { 150, 150, 150 }, new[] { 0, 0, 0 }) { effect = new SkillData(typeof(ItemHealthOverTime), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 20, overTime: true) },
-			new ItemData("Troll Heart", typeof(ItemHealthOverTimeHeroBuffPassive), true, new[] { 0, 0, 0 }, new[] { 20, 40, 60 }),
+			new ItemData("Troll Heart", typeof(ItemHealthOverTimeHeroBuffPassive), true, new[] { 0, 0, 0 }, new[] { 20, 40, 60 }) { effect = new SkillData(typeof(ItemHealthOverTimeHeroBuffPassive), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.AllyTeam, 0, AttributesController.BuffType.HealthBuff, 50) },
 			new ItemData("War Drums", typeof(ItemHeroBuff), false, new[] { 200, 200, 200 }, new[] { 0, 0, 0 }) { effect = new SkillData(typeof(ItemHeroBuff), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 0, AttributesController.BuffType.DamageBuff, 10) },
 			new ItemData("Iron Amulet", typeof(ItemHeroBuffPassive), true, new[] { 1000, 2000, 3000 }, new[] { 0, 0, 0 }) { effect = new SkillData(typeof(ItemHeroBuffPassive), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.AllyTeam, 0, AttributesController.BuffType.ArmorBuff, 4) },
 			new ItemData("Earthquake Scroll", typeof(ItemEarthquake), false, new[] { 0, 0, 0 }, new[] { 8, 8, 8 }) { effect = new SkillData(typeof(ItemEarthquake), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.EnemyTeam, -30) { flag = "affectUnits" } },
@@ -35,8 +35,8 @@ namespace GameHost
 			new ItemData("Town Portal", typeof(ItemTeleport), false, new[] { 80, 80, 80 }, new[] { 0, 0, 0 }) { effect = new SkillData(typeof(ItemTeleport), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 0) { flag = "isTowngate" } },
 			new ItemData("Pilgrim Boots", typeof(ItemTeleportHeroBuffPassive), true, new[] { 0, 0, 0 }, new[] { 15, 30, 45 }),
 			new ItemData("Battle Banner", typeof(ItemAreaBuff), false, new[] { 300, 300, 300 }, new[] { 0, 0, 0 }) { effect = new SkillData(typeof(ItemAreaBuff), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.AllyTeam, 0, AttributesController.BuffType.ArmorBuff, 5) { type = Skill.typeSkill.Stay } },
-			new ItemData("Healing Totem", typeof(ItemAreaBuffAndHealthOverTime), false, new[] { 0, 0, 0 }, new[] { 10, 10, 10 }),
-			new ItemData("Sacred Spring", typeof(ItemAreaHealthOverTime), false, new[] { 350, 350, 350 }, new[] { 0, 0, 0 }),
+			new ItemData("Healing Totem", typeof(ItemAreaBuffAndHealthOverTime), false, new[] { 0, 0, 0 }, new[] { 10, 10, 10 }) { effect = new SkillData(typeof(ItemAreaBuffAndHealthOverTime), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.AllyTeam, 15, AttributesController.BuffType.ArmorBuff, 3, true) { type = Skill.typeSkill.Stay } },
+			new ItemData("Sacred Spring", typeof(ItemAreaHealthOverTime), false, new[] { 350, 350, 350 }, new[] { 0, 0, 0 }) { effect = new SkillData(typeof(ItemAreaHealthOverTime), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.AllyTeam, 15, overTime: true) { type = Skill.typeSkill.Stay } },
 			new ItemData("Void Orb", typeof(ItemBlackHole), false, new[] { 0, 0, 0 }, new[] { 12, 12, 12 }) { effect = new SkillData(typeof(ItemBlackHole), Skill.typePosition.Local, SkillEffect.typeTarget.EnemyTeam, -10) },
 			new ItemData("Concussion Bomb", typeof(ItemConcussionBomb), false, new[] { 220, 220, 220 }, new[] { 0, 0, 0 }) { effect = new SkillData(typeof(ItemConcussionBomb), Skill.typePosition.Local, SkillEffect.typeTarget.EnemyTeam, -20) },
 			new ItemData("Thunder Bomb", typeof(ItemConcussionBombHeroBuff), false, new[] { 0, 0, 0 }, new[] { 9, 9, 9 }),

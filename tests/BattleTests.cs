@@ -722,4 +722,34 @@ public class BattleTests
 		Assert.True(Vector3.Distance(enemy.transform.position, bomb) > 1.5f);
 		Assert.Equal(hp - 20, enemy.hpCurrent);
 	}
+
+	[Fact]
+	public void TheOtherItemsHealBuffAndHealAroundAndThePassiveHeartRaisesEveryHerosHealth()
+	{
+		Dictionary<string, int> profile = new Dictionary<string, int>();
+		foreach (string item in new[] { "Elixir of Might", "Troll Heart", "Healing Totem", "Sacred Spring" }) profile[SaveKey.ITEM_QUANTITY_PREFIX + item] = 1;
+		AttributesController hero = StartMatch(profile);
+		hero.transform.position += new Vector3(0, 0, 8);
+		AttributesController ally = SceneInitializer.instance.Heroes01[1].GetComponent<AttributesController>();
+		Hold(ally);
+		ally.transform.position = hero.transform.position + new Vector3(1, 0, 0);
+		Engine.Frames(2);
+		Assert.Equal(new[] { 50, 50, 50 }, SceneInitializer.instance.Heroes01.Select(h => h.GetComponent<AttributesController>().hpMaxBuff).ToArray());
+		hero.SetCurrentHealth(-300, true);
+		ally.SetCurrentHealth(-200, true);
+		int hp = hero.hpCurrent, allyHp = ally.hpCurrent;
+		GameHost.Program.Run("touch 697 243");
+		Engine.Seconds(0.5f);
+		Assert.Equal(hp + 80, hero.hpCurrent);
+		Assert.Equal(8, hero.damageBuff);
+		GameHost.Program.Run("touch 813 243");
+		Engine.Seconds(1);
+		Assert.True(ally.armorBuff > 0);
+		Assert.True(ally.hpCurrent >= allyHp + 30);
+		allyHp = ally.hpCurrent;
+		Engine.Seconds(2);
+		GameHost.Program.Run("touch 870 243");
+		Engine.Seconds(1.5f);
+		Assert.True(ally.hpCurrent >= allyHp + 30);
+	}
 }
