@@ -117,9 +117,9 @@ namespace GameHost
 		// The post-match window, and the pause windows: the match stats (Options) and the characters page.
 		static PostMatch PostMatchWindow(Transform gui)
 		{
-			Transform window = Build.Object("PostMatchWindow", gui).transform;
-			foreach (string v in new[] { "Victory", "Victory_ptbr" }) Build.Add<SimpleSprite>(Build.Object("PostMatch/RightSide/" + v + "/FilledIcon/VictoryEffect", window));
-			return Window<PostMatch>("PostMatchWindow", gui);
+			PostMatch window = Window<PostMatch>("PostMatchWindow", gui);
+			foreach (string v in new[] { "Victory", "Victory_ptbr" }) Build.Add<SimpleSprite>(Build.Object("PostMatch/RightSide/" + v + "/FilledIcon/VictoryEffect", window.transform));
+			return window;
 		}
 
 		static void PauseWindows(Transform gui)

@@ -223,8 +223,8 @@ namespace GameHost
 			// Each side's minion prefab has its ranges on its side's trigger layer; a red minion shows on the minimap in sight.
 			Build.Quad("plane_minimap", go.transform);
 			if (side == 1) Build.Add<MinimapController>(Build.Object("MinimapSensor", go.transform, typeof(SphereCollider)), m => m.GetComponent<SphereCollider>().isTrigger = true);
-			foreach (string r in new[] { "AttackRange", "ViewRange", "MinimapSensor" })
-				if (go.transform.Find(r) != null) go.transform.Find(r).gameObject.layer = LayerMask.NameToLayer(side == 2 ? "TriggerBlue" : "TriggerRed");
+			foreach (SphereCollider range in go.GetComponentsInChildren<SphereCollider>())
+				if (range.gameObject != go) range.gameObject.layer = LayerMask.NameToLayer(side == 2 ? "TriggerBlue" : "TriggerRed");
 			Build.Add<SteeringAgentComponent>(go);
 			Build.Add<Interaction_Chase>(go);
 			Build.Add<AttributesController>(go, a =>

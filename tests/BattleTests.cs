@@ -8,10 +8,7 @@ public class BattleTests
 	[Fact]
 	public void AMatchStartsWithBothTeamsTheMapAndTheHud()
 	{
-		Play.ToMenu(new Dictionary<string, int> { { "Ravager" + SaveKey.HERO_CURRENT_LEVEL, 3 }, { "Ravager" + SaveKey.HERO_SKILL_LEVEL_PREFIX + 0, 1 } });
-		Play.Tap(Play.Maps + "MapCard(Clone)[0]/Card/Button/Available");
-		Play.Tap("Menu/MainMenu/Play");
-		Engine.Seconds(3);
+		StartMatch(new Dictionary<string, int> { { "Ravager" + SaveKey.HERO_CURRENT_LEVEL, 3 }, { "Ravager" + SaveKey.HERO_SKILL_LEVEL_PREFIX + 0, 1 } });
 
 		SceneInitializer match = SceneInitializer.instance;
 		Assert.Equal(3, match.Heroes01.Count);
@@ -32,11 +29,17 @@ public class BattleTests
 		Assert.Equal(System.TimeSpan.ParseExact(timer, "\\@mm\\:ss", null).Add(System.TimeSpan.FromSeconds(2)), System.TimeSpan.ParseExact(Play.Text("AIStats/Timer"), "\\@mm\\:ss", null));
 	}
 
-	static AttributesController StartMatch(Dictionary<string, int> profile = null)
+	// From the menu with this profile, the first map's match is asked for (it loads over the next frames).
+	static void PlayFirstMap(Dictionary<string, int> profile = null)
 	{
 		Play.ToMenu(profile);
 		Play.Tap(Play.Maps + "MapCard(Clone)[0]/Card/Button/Available");
 		Play.Tap("Menu/MainMenu/Play");
+	}
+
+	static AttributesController StartMatch(Dictionary<string, int> profile = null)
+	{
+		PlayFirstMap(profile);
 		Engine.Seconds(3);
 		return SceneInitializer.instance.Heroes01[0].GetComponent<AttributesController>();
 	}
@@ -184,9 +187,7 @@ public class BattleTests
 	[Fact]
 	public void ATimeAttackCountsDownRaisesEnemyLevelsWarnsAndEndsOnTimeWithTheKillsCounted()
 	{
-		Play.ToMenu();
-		Play.Tap(Play.Maps + "MapCard(Clone)[0]/Card/Button/Available");
-		Play.Tap("Menu/MainMenu/Play");
+		PlayFirstMap();
 		MapInfoLoader.primaryObjective = MapInfoLoader.PrimaryObjective.TIME_ATTACK;
 		MapInfoLoader.matchTime = 35;
 		MapInfoLoader.enemyLevelUpTimeHeroes = 2;
@@ -282,9 +283,7 @@ public class BattleTests
 	[Fact]
 	public void InSurvivalTheRedNexusFallingEndsNothingAndTheBlueOneLosesTheMatch()
 	{
-		Play.ToMenu();
-		Play.Tap(Play.Maps + "MapCard(Clone)[0]/Card/Button/Available");
-		Play.Tap("Menu/MainMenu/Play");
+		PlayFirstMap();
 		MapInfoLoader.primaryObjective = MapInfoLoader.PrimaryObjective.SURVIVAL;
 		Engine.Seconds(3);
 		DestroyNexus("NexusRed");
