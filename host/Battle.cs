@@ -6,6 +6,8 @@ namespace GameHost
 {
 	public static partial class Scenes
 	{
+		static GameObject storeItem;
+
 		static void RegisterBattle()
 		{
 			Engine.RegisterScene(Constants.LEVEL_INITIAL_SCENE, Battlefield);
@@ -77,6 +79,7 @@ namespace GameHost
 				Build.Button("Buttons/Next", s.postMatch.transform, s, "QuitMatch");
 				PauseWindows(guiCamera.transform);
 			});
+			InGameStore(store);
 		}
 
 		// A window: a label, icon, bar, button or sound for each of T's public component fields (four of each list).
@@ -133,6 +136,76 @@ namespace GameHost
 			characters.skillLevelUp.scriptWithMethodToInvoke = characters;
 			characters.skillLevelUp.methodToInvoke = "IncreaseSkillLevel";
 			Build.Button("Buttons/Back", characters.transform, characters, "HideCharacterStats");
+		}
+
+		// The in-game store: its panel with the player's five item slots, the list of items, the cash and the HUD button that opens it.
+		static void InGameStore(GameObject button)
+		{
+			GameObject root = Build.Object("InGameStoreManager");
+			Build.Add<UIPanelManager>(root);
+			Transform panel = Build.Add<UIPanel>(Build.Object("StorePanel", root.transform)).transform;
+			Build.Add<ItemInformationInGame>(Build.Object("Items", panel), i =>
+			{
+				i.lstStoreItems = Build.Add<UIScrollList>(i.gameObject, l => l.itemSpacing = 2);
+				i.itemTemplate = Prefab(ref storeItem, StoreItem);
+				i.emptySpace = Prefab(ref endOfList, EndOfList);
+			});
+			Build.Add<InGameStoreManager>(root, m =>
+			{
+				m.goldAmount = Build.Text("Gold", panel);
+				m.crystalAmount = Build.Text("Crystals", panel);
+				m.playerLevel = Build.Text("PlayerLevel", panel);
+				m.resumeText = Build.Button("Resume", panel, m, "CloseStore").transform.Find("Text").GetComponent<SpriteText>();
+				m.selectedSlotMark = Build.Quad("SelectedSlot", panel).transform;
+				m.background = Build.Add<SimpleSprite>(Build.Object("Frame/Background", panel)).transform;
+				m.upperFrame = Build.Add<SimpleSprite>(Build.Object("Frame/Upper", panel)).transform;
+				m.bottomFrame = Build.Add<SimpleSprite>(Build.Object("Frame/Bottom", panel)).transform;
+				m.upperFrameDetail = Build.Object("Frame/UpperDetail", panel).transform;
+				m.bottomFrameDetail = Build.Object("Frame/BottomDetail", panel).transform;
+				m.leftShadow = Build.Object("Frame/LeftShadow", panel).transform;
+				m.rightShadow = Build.Object("Frame/RightShadow", panel).transform;
+				for (int i = 1; i <= 5; i++)
+				{
+					int index = i;
+					UIButton slot = Build.Button("Slots/Slot" + i, panel, null, "");
+					slot.scriptWithMethodToInvoke = Build.Add<SlotPress>(slot.gameObject, p => { p.method = "OnSelectItemSlot"; p.index = index; p.receiver = root; });
+					slot.methodToInvoke = "OnPress";
+					Build.Text("BackgroundLevel/ItemLevel", slot.transform);
+					Build.Text("Quantity/QuantityText", slot.transform);
+					m.itemSlots.Add(slot.transform);
+					m.itemSlotIcons.Add(Build.Add<SimpleSprite>(Build.Object("Icon", slot.transform)));
+				}
+				Build.Add<UIButton>(button, b => { b.scriptWithMethodToInvoke = m; b.methodToInvoke = "OpenStore"; });
+			});
+		}
+
+		// A row of the store's list: the item's name, icon, price in gold or crystals, units or level, and its buy button.
+		static GameObject StoreItem()
+		{
+			GameObject go = Build.Object("StoreItem");
+			Build.Add<UIListItemContainer>(go);
+			ItemTemplateInGame t = Build.Add<ItemTemplateInGame>(go);
+			t.stName = Build.Text("Name", go.transform);
+			t.icon = Build.Add<SimpleSprite>(Build.Object("Icon", go.transform));
+			t.price = Build.Text("Price", go.transform);
+			t.goldIcon = Build.Button("Gold", go.transform, null, "");
+			t.crystalIcon = Build.Button("Crystals", go.transform, null, "");
+			t.quantityBackground = Build.Object("QuantityBackground", go.transform).transform;
+			t.itemQuantity = Build.Text("QuantityBackground/Quantity", go.transform);
+			t.levelBackground = Build.Object("LevelBackground", go.transform).transform;
+			t.levelText = Build.Text("LevelBackground/Level", go.transform);
+			UIButton buy = Build.Button("Button", go.transform, null, "");
+			t.button = Build.Add<InGameItemStoreButton>(buy.gameObject, b =>
+			{
+				b.template = t;
+				b.buttonBlue = Build.Quad("Blue", buy.transform).transform;
+				b.buttonOrange = Build.Quad("Orange", buy.transform).transform;
+				b.buttonGreen = Build.Quad("Green", buy.transform).transform;
+				b.buttonText = buy.transform.Find("Text").GetComponent<SpriteText>();
+			});
+			buy.scriptWithMethodToInvoke = t.button;
+			buy.methodToInvoke = "ButtonPress";
+			return go;
 		}
 
 		static LayerMask Mask(params string[] layers)
@@ -262,8 +335,10 @@ namespace GameHost
 	{
 		public string method;
 		public int index;
+		public GameObject receiver;
 		void OnPress()
 		{
+			if (receiver != null) { receiver.SendMessage(method, index); return; }
 			GameObject tutorial = GameObject.Find("TutorialManager");
 			(tutorial != null ? tutorial : GameObject.Find("InputManager")).SendMessage(method, index);
 		}

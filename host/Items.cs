@@ -21,7 +21,7 @@ namespace GameHost
 	{
 		public const int Levels = 3;
 
-		// In the order of the language table's items: the order of Resources "Items".
+		// In the order of the language table's items: the order of Resources "Items". Each prefab is named by its item.
 		public static readonly ItemData[] All =
 		{
 			new ItemData("Health Potion", false, new[] { 100, 100, 100 }, new[] { 0, 0, 0 },
@@ -64,7 +64,7 @@ namespace GameHost
 			{
 				ItemData d = All[i];
 				int index = i;
-				Resources.Register("Items/" + index.ToString("00") + d.script.Name, () => Prefab(d, index));
+				Resources.Register("Items/" + d.name, () => Prefab(d, index));
 			}
 		}
 

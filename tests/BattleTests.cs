@@ -751,4 +751,63 @@ public class BattleTests
 		Engine.Seconds(1.5f);
 		Assert.True(ally.hpCurrent >= allyHp + 30);
 	}
+
+	const string StoreRow = "InGameStoreManager/StorePanel/Items/StoreItem(Clone)";
+
+	static void OpenStore()
+	{
+		Play.Tap("GUICamera/HUDPanel/GameStore/BtnStore");
+		Engine.Seconds(0.5f);
+	}
+
+	[Fact]
+	public void TheInGameStoreStopsTimeSellsItemsIntoFreeSlotsAndRestartsTimeWhenClosed()
+	{
+		StartMatch(new Dictionary<string, int> { { SaveKey.GOLD, 300 }, { SaveKey.ITEM_QUANTITY_PREFIX + "Health Potion", 1 } });
+		OpenStore();
+		Assert.Equal(0, Time.timeScale);
+		Assert.Equal(new[] { "100", "150", "200", "80", "220" }, Enumerable.Range(0, 5).Select(i => Play.Text(StoreRow + "[" + i + "]/Price")).ToArray());
+		Play.Tap(StoreRow + "[1]/Button");
+		Assert.Equal(150, PlayerPrefs.GetInt(SaveKey.GOLD));
+		Assert.Equal(1, PlayerPrefs.GetInt(SaveKey.ITEM_QUANTITY_PREFIX + "Regeneration Flask"));
+		Play.Tap(StoreRow + "[0]/Button");
+		Assert.Equal(2, PlayerPrefs.GetInt(SaveKey.ITEM_QUANTITY_PREFIX + "Health Potion"));
+		Assert.Equal("50", Play.Text("InGameStoreManager/StorePanel/Gold"));
+
+		Play.Tap(StoreRow + "[2]/Button");
+		Assert.True(Play.Shown("PopUpManager/NotEnoughCash"));
+		Assert.Equal(0, PlayerPrefs.GetInt(SaveKey.ITEM_QUANTITY_PREFIX + "War Drums"));
+		Play.Tap("PopUpManager/NotEnoughCash/Buttons/Button0");
+		Assert.True(Play.Shown("PopUpManager/WaitingPopUp"));
+		Assert.Equal(50, PlayerPrefs.GetInt(SaveKey.GOLD));
+
+		Play.Tap("InGameStoreManager/StorePanel/Resume");
+		Assert.Equal(1, Time.timeScale);
+		Assert.Equal("2", Play.Text("GUICamera/HUDPanel/Item01Slot/QuantityIcon/Quantity"));
+		Assert.Equal("1", Play.Text("GUICamera/HUDPanel/Item02Slot/QuantityIcon/Quantity"));
+		Assert.True(Play.Shown("GUICamera/HUDPanel/Item02Slot"));
+	}
+
+	[Fact]
+	public void WithFiveSlotsTheStoreSwapsTheSelectedSlotUnlessItCoolsDownAndUpgradesAPassiveItem()
+	{
+		Dictionary<string, int> profile = new Dictionary<string, int>();
+		foreach (string item in new[] { "Health Potion", "Elixir of Might", "Troll Heart", "War Drums", "Iron Amulet" }) profile[SaveKey.ITEM_QUANTITY_PREFIX + item] = 1;
+		StartMatch(profile);
+		GameHost.Program.Run("touch 870 243");
+		OpenStore();
+		Play.Tap(StoreRow + "[4]/Button");
+		Assert.Equal(2, PlayerPrefs.GetInt(SaveKey.ITEM_QUANTITY_PREFIX + "Iron Amulet"));
+		Assert.Equal(10000 - 2000, PlayerPrefs.GetInt(SaveKey.GOLD));
+		Assert.Equal(1, ItemManager.instance.lstItens[4].GetComponent<Skill>().indexLevel);
+
+		Play.Tap("InGameStoreManager/StorePanel/Slots/Slot4");
+		Play.Tap(StoreRow + "[6]/Button");
+		Assert.Equal(Strings.CANT_SWITCH_ITEM, Play.Text("PopUpManager/MessagePopUp/Text"));
+		Assert.Equal("War Drums", ItemManager.instance.lstItens[3].GetComponent<Skill>().sName);
+		Play.Tap("InGameStoreManager/StorePanel/Slots/Slot2");
+		Play.Tap(StoreRow + "[6]/Button");
+		Assert.Equal(new[] { "Health Potion", "Town Portal", "Troll Heart", "War Drums", "Iron Amulet" }, ItemManager.instance.lstItens.Select(i => i.GetComponent<Skill>().sName).ToArray());
+		Assert.Equal(10000 - 2000 - 80, PlayerPrefs.GetInt(SaveKey.GOLD));
+	}
 }

@@ -45,7 +45,7 @@ public class ShopTests
 	public void DeprecatedItemsAreRefunded()
 	{
 		GameHost.Program.Start("CasualGameKorea");
-		((GameObject)Resources.Load("Items/00ItemHealth")).GetComponent<Skill>().itemDepreciated = true;
+		((GameObject)Resources.Load("Items/Health Potion")).GetComponent<Skill>().itemDepreciated = true;
 		PlayerPrefs.SetInt(SaveKey.ITEM_QUANTITY_PREFIX + "Health Potion", 3);
 		PlayerPrefs.SetInt(SaveKey.CONFIG_CHOSEN_LANGUAGE, 1);
 		PlayerPrefs.SetInt(SaveKey.GAMEFLOW_FIRST_GAMEPLAY, 1);

@@ -174,9 +174,10 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Func<Object>> makers = new Dictionary<string, Func<Object>>();
 		static readonly Dictionary<string, Object> made = new Dictionary<string, Object>();
+		static readonly List<string> order = new List<string>();
 
 		// The host registers each asset under its Resources path; it is built as an asset on first load.
-		public static void Register(string path, Func<Object> make) { makers[path] = make; made.Remove(path); }
+		public static void Register(string path, Func<Object> make) { if (!makers.ContainsKey(path)) order.Add(path); makers[path] = make; made.Remove(path); }
 
 		public static Object Load(string path)
 		{
@@ -194,19 +195,19 @@ namespace UnityEngine
 			Object o = Load(path);
 			return o != null && type.IsInstanceOfType(o) ? o : null;
 		}
+		// A folder's assets in the order the host registered them.
 		public static Object[] LoadAll(string folder)
 		{
 			List<string> paths = new List<string>();
 			string prefix = folder.TrimEnd('/') + "/";
-			foreach (string p in makers.Keys) if (p.StartsWith(prefix, StringComparison.Ordinal)) paths.Add(p);
-			paths.Sort(StringComparer.Ordinal);
+			foreach (string p in order) if (p.StartsWith(prefix, StringComparison.Ordinal)) paths.Add(p);
 			return paths.ConvertAll(Load).ToArray();
 		}
 		public static Object[] LoadAll(string folder, Type type)
 		{
 			return Array.FindAll(LoadAll(folder), o => o != null && type.IsInstanceOfType(o));
 		}
-		public static void Clear() { makers.Clear(); made.Clear(); }
+		public static void Clear() { makers.Clear(); made.Clear(); order.Clear(); }
 	}
 
 	public struct LayerMask

@@ -186,7 +186,8 @@ public class ItemManager : MonoBehaviour
 		for (int i = 0; i < SLOTS; i++)
 		{
 			if (ItemSlot[i] == null) continue;
-			bool used = i < lstItens.Count && lstItens[i] != null;
+			// An item the store has just put in a slot counts its units when the store closes.
+			bool used = i < itemQuantity.Count && lstItens[i] != null;
 			ItemSlot[i].SetActive(used);
 			if (!used) continue;
 			Skill skill = lstItens[i].GetComponent<Skill>();

@@ -120,6 +120,7 @@ public class InGameStoreManager : MonoBehaviour
 
 	public void OpenStore() 
 	{
+		if (inGameStoreItems.Count == 0) StartStore();
 		UpdateCash();
 		UpdateStoreSlots();
 
