@@ -6,7 +6,7 @@ namespace GameHost
 {
 	public static partial class Scenes
 	{
-		static GameObject storeItem;
+		static GameObject storeItem, tutorialElements, tutorialMinion;
 
 		static void RegisterBattle()
 		{
@@ -38,10 +38,10 @@ namespace GameHost
 			GameObject guiCamera = Build.Object("GUICamera");
 			Camera gui = Build.Add<Camera>(guiCamera, c => { c.orthographic = true; c.transform.position = new Vector3(0, 0, -500); });
 			Build.Add<Analytics>(Build.Object("Analytics"));
-			PopUps.Manager(gui);
-			Build.Add<TutorialManager>(Build.Object("TutorialManager"));
+			PopUpManager popUps = PopUps.Manager(gui);
 			Build.Add<ItemManager>(Build.Object("ItemManager"));
 			Hud(guiCamera.transform);
+			Tutorial(guiCamera.transform, popUps);
 
 			GameObject stats = Build.Object("AIStats");
 			Build.Text("Timer", stats.transform);
@@ -138,6 +138,62 @@ namespace GameHost
 			Build.Button("Buttons/Back", characters.transform, characters, "HideCharacterStats");
 		}
 
+		// The tutorial's manager: its elements (camera waypoints, lesson spots, walls and triggers), its minion, pointers,
+		// camera fly-through times, and the HUD buttons its lessons lead through; the message's OK button ends it.
+		static void Tutorial(Transform gui, PopUpManager popUps)
+		{
+			Build.Button("Pivot/Buttons/01OK", popUps.transform.Find("MessagePopUp"), null, "");
+			Build.Add<TutorialManager>(Build.Object("TutorialManager"), t =>
+			{
+				t.TutorialElementsPrefab = Prefab(ref tutorialElements, TutorialElements);
+				t.minionPrefab = Prefab(ref tutorialMinion, TutorialMinion);
+				t.pointerArrows.Add(Units.Fx("PointerArrow", t.transform).transform);
+				t.interfaceHighLights.Add(Build.Add<SimpleSprite>(Units.Fx("Highlight", t.transform)).transform);
+				t.directionPointer = Units.Fx("DirectionPointer", t.transform).transform;
+				t.pointerFinger = Units.Fx("PointerFinger").transform;
+				t.animatedCameraTarget = Build.Object("CameraTarget", t.transform).transform;
+				t.totalPathPoints = 4;
+				for (int i = 0; i <= t.totalPathPoints; i++) { t.cameraAnimationEventTimes.Add(1); t.cameraAnimationEventDelays.Add(0.5f); t.cameraAnimationEventZoom.Add(0.5f); }
+				Transform hud = gui.Find("HUDPanel");
+				for (int i = 1; i <= 3; i++) t.changeHeroButtons.Add(hud.Find("HeroSlots/_PlayerSlot" + i).GetComponent<UIButton>());
+				for (int i = 1; i <= 4; i++) t.disabledButtons.Add(hud.Find("Skill0" + i + "Slot/LevelUp").gameObject);
+				t.skillLevelUp = hud.Find("Skill02Slot/LevelUp").GetComponent<UIButton>();
+				t.useSkill = hud.Find("Skill02Slot").GetComponent<UIButton>();
+			});
+		}
+
+		static GameObject TutorialElements()
+		{
+			GameObject go = Build.Object("TutorialElements");
+			Vector3[] path = { new Vector3(0, 0, 40), new Vector3(-10, 0, 15), new Vector3(0, 0, 0), new Vector3(10, 0, 15) };
+			for (int i = 0; i < path.Length; i++) Build.Object("CameraWaypoint" + (i + 1), go.transform).transform.position = path[i];
+			Build.Object("TutorialAttackMinionWaypoint1", go.transform).transform.position = new Vector3(13.3f, 0, 53.4f);
+			Build.Object("TutorialAttackMinionWaypoint2", go.transform).transform.position = new Vector3(15.5f, 0, 53.3f);
+			Build.Object("TutorialSkillMinionWaypoint1", go.transform).transform.position = new Vector3(13, 0, 51);
+			Build.Object("TutorialSkillMinionWaypoint2", go.transform).transform.position = new Vector3(15, 0, 51);
+			Build.Object("BaseWall", go.transform).transform.position = new Vector3(0, 0, -30);
+			Build.Object("EnemyBaseWall", go.transform).transform.position = new Vector3(0, 0, 30);
+			foreach (string trigger in new[] { "OutOfBase", "TowerWarning" })
+			{
+				GameObject area = Build.Object(trigger, go.transform, typeof(BoxCollider));
+				area.transform.position = new Vector3(0, 0, trigger == "OutOfBase" ? -28 : 5);
+				area.GetComponent<BoxCollider>().size = new Vector3(60, 2, 2);
+				area.GetComponent<BoxCollider>().isTrigger = true;
+				Build.Add<TutorialTriggerHeroEvents>(area, e => { e.enterEvent = true; e.EnterMethod = trigger; });
+			}
+			return go;
+		}
+
+		// A red minion whose fall counts for the lesson.
+		static GameObject TutorialMinion()
+		{
+			GameObject minion = Units.Minion("TutorialMinion", 1);
+			FsmState zero = minion.GetComponent<PlayMakerFSM>().Fsm.GetState("Zero HP");
+			System.Action<Fsm> enter = zero.OnEnter;
+			zero.OnEnter = f => { enter(f); TutorialManager.instance.SendMessage("OnKilledTutorialMinion"); };
+			return minion;
+		}
+
 		// The in-game store: its panel with the player's five item slots, the list of items, the cash and the HUD button that opens it.
 		static void InGameStore(GameObject button)
 		{
@@ -166,10 +222,7 @@ namespace GameHost
 				m.rightShadow = Build.Object("Frame/RightShadow", panel).transform;
 				for (int i = 1; i <= 5; i++)
 				{
-					int index = i;
-					UIButton slot = Build.Button("Slots/Slot" + i, panel, null, "");
-					slot.scriptWithMethodToInvoke = Build.Add<SlotPress>(slot.gameObject, p => { p.method = "OnSelectItemSlot"; p.index = index; p.receiver = root; });
-					slot.methodToInvoke = "OnPress";
+					UIButton slot = Parameters(Build.Button("Slots/Slot" + i, panel, null, ""), root.name, "OnSelectItemSlot", i);
 					Build.Text("BackgroundLevel/ItemLevel", slot.transform);
 					Build.Text("Quantity/QuantityText", slot.transform);
 					m.itemSlots.Add(slot.transform);
@@ -268,11 +321,19 @@ namespace GameHost
 		// A HUD slot at its place on screen, pressed by a finger.
 		static Transform Slot(string name, Transform parent, string method, int index, Vector3 at)
 		{
-			Transform slot = Build.Button(name, parent, null, "").transform;
+			Transform slot = Parameters(Build.Button(name, parent, null, ""), "InputManager", method, index).transform;
 			slot.gameObject.layer = LayerMask.NameToLayer("GUI");
 			slot.localPosition = at;
-			Build.Add<SlotPress>(slot.gameObject, p => { p.method = method; p.index = index; });
+			Build.Add<SlotPress>(slot.gameObject);
 			return slot;
+		}
+
+		// A button that sends its method with its number (EZButtonParameters) to an object by name.
+		static UIButton Parameters(UIButton button, string target, string method, int index)
+		{
+			button.scriptWithMethodToInvoke = Build.Add<EZButtonParameters>(button.gameObject, p => { p.gameObjectName = target; p.methodToInvoke = method; p.paramInt = index; p.parameterType = EZButtonParameters.ParameterType._int; });
+			button.methodToInvoke = "SendParameters";
+			return button;
 		}
 
 		// A map: ground, the two lanes with their waypoints (from the red side), spawn points, the towers and nexus of each side, altars.
@@ -328,20 +389,12 @@ namespace GameHost
 		}
 	}
 
-	// The HUD slots' graph: a finger down on a slot sends its method (Switch, UseSkill, IncreaseSkillLevel, UseItem) with
-	// its number to TutorialManager in the tutorial, which gates it, else to InputController. A hero slot switches when the
-	// finger lifts soon and sends that hero to the altar when held (InputController times it).
+	// The HUD slots' graph: a finger down on a slot presses its button, whose parameters send its method (Switch, UseSkill,
+	// IncreaseSkillLevel, UseItem) with its number to InputController, or to TutorialManager where the tutorial points them.
+	// A hero slot switches when the finger lifts soon and sends that hero to the altar when held (InputController times it).
 	public class SlotPress : MonoBehaviour
 	{
-		public string method;
-		public int index;
-		public GameObject receiver;
-		void OnPress()
-		{
-			if (receiver != null) { receiver.SendMessage(method, index); return; }
-			GameObject tutorial = GameObject.Find("TutorialManager");
-			(tutorial != null ? tutorial : GameObject.Find("InputManager")).SendMessage(method, index);
-		}
+		void OnPress() { GetComponent<UIButton>().Tap(); }
 	}
 
 	// The minimap's graph: a finger on it pings the map's point under it (the map spans x -20..20, z -45..45).

@@ -43,7 +43,7 @@ namespace GameHost
 
 		// What the editor's serialization gives a component in a scene or prefab: its serialized lists, arrays,
 		// strings and plain classes are never null.
-		static Component Serialized(Component c)
+		public static Component Serialized(Component c)
 		{
 			for (Type t = c.GetType(); t != null && t.Assembly != typeof(Component).Assembly; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

@@ -26,7 +26,7 @@ namespace GameHost
 	{
 		public Type script;
 		public SkillEffect.typeTarget target;
-		public float health, buffValue;
+		public float health, buffValue, stun;
 		public AttributesController.BuffType buff;
 		public bool overTime;
 		public Skill.typePosition position;
@@ -54,9 +54,9 @@ namespace GameHost
 		{
 			new HeroData("01Orc", "Ravager", 480, 38, 120, 12, 1, 0, 0, true) { skills = new[] {
 				new SkillData(typeof(OrcLeap), Skill.typePosition.Local, SkillEffect.typeTarget.EnemyTeam, -40),
-				new SkillData(typeof(OrcPossession), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 0, AttributesController.BuffType.DamageBuff, 10),
+				new SkillData(typeof(OrcViciousSwing), Skill.typePosition.Rotation, SkillEffect.typeTarget.EnemyTeam, -80),
 				new SkillData(typeof(OrcRegeneration), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 20, overTime: true),
-				new SkillData(typeof(OrcViciousSwing), Skill.typePosition.Rotation, SkillEffect.typeTarget.EnemyTeam, -80) },
+				new SkillData(typeof(OrcPossession), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 0, AttributesController.BuffType.DamageBuff, 10) },
 				parts = new[] { "Graphics/ViciousSwing_particle" } },
 			new HeroData("02Paladin", "Crusader", 420, 30, 110, 16, 1, 0, 0, true) { skills = new[] {
 				new SkillData(typeof(PaladinEagleFlight), Skill.typePosition.Local, SkillEffect.typeTarget.EnemyTeam, -50) { parts = new[] { "BrightSword/big_sword", "BrightSword/big_sword/swordcometa", "BrightSword/big_sword/swordexplosion", "BrightSword/big_sword/pivotFire/swordfire" } },

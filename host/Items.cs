@@ -39,11 +39,11 @@ namespace GameHost
 			new ItemData("Earthquake Scroll", false, new[] { 0, 0, 0 }, new[] { 8, 8, 8 },
 				new SkillData(typeof(ItemEarthquake), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.EnemyTeam, -30) { flag = "affectUnits" }),
 			new ItemData("Entangling Roots", false, new[] { 250, 250, 250 }, new[] { 0, 0, 0 },
-				new SkillData(typeof(ItemEntangle), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 0)),
+				new SkillData(typeof(ItemEntangle), Skill.typePosition.Local, SkillEffect.typeTarget.EnemyTeam, -15) { stun = 3, parts = new[] { "graphics/Area" } }),
 			new ItemData("Town Portal", false, new[] { 80, 80, 80 }, new[] { 0, 0, 0 },
 				new SkillData(typeof(ItemTeleport), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 0) { flag = "isTowngate" }),
 			new ItemData("Pilgrim Boots", true, new[] { 0, 0, 0 }, new[] { 15, 30, 45 },
-				new SkillData(typeof(ItemTeleportHeroBuffPassive), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 0)),
+				new SkillData(typeof(ItemTeleportHeroBuffPassive), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.AllyTeam, 0, AttributesController.BuffType.MovementBuff, 1)),
 			new ItemData("Battle Banner", false, new[] { 300, 300, 300 }, new[] { 0, 0, 0 },
 				new SkillData(typeof(ItemAreaBuff), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.AllyTeam, 0, AttributesController.BuffType.ArmorBuff, 5) { type = Skill.typeSkill.Stay }),
 			new ItemData("Healing Totem", false, new[] { 0, 0, 0 }, new[] { 10, 10, 10 },
@@ -55,7 +55,7 @@ namespace GameHost
 			new ItemData("Concussion Bomb", false, new[] { 220, 220, 220 }, new[] { 0, 0, 0 },
 				new SkillData(typeof(ItemConcussionBomb), Skill.typePosition.Local, SkillEffect.typeTarget.EnemyTeam, -20)),
 			new ItemData("Thunder Bomb", false, new[] { 0, 0, 0 }, new[] { 9, 9, 9 },
-				new SkillData(typeof(ItemConcussionBombHeroBuff), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 0)),
+				new SkillData(typeof(ItemConcussionBombHeroBuff), Skill.typePosition.Local, SkillEffect.typeTarget.EnemyTeam, -25) { stun = 2 }),
 		};
 
 		public static void Register()

@@ -80,7 +80,8 @@ namespace GameHost
 			Build.Object("Graphics/stun", go.transform);
 			Build.Object("Graphics/altarEffect", go.transform);
 			Build.Quad("Graphics/_high/shadow", go.transform);
-			Build.Add<SkinAttributes>(Build.Object("Skins/Skin0", go.transform), s => { s.skinMaterial = stats.heroSkinsMaterial; s.skinRenders = new Renderer[0]; s.setMaterialOnly = new Renderer[0]; });
+			for (int k = 0; k < Heroes.Skins; k++)
+				Build.Add<SkinAttributes>(Build.Object("Skins/Skin" + k, go.transform), s => { s.skinMaterial = stats.heroSkinsMaterial; s.skinRenders = new Renderer[0]; s.setMaterialOnly = new Renderer[0]; });
 			Build.Object("ancora1", go.transform);
 			Range(go, "AttackRange", d.range, true);
 			Range(go, "ViewRange", 6, false);
@@ -167,6 +168,7 @@ namespace GameHost
 			Component script = skill.AddComponent(data.script);
 			if (data.flag != null) data.script.GetField(data.flag).SetValue(script, true);
 			PerLevel(script);
+			Build.Serialized(script);
 			foreach (string part in data.parts) Fx(part, skill.transform);
 			// Its effect art and markers: a placeholder for each linked object, renderer, trail or animation.
 			foreach (System.Reflection.FieldInfo f in data.script.GetFields())
@@ -183,6 +185,8 @@ namespace GameHost
 			effect.targetType = data.target;
 			effect.isHealthOverTime = data.overTime;
 			effect.buffType = data.buff;
+			effect.StunTarget = data.stun > 0;
+			effect.stunDuration = Levels(data.stun);
 			effect.effectHealthValue = Levels(data.health);
 			effect.effectBuffValue = Levels(data.buffValue);
 			effect.applicationTimes = Array.ConvertAll(Levels(data.overTime ? 3 : 1), v => (int)v);
@@ -363,6 +367,14 @@ namespace GameHost
 				else f.GameObject.layer = LayerMask.NameToLayer("Morto");
 			};
 			zero.OnUpdate = f => { if (f.StateTime >= 1) f.Event("FINISHED"); };
+			// A stunned unit stands still for its stunTime.
+			FsmState stun = fsm.GetState("Stun");
+			if (stun != null)
+			{
+				stun.Transitions["FINISHED"] = "Idle";
+				stun.OnEnter = f => f.GameObject.GetComponent<Interaction_Chase>().ClearChaseTarget();
+				stun.OnUpdate = f => { if (f.StateTime >= f.GetFsmFloat("stunTime").Value) f.Event("FINISHED"); };
+			}
 			FsmState skill = fsm.GetState("Skill");
 			if (skill != null) skill.OnEnter = f =>
 			{
@@ -391,6 +403,9 @@ namespace GameHost
 			to["ToStun"] = "Stun";
 			to["ZeroHP"] = "Zero HP";
 			to["Spawn"] = "Spawn";
+			// A skill in hand is not dropped for a fallen opponent.
+			foreach (FsmState skill in fsm.Fsm.States)
+				if (skill.Name.StartsWith("Skill")) skill.Transitions["InvalidOpponent"] = "";
 			// A dying or dead unit hears only what brings it back.
 			foreach (FsmState dead in fsm.Fsm.States)
 				if (dead.Name == "Zero HP" || dead.Name == "Dead")

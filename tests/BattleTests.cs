@@ -479,6 +479,24 @@ public class BattleTests
 	}
 
 	// The first enemy hero, held still in front of the hero.
+	// A match with one of each of these items owned.
+	static AttributesController OwningItems(params string[] items)
+	{
+		Dictionary<string, int> profile = new Dictionary<string, int>();
+		foreach (string item in items) profile[SaveKey.ITEM_QUANTITY_PREFIX + item] = 1;
+		return StartMatch(profile);
+	}
+
+	// A match with these items owned and the enemy hero held before the player's hero, out of its base.
+	static AttributesController EnemyBeforeOwner(params string[] items)
+	{
+		AttributesController hero = OwningItems(items);
+		hero.transform.position += new Vector3(0, 0, 8);
+		AttributesController enemy = EnemyBefore(hero);
+		Engine.Frames(2);
+		return enemy;
+	}
+
 	static AttributesController EnemyBefore(AttributesController hero)
 	{
 		AttributesController enemy = SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>();
@@ -510,7 +528,7 @@ public class BattleTests
 		TouchSlot(1);
 		Assert.NotEqual("Skill Anticipation", hero.behavior.ActiveStateName);
 
-		TouchSlot(2);
+		TouchSlot(4);
 		Engine.Frames(2);
 		Assert.True(hero.damageBuff > 0);
 		Engine.Seconds(1.5f);
@@ -525,11 +543,11 @@ public class BattleTests
 		enemy.transform.position = hero.transform.position + new Vector3(0, 0, 1);
 		Engine.Frames(2);
 		hp = enemy.hpCurrent;
-		TouchSlot(4);
+		TouchSlot(2);
 		Touch(enemy.transform.position);
 		Engine.Seconds(1.5f);
 		Assert.True(enemy.hpCurrent <= hp - 80);
-		Assert.Equal(SkillController.state.InCooldown, hero.skillController.skillState[3]);
+		Assert.Equal(SkillController.state.InCooldown, hero.skillController.skillState[1]);
 	}
 
 	[Fact]
@@ -582,9 +600,7 @@ public class BattleTests
 	public void ItemsOfEachKindRunTheirEffectsFromTheirSlots()
 	{
 		string[] items = { "Regeneration Flask", "War Drums", "Earthquake Scroll", "Town Portal", "Battle Banner" };
-		Dictionary<string, int> profile = new Dictionary<string, int>();
-		foreach (string item in items) profile[SaveKey.ITEM_QUANTITY_PREFIX + item] = 1;
-		AttributesController hero = StartMatch(profile);
+		AttributesController hero = OwningItems(items);
 		AttributesController enemy = SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>();
 		AttributesController ally = SceneInitializer.instance.Heroes01[1].GetComponent<AttributesController>();
 		Hold(enemy, ally);
@@ -696,12 +712,7 @@ public class BattleTests
 	[Fact]
 	public void TheVoidOrbPullsItsTargetsAndHitsThemOnceATickAndTheConcussionBombPushesThemAway()
 	{
-		Dictionary<string, int> profile = new Dictionary<string, int>();
-		foreach (string item in new[] { "Void Orb", "Concussion Bomb" }) profile[SaveKey.ITEM_QUANTITY_PREFIX + item] = 1;
-		AttributesController hero = StartMatch(profile);
-		hero.transform.position += new Vector3(0, 0, 8);
-		AttributesController enemy = EnemyBefore(hero);
-		Engine.Frames(2);
+		AttributesController enemy = EnemyBeforeOwner("Void Orb", "Concussion Bomb");
 		int hp = enemy.hpCurrent;
 		Vector3 orb = enemy.transform.position + new Vector3(1, 0, 0);
 		GameHost.Program.Run("touch 697 243");
@@ -723,17 +734,40 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void TheOtherItemsHealBuffAndHealAroundAndThePassiveHeartRaisesEveryHerosHealth()
+	public void EntanglingRootsAndTheThunderBombHitAndStunTheEnemiesWhereAimed()
 	{
-		Dictionary<string, int> profile = new Dictionary<string, int>();
-		foreach (string item in new[] { "Elixir of Might", "Troll Heart", "Healing Totem", "Sacred Spring" }) profile[SaveKey.ITEM_QUANTITY_PREFIX + item] = 1;
-		AttributesController hero = StartMatch(profile);
+		AttributesController enemy = EnemyBeforeOwner("Entangling Roots", "Thunder Bomb");
+		int hp = enemy.hpCurrent;
+		GameHost.Program.Run("touch 697 243");
+		Touch(enemy.transform.position);
+		Engine.Seconds(0.5f);
+		Assert.Equal(hp - 15, enemy.hpCurrent);
+		Assert.Equal("Stun", enemy.behavior.ActiveStateName);
+		Engine.Seconds(4);
+		Assert.NotEqual("Stun", enemy.behavior.ActiveStateName);
+
+		hp = enemy.hpCurrent;
+		Vector3 bomb = enemy.transform.position + new Vector3(1, 0, 0);
+		GameHost.Program.Run("touch 755 243");
+		Touch(bomb);
+		Engine.Seconds(0.5f);
+		Assert.Equal(hp - 25, enemy.hpCurrent);
+		Assert.Equal("Stun", enemy.behavior.ActiveStateName);
+		Engine.Seconds(1);
+		Assert.True(Vector3.Distance(enemy.transform.position, bomb) > 1.5f);
+	}
+
+	[Fact]
+	public void TheOtherItemsHealBuffAndHealAroundAndThePassiveHeartAndBootsRaiseEveryHerosHealthAndSpeed()
+	{
+		AttributesController hero = OwningItems("Elixir of Might", "Troll Heart", "Pilgrim Boots", "Healing Totem", "Sacred Spring");
 		hero.transform.position += new Vector3(0, 0, 8);
 		AttributesController ally = SceneInitializer.instance.Heroes01[1].GetComponent<AttributesController>();
 		Hold(ally);
 		ally.transform.position = hero.transform.position + new Vector3(1, 0, 0);
 		Engine.Frames(2);
 		Assert.Equal(new[] { 50, 50, 50 }, SceneInitializer.instance.Heroes01.Select(h => h.GetComponent<AttributesController>().hpMaxBuff).ToArray());
+		Assert.Equal(new[] { 1f, 1f, 1f }, SceneInitializer.instance.Heroes01.Select(h => h.GetComponent<AttributesController>().movementBuff).ToArray());
 		hero.SetCurrentHealth(-300, true);
 		ally.SetCurrentHealth(-200, true);
 		int hp = hero.hpCurrent, allyHp = ally.hpCurrent;
@@ -741,13 +775,13 @@ public class BattleTests
 		Engine.Seconds(0.5f);
 		Assert.Equal(hp + 80, hero.hpCurrent);
 		Assert.Equal(8, hero.damageBuff);
-		GameHost.Program.Run("touch 813 243");
-		Engine.Seconds(1);
+		GameHost.Program.Run("touch 870 243");
+		Engine.Seconds(1.1f);
 		Assert.True(ally.armorBuff > 0);
 		Assert.True(ally.hpCurrent >= allyHp + 30);
 		allyHp = ally.hpCurrent;
 		Engine.Seconds(2);
-		GameHost.Program.Run("touch 870 243");
+		GameHost.Program.Run("touch 928 243");
 		Engine.Seconds(1.5f);
 		Assert.True(ally.hpCurrent >= allyHp + 30);
 	}
@@ -791,9 +825,7 @@ public class BattleTests
 	[Fact]
 	public void WithFiveSlotsTheStoreSwapsTheSelectedSlotUnlessItCoolsDownAndUpgradesAPassiveItem()
 	{
-		Dictionary<string, int> profile = new Dictionary<string, int>();
-		foreach (string item in new[] { "Health Potion", "Elixir of Might", "Troll Heart", "War Drums", "Iron Amulet" }) profile[SaveKey.ITEM_QUANTITY_PREFIX + item] = 1;
-		StartMatch(profile);
+		OwningItems("Health Potion", "Elixir of Might", "Troll Heart", "War Drums", "Iron Amulet");
 		GameHost.Program.Run("touch 870 243");
 		OpenStore();
 		Play.Tap(StoreRow + "[4]/Button");

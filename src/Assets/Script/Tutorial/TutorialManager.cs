@@ -800,7 +800,7 @@ public class TutorialManager : MonoBehaviour
         iTween.ValueTo(gameObject, iTween.Hash(FROM, animatedCameraTarget.position, TO, cameraPath01[currentCameraPosition].position,
 												 DELAY, cameraAnimationEventDelays[currentCameraPosition], 
 		                                         TIME, cameraAnimationEventTimes[currentCameraPosition],
-		                                         ON_UPDATE, UPDATE_CAMERA_POS,
+		                                         ON_UPDATE, UPDATE_CAMERA_POS, ON_COMPLETE, "MoveCameraToNextPosition",
 												 EASE_TYPE, cameraEasyType));
     }
 
@@ -813,7 +813,7 @@ public class TutorialManager : MonoBehaviour
 			if (currentCameraPosition < cameraPath01.Count)
 			{
 				iTween.ValueTo(gameObject, iTween.Hash(FROM, animatedCameraTarget.position, TO, cameraPath01[currentCameraPosition].position, DELAY, cameraAnimationEventDelays[currentCameraPosition], 
-													  TIME, cameraAnimationEventTimes[currentCameraPosition], ON_UPDATE, UPDATE_CAMERA_POS, EASE_TYPE, cameraEasyType));
+													  TIME, cameraAnimationEventTimes[currentCameraPosition], ON_UPDATE, UPDATE_CAMERA_POS, ON_COMPLETE, "MoveCameraToNextPosition", EASE_TYPE, cameraEasyType));
 			}
 			else 
 			{
