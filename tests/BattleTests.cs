@@ -44,19 +44,13 @@ public class BattleTests
 		return SceneInitializer.instance.Heroes01[0].GetComponent<AttributesController>();
 	}
 
-	static void Touch(Vector3 world)
-	{
-		Vector3 screen = Camera.main.WorldToScreenPoint(world);
-		GameHost.Program.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "touch {0} {1}", screen.x, screen.y));
-	}
-
 	[Fact]
 	public void ATouchOnTheGroundWalksTheHeroThereAndOnAnEnemyAttacksIt()
 	{
 		AttributesController hero = StartMatch();
 		Vector3 start = hero.transform.position;
 		Vector3 spot = start + new Vector3(2, 0, 3);
-		Touch(spot);
+		Play.Touch(spot);
 		Engine.Seconds(4);
 		Assert.True(Vector3.Distance(hero.transform.position, spot) < 0.7f);
 		TouchAnEnemyAndSeeItHit(hero);
@@ -77,7 +71,7 @@ public class BattleTests
 		enemy.transform.position = hero.transform.position + new Vector3(0, 0, 3);
 		Engine.Frames(2);
 		int hp = enemy.hpCurrent;
-		Touch(enemy.transform.position);
+		Play.Touch(enemy.transform.position);
 		Assert.Equal(enemy.gameObject, hero.behavior.FsmVariables.GetFsmGameObject("Opponent").Value);
 		Engine.Seconds(4);
 		Assert.Equal("Attack", hero.behavior.ActiveStateName);
@@ -519,7 +513,7 @@ public class BattleTests
 
 		TouchSlot(1);
 		Assert.Equal("Skill Anticipation", hero.behavior.ActiveStateName);
-		Touch(enemy.transform.position);
+		Play.Touch(enemy.transform.position);
 		Engine.Seconds(2);
 		Assert.True(Vector3.Distance(hero.transform.position, enemy.transform.position) < 1);
 		Assert.Equal(hp - 40, enemy.hpCurrent);
@@ -544,7 +538,7 @@ public class BattleTests
 		Engine.Frames(2);
 		hp = enemy.hpCurrent;
 		TouchSlot(2);
-		Touch(enemy.transform.position);
+		Play.Touch(enemy.transform.position);
 		Engine.Seconds(1.5f);
 		Assert.True(enemy.hpCurrent <= hp - 80);
 		Assert.Equal(SkillController.state.InCooldown, hero.skillController.skillState[1]);
@@ -659,21 +653,21 @@ public class BattleTests
 		int hp = enemy.hpCurrent, allyHp = ally.hpCurrent;
 
 		TouchSlot(1);
-		Touch(enemy.transform.position);
+		Play.Touch(enemy.transform.position);
 		Engine.Seconds(2.5f);
 		Assert.True(enemy.hpCurrent <= hp - 50);
 		Assert.Equal(SkillController.state.InCooldown, hero.skillController.skillState[0]);
 		TouchSlot(2);
-		Touch(enemy.transform.position);
+		Play.Touch(enemy.transform.position);
 		Engine.Seconds(1);
 		Assert.True(ally.hpCurrent >= allyHp + 60);
 		hp = enemy.hpCurrent;
 		TouchSlot(3);
-		Touch(enemy.transform.position);
+		Play.Touch(enemy.transform.position);
 		Engine.Seconds(1.5f);
 		Assert.True(enemy.hpCurrent <= hp - 45);
 		TouchSlot(4);
-		Touch(enemy.transform.position);
+		Play.Touch(enemy.transform.position);
 		Engine.Seconds(0.5f);
 		Assert.Equal(-10, enemy.damageBuff);
 	}
@@ -700,7 +694,7 @@ public class BattleTests
 		{
 			int hp = enemy.hpCurrent;
 			TouchSlot(slot);
-			Touch(enemy.transform.position);
+			Play.Touch(enemy.transform.position);
 			Engine.Seconds(1.5f);
 			Assert.True(enemy.hpCurrent <= hp - hits[slot - 1]);
 			Engine.Seconds(1.5f);
@@ -716,7 +710,7 @@ public class BattleTests
 		int hp = enemy.hpCurrent;
 		Vector3 orb = enemy.transform.position + new Vector3(1, 0, 0);
 		GameHost.Program.Run("touch 697 243");
-		Touch(orb);
+		Play.Touch(orb);
 		Engine.Seconds(0.6f);
 		Assert.Equal(hp - 10, enemy.hpCurrent);
 		Engine.Seconds(0.5f);
@@ -727,7 +721,7 @@ public class BattleTests
 		hp = enemy.hpCurrent;
 		Vector3 bomb = enemy.transform.position + new Vector3(1, 0, 0);
 		GameHost.Program.Run("touch 755 243");
-		Touch(bomb);
+		Play.Touch(bomb);
 		Engine.Seconds(2);
 		Assert.True(Vector3.Distance(enemy.transform.position, bomb) > 1.5f);
 		Assert.Equal(hp - 20, enemy.hpCurrent);
@@ -739,7 +733,7 @@ public class BattleTests
 		AttributesController enemy = EnemyBeforeOwner("Entangling Roots", "Thunder Bomb");
 		int hp = enemy.hpCurrent;
 		GameHost.Program.Run("touch 697 243");
-		Touch(enemy.transform.position);
+		Play.Touch(enemy.transform.position);
 		Engine.Seconds(0.5f);
 		Assert.Equal(hp - 15, enemy.hpCurrent);
 		Assert.Equal("Stun", enemy.behavior.ActiveStateName);
@@ -749,7 +743,7 @@ public class BattleTests
 		hp = enemy.hpCurrent;
 		Vector3 bomb = enemy.transform.position + new Vector3(1, 0, 0);
 		GameHost.Program.Run("touch 755 243");
-		Touch(bomb);
+		Play.Touch(bomb);
 		Engine.Seconds(0.5f);
 		Assert.Equal(hp - 25, enemy.hpCurrent);
 		Assert.Equal("Stun", enemy.behavior.ActiveStateName);

@@ -27,6 +27,13 @@ static class Play
 		Engine.Frames(2);
 	}
 
+	// A finger on the screen where this point of the battle is seen.
+	public static void Touch(Vector3 world)
+	{
+		Vector3 screen = Camera.main.WorldToScreenPoint(world);
+		Program.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "touch {0} {1}", screen.x, screen.y));
+	}
+
 	public static string Text(string path) { return GameHost.Program.Find(path).GetComponent<SpriteText>().Text; }
 	public static bool Shown(string path) { return GameHost.Program.IsShown(GameHost.Program.Find(path)); }
 }

@@ -8,12 +8,6 @@ public class TutorialTests
 {
 	static TutorialManager.TutorialLessons Lesson { get { return TutorialManager.instance.currentLesson; } }
 
-	static void Touch(Vector3 world)
-	{
-		Vector3 screen = Camera.main.WorldToScreenPoint(world);
-		Program.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "touch {0} {1}", screen.x, screen.y));
-	}
-
 	// Touches the living units of this name, nearest first, until none is left.
 	static void Hunt(string name, int tries = 40)
 	{
@@ -22,7 +16,7 @@ public class TutorialTests
 			AttributesController[] alive = System.Array.FindAll(Object.FindObjectsOfType<AttributesController>(), a => a.name == name && a.hpCurrent > 0 && a.gameObject.activeInHierarchy);
 			if (alive.Length == 0) return;
 			Vector3 hero = InputController.instance.hero.transform.position;
-			Touch(alive.OrderBy(a => Vector3.Distance(a.transform.position, hero)).First().transform.position);
+			Play.Touch(alive.OrderBy(a => Vector3.Distance(a.transform.position, hero)).First().transform.position);
 			Engine.Seconds(2);
 		}
 	}
@@ -67,11 +61,11 @@ public class TutorialTests
 		Assert.Equal(TutorialManager.TutorialLessons.AltarLesson, Lesson);
 		for (int i = 0; i < 20 && Lesson == TutorialManager.TutorialLessons.AltarLesson; i++) { Program.Run("hold 64 576 1.5"); Engine.Seconds(8); }
 		Assert.Equal(TutorialManager.TutorialLessons.BaseLesson, Lesson);
-		Touch(InputController.instance.hero.transform.position + new Vector3(0, 0, 12));
+		Play.Touch(InputController.instance.hero.transform.position + new Vector3(0, 0, 12));
 		Engine.Seconds(8);
 		Continue();
 		Assert.Equal(TutorialManager.TutorialLessons.TowerLesson, Lesson);
-		Touch(new Vector3(10, 0, 8));
+		Play.Touch(new Vector3(10, 0, 8));
 		Engine.Seconds(14);
 		Hunt("RedTower");
 		Engine.Seconds(5);
