@@ -21,7 +21,8 @@ namespace GameHost
 	}
 
 	// A hero's skill: its script, how it aims, and its effect: on whom, health change (damage negative), buff, over time;
-	// a lasting area (Stay), an inspector switch of the script (flag) and the effect art its script finds by path (parts).
+	// a lasting area (Stay), an inspector switch of the script (flag), other inspector values ("field value", per level
+	// for arrays), how many such effects it holds, and the effect art its script finds by path (parts).
 	public class SkillData
 	{
 		public Type script;
@@ -32,7 +33,8 @@ namespace GameHost
 		public Skill.typePosition position;
 		public Skill.typeSkill type;
 		public string flag;
-		public string[] parts = new string[0];
+		public string[] parts = new string[0], values = new string[0];
+		public int effects = 1;
 
 		public SkillData(Type script, Skill.typePosition position, SkillEffect.typeTarget target, float health, AttributesController.BuffType buff = AttributesController.BuffType.NoBuff, float buffValue = 0, bool overTime = false)
 		{
@@ -42,10 +44,10 @@ namespace GameHost
 
 	public static class Heroes
 	{
-		// The Soultaker's knife in one hand (L or R), down its bone path.
-		static string Knife(string side)
+		// A hand (L or R) down a biped's bone path (its bones named after it).
+		static string Palm(string biped, string side)
 		{
-			return "Graphics/Base HumanPelvis/Base HumanSpine1/Base HumanSpine2/Base HumanSpine3/Base HumanRibcage/Base Human" + side + "Collarbone/Base Human" + side + "Upperarm/Base Human" + side + "Forearm/Base Human" + side + "Palm/rending leap_knife";
+			return "Graphics/" + biped + "Pelvis/" + biped + "Spine1/" + biped + "Spine2/" + biped + "Spine3/" + biped + "Ribcage/" + biped + side + "Collarbone/" + biped + side + "Upperarm/" + biped + side + "Forearm/" + biped + side + "Palm";
 		}
 		public const int Skins = 3;
 
@@ -69,7 +71,7 @@ namespace GameHost
 				new SkillData(typeof(SoultakerCalledShot), Skill.typePosition.Opponent, SkillEffect.typeTarget.EnemyTeam, -60) { parts = new[] { "GFX_ParalyzeFX", "Hit_Effect" } },
 				new SkillData(typeof(SoultakerRendingDash), Skill.typePosition.Rotation, SkillEffect.typeTarget.EnemyTeam, -40),
 				new SkillData(typeof(SoultakerSacrificialDagger), Skill.typePosition.Opponent, SkillEffect.typeTarget.EnemyTeam, -15, overTime: true) { parts = new[] { "Hit_Effect" } } },
-				parts = new[] { "Graphics/AttackPivot", "Graphics/rending_dash_trails", Knife("L"), Knife("R") },
+				parts = new[] { "Graphics/AttackPivot", "Graphics/rending_dash_trails", Palm("Base Human", "L") + "/rending leap_knife", Palm("Base Human", "R") + "/rending leap_knife" },
 				clips = new[] { "attack3", "attack4", "hornet nest", "rending leap_start", "rending leap_end" } },
 			new HeroData("04SandQueen", "Sand Queen", 300, 36, 115, 7, 3, 5000, 250, false) { skills = new[] {
 				new SkillData(typeof(SQueenClaimLife), Skill.typePosition.Opponent, SkillEffect.typeTarget.EnemyTeam, -40),
@@ -80,8 +82,20 @@ namespace GameHost
 				clips = new[] { "claimlife", "curse", "bots", "summoning" } },
 			new HeroData("05MindEater", "Mind-Eater", 340, 32, 110, 9, 2.5f, 6000, 250, false),
 			new HeroData("06Phoenix", "Sunbird", 310, 33, 125, 7, 3, 0, 250, false),
-			new HeroData("07PillBug", "Pill Bug", 450, 30, 105, 18, 2, 0, 250, false),
-			new HeroData("08RedStorm", "Red Storm", 460, 40, 120, 14, 1, 0, 250, false),
+			new HeroData("07PillBug", "Pill Bug", 450, 30, 105, 18, 2, 0, 250, false) { skills = new[] {
+				new SkillData(typeof(PillbugChakram), Skill.typePosition.Opponent, SkillEffect.typeTarget.EnemyTeam, -30) { parts = new[] { "pill_rang_pivot/trail", "pill_rang_pivot/chakram_hit1", "pill_rang_pivot/chakram_hit2", "pill_rang_pivot/chakram_hit3", "pill_rang_pivot/chakram_hit4", "pill_rang_pivot/pill_rangAnimation/pill_Rang" } },
+				new SkillData(typeof(PillbugFlashBomb), Skill.typePosition.Local, SkillEffect.typeTarget.EnemyTeam, -20) { stun = 2, parts = new[] { "FlashBomb_pivot", "TargetsPosition/explosion_pivot/FlashBomb_explosion" } },
+				new SkillData(typeof(PillbugBurrow), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 0, AttributesController.BuffType.MovementBuff, 3),
+				new SkillData(typeof(PillbugDFirebomb), Skill.typePosition.WaveLocal, SkillEffect.typeTarget.EnemyTeam, -60) },
+				parts = new[] { "Graphics/burrow_pile_pivot/burrow_pile:armorOut,armorIn", "Graphics/burrow_pile_pivot/burrow_pile/monte3:pile_moving", "Graphics/burrow_pile_pivot/burrow_pile/avalanche", "Graphics/burrow_pile_pivot/burrow_pile/pedras", "Graphics/burrow_explosion", "Graphics/burrow_hole:burrow_in,burrow_out", "Graphics/pillbug_trail", "Graphics/ultimate_ball/Pillbug_UltimateBall", "Graphics/ultimate_ball/Ultimate_BallTrail", "Graphics/ultimate_ball/Plane001", "Graphics/ultimate_ball/explosion", Palm("Pillbug", "R") + "/pill_rang", Palm("Pillbug", "R") + "/Flash_bomb" },
+				clips = new[] { "burrowin", "burrowout", "chakram", "ultimatein", "UltimateBall", "ultimateout", "flashbomb" } },
+			new HeroData("08RedStorm", "Red Storm", 460, 40, 120, 14, 1, 0, 250, false) { skills = new[] {
+				new SkillData(typeof(RedStormCharge), Skill.typePosition.WaveOpponent, SkillEffect.typeTarget.EnemyTeam, -40) { effects = 2, values = new[] { "distance 6" } },
+				new SkillData(typeof(RedStormCaladbolg), Skill.typePosition.WaveRotation, SkillEffect.typeTarget.EnemyTeam, -30) { values = new[] { "speedFactor 0.8", "scaleFactor 1.1", "minSpeed 2", "damageMultiplier 2", "constDamage 5" } },
+				new SkillData(typeof(RedStormPushThrough), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.EnemyTeam, -20, overTime: true) { values = new[] { "duration 2" } },
+				new SkillData(typeof(RedStormShatterBlow), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.EnemyTeam, -70) { stun = 1.5f } },
+				parts = new[] { "Graphics/root/spine1/spine2/torax/r_cravicle/r_forarm/r_arm/r_hand/joint22/trail_caladbolg", "Graphics/root/spine1/spine2/torax/r_cravicle/r_forarm/r_arm/r_hand/joint22/caladbolg_fire", "Graphics/root/spine1/spine2/torax/r_cravicle/r_forarm/r_arm/r_hand/joint22/ultimate_glow_arma", "Graphics/root/spine1/spine2/torax/r_cravicle/r_forarm/r_arm/r_hand/joint22/push_brilho_arma", "Graphics/charge/explosion", "Graphics/charge/fx_horizontal", "Graphics/charge/fx_vertical", "Graphics/push/escudos", "Graphics/push/escudos/arco", "Graphics/push/push_chao", "Graphics/ultimate/explosion", "Graphics/ultimate/explosion/dust", "Graphics/ultimate/rachaduras", "Graphics/ultimate/pedras/peca1", "Graphics/ultimate/pedras/peca2", "Graphics/ultimate/pedras/peca3", "Graphics/ultimate/pedras/peca4" },
+				clips = new[] { "caladbolg", "charge", "chargeHit", "push", "ultimate" } },
 			new HeroData("09GhostEmperor", "Ghost Emperor", 350, 35, 115, 10, 3, 0, 250, false),
 			new HeroData("10DarkElf", "Shade Countess", 290, 42, 135, 6, 4, 0, 250, false),
 			new HeroData("11ElectricDemon", "Electric Demon", 330, 40, 115, 8, 3, 8000, 250, false),

@@ -168,6 +168,12 @@ namespace GameHost
 			Component script = skill.AddComponent(data.script);
 			if (data.flag != null) data.script.GetField(data.flag).SetValue(script, true);
 			PerLevel(script);
+			foreach (string value in data.values)
+			{
+				System.Reflection.FieldInfo f = data.script.GetField(value.Split(' ')[0]);
+				float v = float.Parse(value.Split(' ')[1], System.Globalization.CultureInfo.InvariantCulture);
+				f.SetValue(script, f.FieldType == typeof(float[]) ? Levels(v) : f.FieldType == typeof(int) ? (object)(int)v : v);
+			}
 			Build.Serialized(script);
 			foreach (string part in data.parts) Fx(part, skill.transform);
 			// Its effect art and markers: a placeholder for each linked object, renderer, trail or animation.
@@ -179,8 +185,15 @@ namespace GameHost
 				else if (f.FieldType == typeof(Renderer)) f.SetValue(script, Fx(f.Name, skill.transform).renderer);
 				else if (f.FieldType == typeof(TrailRenderer)) f.SetValue(script, Fx(f.Name, skill.transform).AddComponent<TrailRenderer>());
 				else if (f.FieldType == typeof(Animation)) f.SetValue(script, Fx(f.Name, skill.transform).GetComponent<Animation>());
+				else if (f.FieldType == typeof(SkillEffect)) f.SetValue(script, effect);
+				else if (f.FieldType == typeof(SkillEffect[])) f.SetValue(script, new[] { effect, effect });
 				else if (f.FieldType == typeof(List<Transform>) && ((List<Transform>)f.GetValue(script)).Count == 0) ((List<Transform>)f.GetValue(script)).Add(Fx(f.Name, skill.transform).transform);
 			}
+			for (int i = 0; i < data.effects; i++) Effect(i == 0 ? effect : Build.Add<SkillEffect>(Build.Object("Effects/Effect" + i, skill.transform)), data);
+		}
+
+		static void Effect(SkillEffect effect, SkillData data)
+		{
 			PerLevel(effect);
 			effect.targetType = data.target;
 			effect.isHealthOverTime = data.overTime;
@@ -193,12 +206,16 @@ namespace GameHost
 			effect.applicationIntervals = Levels(data.overTime ? 1 : 0);
 		}
 
-		// Placeholder effect art, shown and hidden by Activate and Deactivate, with its animation and particles.
+		// Placeholder effect art, shown and hidden by Activate and Deactivate, with its animation and particles;
+		// "path:a,b" gives its animation the clips a and b, and a trail its TrailRenderer.
 		public static GameObject Fx(string name, Transform parent = null)
 		{
-			GameObject go = parent != null ? Build.Quad(name, parent, false).gameObject : Engine.BuildAsset(() => Build.Quad(name, null, false).gameObject);
+			string[] clips = name.Split(':');
+			GameObject go = parent != null ? Build.Quad(clips[0], parent, false).gameObject : Engine.BuildAsset(() => Build.Quad(clips[0], null, false).gameObject);
 			Build.Add<Fx>(go);
-			Build.Add<Animation>(go);
+			Animation a = Build.Add<Animation>(go);
+			if (clips.Length > 1) a.clips.AddRange(Array.ConvertAll(clips[1].Split(','), c => new AnimationClip { name = c, length = 1, wrapMode = WrapMode.Once }));
+			if (go.name.StartsWith("trail") || go.name.EndsWith("_trail")) Build.Add<TrailRenderer>(go);
 			Build.Add<ParticleEmitter>(go);
 			return go;
 		}
@@ -212,7 +229,7 @@ namespace GameHost
 			foreach (System.Reflection.FieldInfo f in c.GetType().GetFields())
 			{
 				if (f.FieldType == typeof(float[]) && ((float[])f.GetValue(c) ?? new float[0]).Length < 8) f.SetValue(c, Levels(f.Name.StartsWith("cooldown") ? 5 : 1));
-				else if (f.FieldType == typeof(float) && (float)f.GetValue(c) == 0) f.SetValue(c, f.Name == "timeToFinish" ? 1.2f : f.Name == "timeToEffect" ? 0.7f : 0.5f);
+				else if (f.FieldType == typeof(float) && (float)f.GetValue(c) == 0) f.SetValue(c, f.Name == "timeToFinish" ? 1.2f : f.Name == "timeToEffect" ? 0.7f : f.Name == "speed" ? 10 : 0.5f);
 				else if (f.FieldType.IsArray && f.GetValue(c) == null) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), typeof(Component).IsAssignableFrom(f.FieldType.GetElementType()) ? 0 : 8));
 			}
 		}

@@ -685,22 +685,49 @@ public class BattleTests
 		Assert.True(enemy.armorBuff < 0);
 	}
 
+	[Fact]
+	public void TheRedStormsFourSkillsCastFromTheirSlotsOnTheirTargets()
+	{
+		CastEachOnTheEnemy(SkilledHero("Red Storm", 7), 40, 30, 20, 70);
+	}
+
 	// Each skill slot in turn, aimed at the enemy held in front: each takes at least its hit off it and cools down.
 	static AttributesController CastEachOnTheEnemy(AttributesController hero, params int[] hits)
 	{
 		AttributesController enemy = EnemyBefore(hero);
 		Engine.Frames(2);
-		for (int slot = 1; slot <= 4; slot++)
-		{
-			int hp = enemy.hpCurrent;
-			TouchSlot(slot);
-			Play.Touch(enemy.transform.position);
-			Engine.Seconds(1.5f);
-			Assert.True(enemy.hpCurrent <= hp - hits[slot - 1]);
-			Engine.Seconds(1.5f);
-			Assert.Equal(SkillController.state.InCooldown, hero.skillController.skillState[slot - 1]);
-		}
+		for (int slot = 1; slot <= 4; slot++) CastOnTheEnemy(hero, enemy, slot, hits[slot - 1]);
 		return enemy;
+	}
+
+	static void CastOnTheEnemy(AttributesController hero, AttributesController enemy, int slot, int hit)
+	{
+		int hp = enemy.hpCurrent;
+		TouchSlot(slot);
+		Play.Touch(enemy.transform.position);
+		Engine.Seconds(1.5f);
+		Assert.True(enemy.hpCurrent <= hp - hit);
+		Engine.Seconds(2.5f);
+		Assert.Equal(SkillController.state.InCooldown, hero.skillController.skillState[slot - 1]);
+	}
+
+	[Fact]
+	public void ThePillBugsFourSkillsCastFromTheirSlotsOnTheirTargets()
+	{
+		AttributesController hero = SkilledHero("Pill Bug", 6);
+		AttributesController enemy = EnemyBefore(hero);
+		Engine.Frames(2);
+		CastOnTheEnemy(hero, enemy, 1, 30);
+		CastOnTheEnemy(hero, enemy, 2, 20);
+		Assert.Equal("Stun", enemy.behavior.ActiveStateName);
+		TouchSlot(3);
+		Engine.Seconds(2);
+		Assert.True(hero.isInvincible && hero.isInvisible);
+		Assert.True(hero.movementBuff > 0);
+		Engine.Seconds(3);
+		Assert.False(hero.isInvincible);
+		Assert.Equal(SkillController.state.InCooldown, hero.skillController.skillState[2]);
+		CastOnTheEnemy(hero, enemy, 4, 60);
 	}
 
 	[Fact]
