@@ -22,7 +22,8 @@ namespace GameHost
 
 	// A hero's skill: its script, how it aims, and its effect: on whom, health change (damage negative), buff, over time;
 	// a lasting area (Stay), an inspector switch of the script (flag), other inspector values ("field value", per level
-	// for arrays), how many such effects it holds, and the effect art its script finds by path (parts).
+	// for arrays), how many such effects it holds, the effect art its script finds by path (parts) and what else its
+	// prefab holds (prefab, given the skill object).
 	public class SkillData
 	{
 		public Type script;
@@ -35,6 +36,7 @@ namespace GameHost
 		public string flag;
 		public string[] parts = new string[0], values = new string[0];
 		public int effects = 1;
+		public Action<GameObject> prefab;
 
 		public SkillData(Type script, Skill.typePosition position, SkillEffect.typeTarget target, float health, AttributesController.BuffType buff = AttributesController.BuffType.NoBuff, float buffValue = 0, bool overTime = false)
 		{
@@ -92,13 +94,29 @@ namespace GameHost
 			new HeroData("08RedStorm", "Red Storm", 460, 40, 120, 14, 1, 0, 250, false) { skills = new[] {
 				new SkillData(typeof(RedStormCharge), Skill.typePosition.WaveOpponent, SkillEffect.typeTarget.EnemyTeam, -40) { effects = 2, values = new[] { "distance 6" } },
 				new SkillData(typeof(RedStormCaladbolg), Skill.typePosition.WaveRotation, SkillEffect.typeTarget.EnemyTeam, -30) { values = new[] { "speedFactor 0.8", "scaleFactor 1.1", "minSpeed 2", "damageMultiplier 2", "constDamage 5" } },
-				new SkillData(typeof(RedStormPushThrough), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.EnemyTeam, -20, overTime: true) { values = new[] { "duration 2" } },
+				new SkillData(typeof(RedStormPushThrough), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.EnemyTeam, -20, overTime: true) { type = Skill.typeSkill.Stay, values = new[] { "duration 2" } },
 				new SkillData(typeof(RedStormShatterBlow), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.EnemyTeam, -70) { stun = 1.5f } },
 				parts = new[] { "Graphics/root/spine1/spine2/torax/r_cravicle/r_forarm/r_arm/r_hand/joint22/trail_caladbolg", "Graphics/root/spine1/spine2/torax/r_cravicle/r_forarm/r_arm/r_hand/joint22/caladbolg_fire", "Graphics/root/spine1/spine2/torax/r_cravicle/r_forarm/r_arm/r_hand/joint22/ultimate_glow_arma", "Graphics/root/spine1/spine2/torax/r_cravicle/r_forarm/r_arm/r_hand/joint22/push_brilho_arma", "Graphics/charge/explosion", "Graphics/charge/fx_horizontal", "Graphics/charge/fx_vertical", "Graphics/push/escudos", "Graphics/push/escudos/arco", "Graphics/push/push_chao", "Graphics/ultimate/explosion", "Graphics/ultimate/explosion/dust", "Graphics/ultimate/rachaduras", "Graphics/ultimate/pedras/peca1", "Graphics/ultimate/pedras/peca2", "Graphics/ultimate/pedras/peca3", "Graphics/ultimate/pedras/peca4" },
 				clips = new[] { "caladbolg", "charge", "chargeHit", "push", "ultimate" } },
-			new HeroData("09GhostEmperor", "Ghost Emperor", 350, 35, 115, 10, 3, 0, 250, false),
-			new HeroData("10DarkElf", "Shade Countess", 290, 42, 135, 6, 4, 0, 250, false),
-			new HeroData("11ElectricDemon", "Electric Demon", 330, 40, 115, 8, 3, 8000, 250, false),
+			new HeroData("09GhostEmperor", "Ghost Emperor", 350, 35, 115, 10, 3, 0, 250, false) { skills = new[] {
+				new SkillData(typeof(GhostEmperorChiBlast), Skill.typePosition.Rotation, SkillEffect.typeTarget.EnemyTeam, -45) { values = new[] { "timesToEffect 1", "timeEffectInterval 0.3" }, parts = new[] { "dragonHead/trail", "energySphere:skill1_dummy" } },
+				new SkillData(typeof(GhostEmperorInspire), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.AllyTeam, 0, AttributesController.BuffType.DamageBuff, 8) { type = Skill.typeSkill.Stay, values = new[] { "effectDuration 4" }, parts = new[] { "spriteEffect/Pivot/skill2_floor:skill2_floor_start", "spriteEffect/fire1", "spriteEffect/fire2", "activationEffect:skill2_flare" },
+					prefab = skill => Build.Add<InspireComponent>(skill.transform.Find("spriteEffect").gameObject, i => i.fireList.AddRange(i.GetComponentsInChildren<Renderer>())) },
+				new SkillData(typeof(GhostEmperorSpiritForm), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 0, AttributesController.BuffType.ArmorBuff, 10) { parts = new[] { "spriteEffect/Pivot" } },
+				new SkillData(typeof(GhostEmperorEternalArmy), Skill.typePosition.Opponent, SkillEffect.typeTarget.EnemyTeam, -15, overTime: true) { type = Skill.typeSkill.Stay, parts = new[] { "army/leader_army" },
+					prefab = skill => Build.Add<TriggerSendMessage>(Build.Object("Area", skill.transform, typeof(SphereCollider)), t => { t.go = skill.GetComponent<GhostEmperorEternalArmy>(); t.collider.isTrigger = true; ((SphereCollider)t.collider).radius = 4; }) } } },
+			new HeroData("10DarkElf", "Shade Countess", 290, 42, 135, 6, 4, 0, 250, false) { skills = new[] {
+				new SkillData(typeof(DarkElfPoisonBolt), Skill.typePosition.Opponent, SkillEffect.typeTarget.EnemyTeam, -10, overTime: true) { parts = new[] { "poisonBolt/trail" } },
+				new SkillData(typeof(DarkElfHailOfArrows), Skill.typePosition.Local, SkillEffect.typeTarget.EnemyTeam, -15) { parts = new[] { "pentagramAssets/Effects/pentagrama_darkelf", "pentagramAssets/Effects/circle", "pentagramAssets/Effects/targets/target1", "pentagramAssets/Effects/targets/target2", "pentagramAssets/Effects/targets/target3", "pentagramAssets/Effects/targets/target4", "pentagramAssets/Effects/targets/target5", "pentagramAssets/Effects/arrow_skill2_1", "pentagramAssets/Effects/arrow_skill2_2", "pentagramAssets/Effects/arrow_skill2_3", "pentagramAssets/Effects/arrow_skill2_4", "pentagramAssets/Effects/arrow_skill2_5", "arrowLaunch/big_arrow:big_arrow", "arrowLaunch/trail" } },
+				new SkillData(typeof(DarkElfVoidStep), Skill.typePosition.Local, SkillEffect.typeTarget.CasterOnly, 0, AttributesController.BuffType.MovementBuff, 2),
+				new SkillData(typeof(DarkElfVoidPortal), Skill.typePosition.Opponent, SkillEffect.typeTarget.EnemyTeam, -20) { stun = 2, parts = new[] { "voidHand/evil_hand:Take 001", "voidHand/FX/fx_evilhand:smoke_anims" } } },
+				clips = new[] { "attack1", "ultimate" } },
+			new HeroData("11ElectricDemon", "Electric Demon", 330, 40, 115, 8, 3, 8000, 250, false) { skills = new[] {
+				new SkillData(typeof(DemonCallLightning), Skill.typePosition.Local, SkillEffect.typeTarget.EnemyTeam, -50) { values = new[] { "explosionArea 1", "explosionAreaRain 1.5" }, parts = new[] { "TargetsPosition/skill1/cajado", "TargetsPosition/skill1/cajado/raios", "TargetsPosition/skill1/skill1_cajado Inicio/dark", "TargetsPosition/skill1/parent/raios ceu:raios ceu", "TargetsPosition/skill1/explosao:plane_explosion" } },
+				new SkillData(typeof(DemonStaticField), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.EnemyTeam, -10) { values = new[] { "rainMult 2", "timeToFinish 3" }, parts = new[] { "FX:dome_start" } },
+				new SkillData(typeof(DemonDustDevil), Skill.typePosition.Opponent, SkillEffect.typeTarget.EnemyTeam, -30) { values = new[] { "range 5", "rangRain 8" } },
+				new SkillData(typeof(DemonReapTheWhirlwind), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.EnemyTeam, -20) { values = new[] { "timeToFinish 5" } } },
+				parts = new[] { Palm("Eletric Demon", "L") + "/skill2_item001", Palm("Eletric Demon", "L") + "/skill3_start", Palm("Eletric Demon", "L") + "/tambor", Palm("Eletric Demon", "R") + "/skill2_item", Palm("Eletric Demon", "R") + "/skill3_start", "Graphics/hit", "skillTarget" } },
 		};
 
 		// HeroesStats/*: each hero's menu stats, prices and skins.

@@ -77,7 +77,7 @@ namespace GameHost
 			Build.Object("Graphics/levelup", go.transform);
 			foreach (string part in d.parts) Fx(part, go.transform);
 			Build.Add<TrailRenderer>(Build.Object("Graphics/trail", go.transform), t => t.enabled = false);
-			Build.Object("Graphics/stun", go.transform);
+			Build.Quad("Graphics/stun", go.transform, false);
 			Build.Object("Graphics/altarEffect", go.transform);
 			Build.Quad("Graphics/_high/shadow", go.transform);
 			for (int k = 0; k < Heroes.Skins; k++)
@@ -189,6 +189,7 @@ namespace GameHost
 				else if (f.FieldType == typeof(SkillEffect[])) f.SetValue(script, new[] { effect, effect });
 				else if (f.FieldType == typeof(List<Transform>) && ((List<Transform>)f.GetValue(script)).Count == 0) ((List<Transform>)f.GetValue(script)).Add(Fx(f.Name, skill.transform).transform);
 			}
+			if (data.prefab != null) data.prefab(skill);
 			for (int i = 0; i < data.effects; i++) Effect(i == 0 ? effect : Build.Add<SkillEffect>(Build.Object("Effects/Effect" + i, skill.transform)), data);
 		}
 

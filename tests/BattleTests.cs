@@ -499,6 +499,16 @@ public class BattleTests
 		return enemy;
 	}
 
+	// The next hero of the player's team, held still beside the hero.
+	static AttributesController AllyBeside(AttributesController hero)
+	{
+		AttributesController ally = SceneInitializer.instance.Heroes01[1].GetComponent<AttributesController>();
+		Hold(ally);
+		ally.transform.position = hero.transform.position + new Vector3(1, 0, 0);
+		Engine.Frames(2);
+		return ally;
+	}
+
 	static void TouchSlot(int slot) { GameHost.Program.Run("touch " + (int)(384 + 76.8f * slot) + " 64"); }
 
 	[Fact]
@@ -645,10 +655,7 @@ public class BattleTests
 	{
 		AttributesController hero = SkilledHero("Crusader", 1);
 		AttributesController enemy = EnemyBefore(hero);
-		AttributesController ally = SceneInitializer.instance.Heroes01[1].GetComponent<AttributesController>();
-		Hold(ally);
-		ally.transform.position = hero.transform.position + new Vector3(1, 0, 0);
-		Engine.Frames(2);
+		AttributesController ally = AllyBeside(hero);
 		ally.SetCurrentHealth(-200, true);
 		int hp = enemy.hpCurrent, allyHp = ally.hpCurrent;
 
@@ -691,23 +698,70 @@ public class BattleTests
 		CastEachOnTheEnemy(SkilledHero("Red Storm", 7), 40, 30, 20, 70);
 	}
 
-	// Each skill slot in turn, aimed at the enemy held in front: each takes at least its hit off it and cools down.
+	[Fact]
+	public void TheShadeCountesssFourSkillsCastFromTheirSlotsOnTheirTargets()
+	{
+		AttributesController hero = SkilledHero("Shade Countess", 9);
+		AttributesController enemy = CastEachOnTheEnemy(hero, new[] { 6.5f, 6, 6.5f, 8 }, 30, 15, 0, 20);
+		Assert.True(hero.movementBuff > 0);
+		Assert.False(enemy.isInvisible);
+	}
+
+	[Fact]
+	public void TheElectricDemonsFourSkillsCastFromTheirSlotsOnTheirTargets()
+	{
+		AttributesController hero = SkilledHero("Electric Demon", 10);
+		CastEachOnTheEnemy(hero, new[] { 5f, 5, 5, 8 }, 50, 10, 30, 4 * 20);
+		Assert.False(hero.demonRain);
+	}
+
+	[Fact]
+	public void TheGhostEmperorsFourSkillsCastFromTheirSlotsOnTheirTargets()
+	{
+		AttributesController hero = SkilledHero("Ghost Emperor", 8);
+		AttributesController enemy = EnemyBefore(hero);
+		AttributesController ally = AllyBeside(hero);
+		CastOnTheEnemy(hero, enemy, 1, 45);
+		TouchSlot(2);
+		Engine.Seconds(1.5f);
+		Assert.Equal(8, ally.damageBuff);
+		Engine.Seconds(5);
+		Assert.Equal(0, ally.damageBuff);
+		Assert.Equal(SkillController.state.InCooldown, hero.skillController.skillState[1]);
+		TouchSlot(3);
+		Engine.Seconds(1.5f);
+		Assert.Equal(10, hero.armorBuff);
+		Engine.Seconds(3);
+		Assert.Equal(SkillController.state.InCooldown, hero.skillController.skillState[2]);
+		CastOnTheEnemy(hero, enemy, 4, 45, 11);
+	}
+
+	// Each skill slot in turn, aimed at the enemy held in front, the hero healed before each: each takes at least its
+	// hit off it within its time and cools down.
 	static AttributesController CastEachOnTheEnemy(AttributesController hero, params int[] hits)
+	{
+		return CastEachOnTheEnemy(hero, new[] { 4f, 4, 4, 4 }, hits);
+	}
+
+	static AttributesController CastEachOnTheEnemy(AttributesController hero, float[] seconds, params int[] hits)
 	{
 		AttributesController enemy = EnemyBefore(hero);
 		Engine.Frames(2);
-		for (int slot = 1; slot <= 4; slot++) CastOnTheEnemy(hero, enemy, slot, hits[slot - 1]);
+		for (int slot = 1; slot <= 4; slot++)
+		{
+			hero.SetCurrentHealth(hero.hpMax, true);
+			CastOnTheEnemy(hero, enemy, slot, hits[slot - 1], seconds[slot - 1]);
+		}
 		return enemy;
 	}
 
-	static void CastOnTheEnemy(AttributesController hero, AttributesController enemy, int slot, int hit)
+	static void CastOnTheEnemy(AttributesController hero, AttributesController enemy, int slot, int hit, float seconds = 4)
 	{
 		int hp = enemy.hpCurrent;
 		TouchSlot(slot);
 		Play.Touch(enemy.transform.position);
-		Engine.Seconds(1.5f);
+		Engine.Seconds(seconds);
 		Assert.True(enemy.hpCurrent <= hp - hit);
-		Engine.Seconds(2.5f);
 		Assert.Equal(SkillController.state.InCooldown, hero.skillController.skillState[slot - 1]);
 	}
 
@@ -718,8 +772,13 @@ public class BattleTests
 		AttributesController enemy = EnemyBefore(hero);
 		Engine.Frames(2);
 		CastOnTheEnemy(hero, enemy, 1, 30);
-		CastOnTheEnemy(hero, enemy, 2, 20);
+		int hp = enemy.hpCurrent;
+		TouchSlot(2);
+		Play.Touch(enemy.transform.position);
+		Engine.Seconds(1.5f);
+		Assert.True(enemy.hpCurrent <= hp - 20);
 		Assert.Equal("Stun", enemy.behavior.ActiveStateName);
+		Engine.Seconds(2.5f);
 		TouchSlot(3);
 		Engine.Seconds(2);
 		Assert.True(hero.isInvincible && hero.isInvisible);
