@@ -12,6 +12,7 @@ namespace GameHost
 		public bool playable;
 		public SkillData[] skills;
 		public string[] parts = new string[0], clips = new string[0];
+		public Action<GameObject> build;
 
 		public HeroData(string prefab, string name, int hp, float damage, float movement, float armor, float range, int gold, int crystals, bool playable)
 		{
@@ -23,7 +24,7 @@ namespace GameHost
 	// A hero's skill: its script, how it aims, and its effect: on whom, health change (damage negative), buff, over time;
 	// a lasting area (Stay), an inspector switch of the script (flag), other inspector values ("field value", per level
 	// for arrays), how many such effects it holds, the effect art its script finds by path (parts) and what else its
-	// prefab holds (prefab, given the skill object).
+	// prefab holds (build, given the skill object).
 	public class SkillData
 	{
 		public Type script;
@@ -36,7 +37,7 @@ namespace GameHost
 		public string flag;
 		public string[] parts = new string[0], values = new string[0];
 		public int effects = 1;
-		public Action<GameObject> prefab;
+		public Action<GameObject> build;
 
 		public SkillData(Type script, Skill.typePosition position, SkillEffect.typeTarget target, float health, AttributesController.BuffType buff = AttributesController.BuffType.NoBuff, float buffValue = 0, bool overTime = false)
 		{
@@ -52,6 +53,25 @@ namespace GameHost
 			return "Graphics/" + biped + "Pelvis/" + biped + "Spine1/" + biped + "Spine2/" + biped + "Spine3/" + biped + "Ribcage/" + biped + side + "Collarbone/" + biped + side + "Upperarm/" + biped + side + "Forearm/" + biped + side + "Palm";
 		}
 		public const int Skins = 3;
+
+		// The Firewall's five shots, their targets in a row before the Sunbird, and where each lands a fireplace and a
+		// burnt floor; a fireplace's clip ends (played back) by calling DismissFireplace through the game's AnimationEvent.
+		static void Firewall(GameObject skill)
+		{
+			PhoenixFirewall wall = skill.GetComponent<PhoenixFirewall>();
+			for (int i = 0; i < 5; i++)
+			{
+				Transform target = Build.Object("Position/Target" + i, skill.transform).transform;
+				target.localPosition = new Vector3(i - 2, 0, 3);
+				wall.targets.Add(target);
+				wall.shots.Add(Units.Fx("Shot" + i + "/ShotPivot/phoenix_shot/trail", skill.transform).transform.parent.parent.parent);
+				GameObject fireplace = Units.Fx("Fireplace" + i + ":firewall_fireplace", skill.transform);
+				fireplace.GetComponent<Animation>().clips[0].events.Add(new UnityEngine.AnimationEvent { functionName = "OnActivate", time = 0.05f });
+				Build.Add<AnimationEvent>(fireplace, e => { e.objectToActivate = skill; e.method = "DismissFireplace"; });
+				wall.fireplace.Add(fireplace.transform);
+				wall.burnFloor.Add(Units.Fx("BurnFloor" + i, skill.transform).transform);
+			}
+		}
 
 		// In the order of SceneInitializer's hero names (PLAYER_HERO_n is the index).
 		public static readonly HeroData[] All =
@@ -82,8 +102,22 @@ namespace GameHost
 				new SkillData(typeof(SQSummoning), Skill.typePosition.Opponent, SkillEffect.typeTarget.EnemyTeam, -50) },
 				parts = new[] { "Graphics/claimlife_ball", "Graphics/claimlife_in", "Graphics/magic1", "Graphics/magic2", "Graphics/root/spine1/spine2/chest/neck/head/head0/plane_sands", "Graphics/summoning", "skillTarget" },
 				clips = new[] { "claimlife", "curse", "bots", "summoning" } },
-			new HeroData("05MindEater", "Mind-Eater", 340, 32, 110, 9, 2.5f, 6000, 250, false),
-			new HeroData("06Phoenix", "Sunbird", 310, 33, 125, 7, 3, 0, 250, false),
+			new HeroData("05MindEater", "Mind-Eater", 340, 32, 110, 9, 2.5f, 6000, 250, false) { skills = new[] {
+				new SkillData(typeof(MindEaterParasite), Skill.typePosition.Opponent, SkillEffect.typeTarget.EnemyTeam, -40) { stun = 2 },
+				new SkillData(typeof(MindEaterDevourMind), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.EnemyTeam, -10, overTime: true) { type = Skill.typeSkill.Stay,
+					build = skill => { for (int i = 0; i < 12; i++) Build.New("devour_stun", skill.transform); } },
+				new SkillData(typeof(MindEaterHiveMind), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.AllyTeam, 0, AttributesController.BuffType.ArmorBuff, 5) { type = Skill.typeSkill.Stay, values = new[] { "effectDuration 4" },
+					build = skill => skill.GetComponent<MindEaterHiveMind>().mindEyes = new[] { Units.Fx("mind_eye1", skill.transform).transform, Units.Fx("mind_eye2", skill.transform).transform, Units.Fx("mind_eye3", skill.transform).transform } },
+				new SkillData(typeof(MindEaterBlackHole), Skill.typePosition.Local, SkillEffect.typeTarget.EnemyTeam, -50) },
+				parts = new[] { "Graphics/root/brain:cerebro_alpha", "Graphics/root/rays", "Graphics/root/blackhole_waves", "Graphics/root/devour_circle", "Graphics/root/parasite_splash", "Graphics/AttackPivot", "Graphics/gosma", "Graphics/splash2", "Graphics/parasita/head", "Graphics/parasita/head/parasite:reaver" },
+				clips = new[] { "parasite" }, build = hero => Build.Add<SkinnedMeshRenderer>(Build.Object("Graphics/parasita/head/parasite/mesh", hero.transform)) },
+			new HeroData("06Phoenix", "Sunbird", 310, 33, 125, 7, 3, 0, 250, false) { skills = new[] {
+				new SkillData(typeof(PhoenixEnflame), Skill.typePosition.Opponent, SkillEffect.typeTarget.EnemyTeam, -10, overTime: true) { type = Skill.typeSkill.Stay, values = new[] { "speed 0.3", "overtimeDuration 3" } },
+				new SkillData(typeof(PhoenixFirewall), Skill.typePosition.Rotation, SkillEffect.typeTarget.EnemyTeam, -10, overTime: true) { type = Skill.typeSkill.Stay, values = new[] { "duration 2" }, build = Firewall },
+				new SkillData(typeof(PhoenixFlameOfHope), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.AllyTeam, 80),
+				new SkillData(typeof(PhoenixRebirth), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.EnemyTeam, -80) { parts = new[] { "rebirth_egg/fireeffect", "TargetsPosition/Explosions/rebirth_explosion1", "TargetsPosition/Explosions/rebirth_explosion2", "TargetsPosition/Explosions/rebirth_explosion3", "HitPivot" } } },
+				parts = new[] { "Graphics/Rebirth/selfExplosion", "Graphics/Rebirth/rebirth_fireball", "Graphics/Rebirth/rebirth_yellowphoenix/phoenix/sparckles" },
+				clips = new[] { "enflame", "firewall", "flameOfHope", "rebirth", "rebirth_to_egg" } },
 			new HeroData("07PillBug", "Pill Bug", 450, 30, 105, 18, 2, 0, 250, false) { skills = new[] {
 				new SkillData(typeof(PillbugChakram), Skill.typePosition.Opponent, SkillEffect.typeTarget.EnemyTeam, -30) { parts = new[] { "pill_rang_pivot/trail", "pill_rang_pivot/chakram_hit1", "pill_rang_pivot/chakram_hit2", "pill_rang_pivot/chakram_hit3", "pill_rang_pivot/chakram_hit4", "pill_rang_pivot/pill_rangAnimation/pill_Rang" } },
 				new SkillData(typeof(PillbugFlashBomb), Skill.typePosition.Local, SkillEffect.typeTarget.EnemyTeam, -20) { stun = 2, parts = new[] { "FlashBomb_pivot", "TargetsPosition/explosion_pivot/FlashBomb_explosion" } },
@@ -101,10 +135,10 @@ namespace GameHost
 			new HeroData("09GhostEmperor", "Ghost Emperor", 350, 35, 115, 10, 3, 0, 250, false) { skills = new[] {
 				new SkillData(typeof(GhostEmperorChiBlast), Skill.typePosition.Rotation, SkillEffect.typeTarget.EnemyTeam, -45) { values = new[] { "timesToEffect 1", "timeEffectInterval 0.3" }, parts = new[] { "dragonHead/trail", "energySphere:skill1_dummy" } },
 				new SkillData(typeof(GhostEmperorInspire), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.AllyTeam, 0, AttributesController.BuffType.DamageBuff, 8) { type = Skill.typeSkill.Stay, values = new[] { "effectDuration 4" }, parts = new[] { "spriteEffect/Pivot/skill2_floor:skill2_floor_start", "spriteEffect/fire1", "spriteEffect/fire2", "activationEffect:skill2_flare" },
-					prefab = skill => Build.Add<InspireComponent>(skill.transform.Find("spriteEffect").gameObject, i => i.fireList.AddRange(i.GetComponentsInChildren<Renderer>())) },
+					build = skill => Build.Add<InspireComponent>(skill.transform.Find("spriteEffect").gameObject, i => i.fireList.AddRange(i.GetComponentsInChildren<Renderer>())) },
 				new SkillData(typeof(GhostEmperorSpiritForm), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 0, AttributesController.BuffType.ArmorBuff, 10) { parts = new[] { "spriteEffect/Pivot" } },
 				new SkillData(typeof(GhostEmperorEternalArmy), Skill.typePosition.Opponent, SkillEffect.typeTarget.EnemyTeam, -15, overTime: true) { type = Skill.typeSkill.Stay, parts = new[] { "army/leader_army" },
-					prefab = skill => Build.Add<TriggerSendMessage>(Build.Object("Area", skill.transform, typeof(SphereCollider)), t => { t.go = skill.GetComponent<GhostEmperorEternalArmy>(); t.collider.isTrigger = true; ((SphereCollider)t.collider).radius = 4; }) } } },
+					build = skill => Build.Add<TriggerSendMessage>(Build.Object("Area", skill.transform, typeof(SphereCollider)), t => { t.go = skill.GetComponent<GhostEmperorEternalArmy>(); t.collider.isTrigger = true; ((SphereCollider)t.collider).radius = 4; }) } } },
 			new HeroData("10DarkElf", "Shade Countess", 290, 42, 135, 6, 4, 0, 250, false) { skills = new[] {
 				new SkillData(typeof(DarkElfPoisonBolt), Skill.typePosition.Opponent, SkillEffect.typeTarget.EnemyTeam, -10, overTime: true) { parts = new[] { "poisonBolt/trail" } },
 				new SkillData(typeof(DarkElfHailOfArrows), Skill.typePosition.Local, SkillEffect.typeTarget.EnemyTeam, -15) { parts = new[] { "pentagramAssets/Effects/pentagrama_darkelf", "pentagramAssets/Effects/circle", "pentagramAssets/Effects/targets/target1", "pentagramAssets/Effects/targets/target2", "pentagramAssets/Effects/targets/target3", "pentagramAssets/Effects/targets/target4", "pentagramAssets/Effects/targets/target5", "pentagramAssets/Effects/arrow_skill2_1", "pentagramAssets/Effects/arrow_skill2_2", "pentagramAssets/Effects/arrow_skill2_3", "pentagramAssets/Effects/arrow_skill2_4", "pentagramAssets/Effects/arrow_skill2_5", "arrowLaunch/big_arrow:big_arrow", "arrowLaunch/trail" } },

@@ -76,6 +76,7 @@ namespace GameHost
 			Graphics(go, "idle", "run", "attack", "death", "skill1", "skill2", "skill3", "skill4").clips.AddRange(Array.ConvertAll(d.clips, c => new AnimationClip { name = c, length = 1, wrapMode = WrapMode.Once }));
 			Build.Object("Graphics/levelup", go.transform);
 			foreach (string part in d.parts) Fx(part, go.transform);
+			if (d.build != null) d.build(go);
 			Build.Add<TrailRenderer>(Build.Object("Graphics/trail", go.transform), t => t.enabled = false);
 			Build.Quad("Graphics/stun", go.transform, false);
 			Build.Object("Graphics/altarEffect", go.transform);
@@ -176,6 +177,7 @@ namespace GameHost
 			}
 			Build.Serialized(script);
 			foreach (string part in data.parts) Fx(part, skill.transform);
+			if (data.build != null) data.build(skill);
 			// Its effect art and markers: a placeholder for each linked object, renderer, trail or animation.
 			foreach (System.Reflection.FieldInfo f in data.script.GetFields())
 			{
@@ -185,11 +187,11 @@ namespace GameHost
 				else if (f.FieldType == typeof(Renderer)) f.SetValue(script, Fx(f.Name, skill.transform).renderer);
 				else if (f.FieldType == typeof(TrailRenderer)) f.SetValue(script, Fx(f.Name, skill.transform).AddComponent<TrailRenderer>());
 				else if (f.FieldType == typeof(Animation)) f.SetValue(script, Fx(f.Name, skill.transform).GetComponent<Animation>());
+				else if (f.FieldType == typeof(Material)) f.SetValue(script, new Material { name = (data.script.Name + " " + f.Name).ToLower() });
 				else if (f.FieldType == typeof(SkillEffect)) f.SetValue(script, effect);
 				else if (f.FieldType == typeof(SkillEffect[])) f.SetValue(script, new[] { effect, effect });
 				else if (f.FieldType == typeof(List<Transform>) && ((List<Transform>)f.GetValue(script)).Count == 0) ((List<Transform>)f.GetValue(script)).Add(Fx(f.Name, skill.transform).transform);
 			}
-			if (data.prefab != null) data.prefab(skill);
 			for (int i = 0; i < data.effects; i++) Effect(i == 0 ? effect : Build.Add<SkillEffect>(Build.Object("Effects/Effect" + i, skill.transform)), data);
 		}
 

@@ -693,6 +693,31 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void TheMindEatersFourSkillsCastFromTheirSlotsOnTheirTargets()
+	{
+		AttributesController hero = SkilledHero("Mind-Eater", 4);
+		AttributesController ally = AllyBeside(hero);
+		AttributesController enemy = EnemyBefore(hero);
+		Engine.Frames(2);
+		CastOnTheEnemy(hero, enemy, 1, 40, 4.5f);
+		CastOnTheEnemy(hero, enemy, 2, 20);
+		BuffWhileItLasts(3, () => ally.armorBuff, 5, 4.5f);
+		hero.SetCurrentHealth(hero.hpMax, true);
+		CastOnTheEnemy(hero, enemy, 4, 50);
+	}
+
+	[Fact]
+	public void TheSunbirdsFourSkillsCastFromTheirSlotsOnTheirTargets()
+	{
+		AttributesController hero = SkilledHero("Sunbird", 5);
+		AttributesController ally = AllyBeside(hero);
+		ally.SetCurrentHealth(-200, true);
+		int allyHp = ally.hpCurrent;
+		CastEachOnTheEnemy(hero, new[] { 5f, 8, 4, 10.5f }, 30, 20, 0, 80);
+		Assert.True(ally.hpCurrent >= allyHp + 80);
+	}
+
+	[Fact]
 	public void TheRedStormsFourSkillsCastFromTheirSlotsOnTheirTargets()
 	{
 		CastEachOnTheEnemy(SkilledHero("Red Storm", 7), 40, 30, 20, 70);
@@ -722,11 +747,7 @@ public class BattleTests
 		AttributesController enemy = EnemyBefore(hero);
 		AttributesController ally = AllyBeside(hero);
 		CastOnTheEnemy(hero, enemy, 1, 45);
-		TouchSlot(2);
-		Engine.Seconds(1.5f);
-		Assert.Equal(8, ally.damageBuff);
-		Engine.Seconds(5);
-		Assert.Equal(0, ally.damageBuff);
+		BuffWhileItLasts(2, () => ally.damageBuff, 8, 5);
 		Assert.Equal(SkillController.state.InCooldown, hero.skillController.skillState[1]);
 		TouchSlot(3);
 		Engine.Seconds(1.5f);
@@ -734,6 +755,16 @@ public class BattleTests
 		Engine.Seconds(3);
 		Assert.Equal(SkillController.state.InCooldown, hero.skillController.skillState[2]);
 		CastOnTheEnemy(hero, enemy, 4, 45, 11);
+	}
+
+	// The skill in this slot gives its buff while it lasts and takes it back when it ends.
+	static void BuffWhileItLasts(int slot, System.Func<int> buff, int value, float seconds)
+	{
+		TouchSlot(slot);
+		Engine.Seconds(1.5f);
+		Assert.Equal(value, buff());
+		Engine.Seconds(seconds);
+		Assert.Equal(0, buff());
 	}
 
 	// Each skill slot in turn, aimed at the enemy held in front, the hero healed before each: each takes at least its

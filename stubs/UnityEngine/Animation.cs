@@ -63,13 +63,13 @@ namespace UnityEngine
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 
 		public bool Play() { return clip != null && Play(clip.name); }
+		// Plays from the state's time: 0 once stopped or ended, or where a caller set it (a clip played backwards).
 		public bool Play(string name)
 		{
 			AnimationState s = this[name];
 			if (s == null) return false;
-			foreach (AnimationState o in States.Values) o.enabled = false;
+			foreach (AnimationState o in States.Values) if (o != s) { o.enabled = false; o.time = 0; }
 			s.enabled = true;
-			s.time = 0;
 			return true;
 		}
 		// A clip already playing goes on; another starts.
@@ -91,9 +91,11 @@ namespace UnityEngine
 				if (!s.enabled) continue;
 				float from = s.time;
 				s.time += Time.deltaTime * s.speed;
+				// Events fire as the time passes them, either way: a clip played backwards ends at 0.
 				foreach (AnimationEvent e in s.clip.events)
-					if (e.time >= from && e.time < s.time)
+					if (e.time >= Mathf.Min(from, s.time) && e.time < Mathf.Max(from, s.time))
 						gameObject.SendMessage(e.functionName, e.stringParameter, SendMessageOptions.DontRequireReceiver);
+				if (s.speed < 0 && s.time <= 0) { s.enabled = false; s.time = 0; continue; }
 				if (s.time < s.length) continue;
 				WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
 				if (mode == WrapMode.Loop || mode == WrapMode.PingPong) s.time -= s.length;
