@@ -351,7 +351,8 @@ namespace GameHost
 				if (opponent != null && c != null) c.SetChaseTarget(opponent);
 			};
 			// An AI hero walks to its "target" (its lane, or its altar when it flees) or follows a friendly minion.
-			foreach (string state in new[] { "Find Minions", "Flee", "Follow Minions" })
+			// A hero with a skill aimed out of its range walks to the skill's "target" until in range.
+			foreach (string state in new[] { "Find Minions", "Flee", "Follow Minions", "ChaseSkill" })
 			{
 				FsmState walk = fsm.GetState(state);
 				string goal = state == "Follow Minions" ? "friendMinion" : "target";
@@ -419,7 +420,8 @@ namespace GameHost
 			to["AIFollowMinions"] = "Follow Minions";
 			to["AIFlee"] = "Flee";
 			to["OnTapSkill"] = "Skill Anticipation";
-			to["FinishAnticipation"] = "Skill";
+			to["FinishAnticipation"] = to["OnSkillRange"] = "Skill";
+			to["OutOfSkillRange"] = "ChaseSkill";
 			to["ToStun"] = "Stun";
 			to["ZeroHP"] = "Zero HP";
 			to["Spawn"] = "Spawn";

@@ -573,6 +573,23 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void ASkillAimedOutOfItsRangeWalksTheHeroIntoRangeFirst()
+	{
+		AttributesController hero = SkilledHero("Ravager", 0);
+		AttributesController enemy = EnemyBefore(hero);
+		enemy.transform.position = hero.transform.position + new Vector3(0, 0, 10);
+		Engine.Frames(2);
+		int hp = enemy.hpCurrent;
+		TouchSlot(1);
+		Play.Touch(enemy.transform.position);
+		Engine.Seconds(1);
+		Assert.Equal(hp, enemy.hpCurrent);
+		Engine.Seconds(4);
+		Assert.True(Vector3.Distance(hero.transform.position, enemy.transform.position) < 1);
+		Assert.Equal(hp - 40, enemy.hpCurrent);
+	}
+
+	[Fact]
 	public void AnOwnedItemUsedFromItsSlotHealsUsesUpAUnitAndCoolsDownThenIsRefused()
 	{
 		AttributesController hero = StartMatch(new Dictionary<string, int> { { SaveKey.ITEM_QUANTITY_PREFIX + "Health Potion", 2 } });
