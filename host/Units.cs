@@ -148,7 +148,8 @@ namespace GameHost
 		{
 			GameObject root = Build.Object(name);
 			GameObject skill = Build.Object("Skill", root.transform);
-			Build.Add<Skill>(skill, s => { s.sName = name; s.sounds = new AudioClip[8]; s.skillRange = 5; });
+			// An AI hero's Brain uses a heal when low and an attack on an enemy hero in range.
+			Build.Add<Skill>(skill, s => { s.sName = name; s.sounds = new AudioClip[8]; s.skillRange = 5; s.isHealing = data != null && data.health > 0; s.isFrequent = data != null && data.health < 0; });
 			Equip(skill, data);
 			return root;
 		}

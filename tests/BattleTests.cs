@@ -333,6 +333,22 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void AnAiHeroLowOnHealthBesideItsLeaderHealsItselfWithItsSkill()
+	{
+		AttributesController hero = SkilledHero("Ravager", 0);
+		AttributesController ai = SceneInitializer.instance.Heroes01[1].GetComponent<AttributesController>();
+		ai.transform.position = hero.transform.position + new Vector3(1, 0, 0);
+		Engine.Frames(2);
+		ai.SetCurrentHealth(-ai.hpMax / 2, true);
+		int hp = ai.hpCurrent;
+		Engine.Seconds(0.5f);
+		Assert.Equal("Skill", ai.behavior.ActiveStateName);
+		Engine.Seconds(3);
+		Assert.True(ai.hpCurrent >= hp + 3 * 20);
+		Assert.Equal(SkillController.state.InCooldown, ai.skillController.skillState[2]);
+	}
+
+	[Fact]
 	public void PauseStopsTimeShowsTheStatsAndTheCharactersPageSpendsAPointAndShowsTheNextLevel()
 	{
 		AttributesController hero = StartMatch(new Dictionary<string, int> { { "Ravager" + SaveKey.HERO_CURRENT_LEVEL, 3 }, { "Ravager" + SaveKey.HERO_SKILL_LEVEL_PREFIX + 0, 1 } });
