@@ -64,7 +64,9 @@ namespace GameHost
 				Transform target = Build.Object("Position/Target" + i, skill.transform).transform;
 				target.localPosition = new Vector3(i - 2, 0, 3);
 				wall.targets.Add(target);
-				wall.shots.Add(Units.Fx("Shot" + i + "/ShotPivot/phoenix_shot/trail", skill.transform).transform.parent.parent.parent);
+				Transform shot = Build.Object("Shot" + i, skill.transform).transform;
+				Units.Fx("ShotPivot/phoenix_shot/trail", shot);
+				wall.shots.Add(shot);
 				GameObject fireplace = Units.Fx("Fireplace" + i + ":firewall_fireplace", skill.transform);
 				fireplace.GetComponent<Animation>().clips[0].events.Add(new UnityEngine.AnimationEvent { functionName = "OnActivate", time = 0.05f });
 				Build.Add<AnimationEvent>(fireplace, e => { e.objectToActivate = skill; e.method = "DismissFireplace"; });
@@ -122,7 +124,7 @@ namespace GameHost
 				new SkillData(typeof(PillbugChakram), Skill.typePosition.Opponent, SkillEffect.typeTarget.EnemyTeam, -30) { parts = new[] { "pill_rang_pivot/trail", "pill_rang_pivot/chakram_hit1", "pill_rang_pivot/chakram_hit2", "pill_rang_pivot/chakram_hit3", "pill_rang_pivot/chakram_hit4", "pill_rang_pivot/pill_rangAnimation/pill_Rang" } },
 				new SkillData(typeof(PillbugFlashBomb), Skill.typePosition.Local, SkillEffect.typeTarget.EnemyTeam, -20) { stun = 2, parts = new[] { "FlashBomb_pivot", "TargetsPosition/explosion_pivot/FlashBomb_explosion" } },
 				new SkillData(typeof(PillbugBurrow), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 0, AttributesController.BuffType.MovementBuff, 3),
-				new SkillData(typeof(PillbugDFirebomb), Skill.typePosition.WaveLocal, SkillEffect.typeTarget.EnemyTeam, -60) },
+				new SkillData(typeof(PillbugDFirebomb), Skill.typePosition.WaveLocal, SkillEffect.typeTarget.EnemyTeam, -60) { effects = 2 } },
 				parts = new[] { "Graphics/burrow_pile_pivot/burrow_pile:armorOut,armorIn", "Graphics/burrow_pile_pivot/burrow_pile/monte3:pile_moving", "Graphics/burrow_pile_pivot/burrow_pile/avalanche", "Graphics/burrow_pile_pivot/burrow_pile/pedras", "Graphics/burrow_explosion", "Graphics/burrow_hole:burrow_in,burrow_out", "Graphics/pillbug_trail", "Graphics/ultimate_ball/Pillbug_UltimateBall", "Graphics/ultimate_ball/Ultimate_BallTrail", "Graphics/ultimate_ball/Plane001", "Graphics/ultimate_ball/explosion", Palm("Pillbug", "R") + "/pill_rang", Palm("Pillbug", "R") + "/Flash_bomb" },
 				clips = new[] { "burrowin", "burrowout", "chakram", "ultimatein", "UltimateBall", "ultimateout", "flashbomb" } },
 			new HeroData("08RedStorm", "Red Storm", 460, 40, 120, 14, 1, 0, 250, false) { skills = new[] {

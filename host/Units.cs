@@ -54,8 +54,13 @@ namespace GameHost
 		static Animation Graphics(GameObject go, params string[] clips)
 		{
 			Animation a = Build.Add<Animation>(Build.Object("Graphics", go.transform));
-			foreach (string c in clips) a.clips.Add(new AnimationClip { name = c, length = 1, wrapMode = c == "idle" || c == "run" ? WrapMode.Loop : WrapMode.Once });
+			a.clips.AddRange(Array.ConvertAll(clips, Clip));
 			return a;
+		}
+
+		static AnimationClip Clip(string name)
+		{
+			return new AnimationClip { name = name, length = 1, wrapMode = name == "idle" || name == "run" ? WrapMode.Loop : WrapMode.Once };
 		}
 
 		static void Range(GameObject go, string name, float radius, bool player)
@@ -73,7 +78,7 @@ namespace GameHost
 			GameObject go = Build.Object(d.prefab);
 			Unit(go, "Hero", 0.1f);
 			HeroStats stats = ((GameObject)Resources.Load("HeroesStats/" + d.prefab)).GetComponent<HeroStats>();
-			Graphics(go, "idle", "run", "attack", "death", "skill1", "skill2", "skill3", "skill4").clips.AddRange(Array.ConvertAll(d.clips, c => new AnimationClip { name = c, length = 1, wrapMode = WrapMode.Once }));
+			Graphics(go, "idle", "run", "attack", "death", "skill1", "skill2", "skill3", "skill4").clips.AddRange(Array.ConvertAll(d.clips, Clip));
 			Build.Object("Graphics/levelup", go.transform);
 			foreach (string part in d.parts) Fx(part, go.transform);
 			if (d.build != null) d.build(go);
@@ -172,13 +177,15 @@ namespace GameHost
 			PerLevel(script);
 			foreach (string value in data.values)
 			{
-				System.Reflection.FieldInfo f = data.script.GetField(value.Split(' ')[0]);
-				float v = float.Parse(value.Split(' ')[1], System.Globalization.CultureInfo.InvariantCulture);
+				string[] field = value.Split(' ');
+				System.Reflection.FieldInfo f = data.script.GetField(field[0]);
+				float v = float.Parse(field[1], System.Globalization.CultureInfo.InvariantCulture);
 				f.SetValue(script, f.FieldType == typeof(float[]) ? Levels(v) : f.FieldType == typeof(int) ? (object)(int)v : v);
 			}
 			Build.Serialized(script);
 			foreach (string part in data.parts) Fx(part, skill.transform);
 			if (data.build != null) data.build(skill);
+			for (int i = 0; i < data.effects; i++) Effect(i == 0 ? effect : Build.Add<SkillEffect>(Build.Object("Effects/Effect" + i, skill.transform)), data);
 			// Its effect art and markers: a placeholder for each linked object, renderer, trail or animation.
 			foreach (System.Reflection.FieldInfo f in data.script.GetFields())
 			{
@@ -190,10 +197,9 @@ namespace GameHost
 				else if (f.FieldType == typeof(Animation)) f.SetValue(script, Fx(f.Name, skill.transform).GetComponent<Animation>());
 				else if (f.FieldType == typeof(Material)) f.SetValue(script, new Material { name = (data.script.Name + " " + f.Name).ToLower() });
 				else if (f.FieldType == typeof(SkillEffect)) f.SetValue(script, effect);
-				else if (f.FieldType == typeof(SkillEffect[])) f.SetValue(script, new[] { effect, effect });
+				else if (f.FieldType == typeof(SkillEffect[])) f.SetValue(script, skill.GetComponentsInChildren<SkillEffect>());
 				else if (f.FieldType == typeof(List<Transform>) && ((List<Transform>)f.GetValue(script)).Count == 0) ((List<Transform>)f.GetValue(script)).Add(Fx(f.Name, skill.transform).transform);
 			}
-			for (int i = 0; i < data.effects; i++) Effect(i == 0 ? effect : Build.Add<SkillEffect>(Build.Object("Effects/Effect" + i, skill.transform)), data);
 		}
 
 		static void Effect(SkillEffect effect, SkillData data)
@@ -218,7 +224,7 @@ namespace GameHost
 			GameObject go = parent != null ? Build.Quad(clips[0], parent, false).gameObject : Engine.BuildAsset(() => Build.Quad(clips[0], null, false).gameObject);
 			Build.Add<Fx>(go);
 			Animation a = Build.Add<Animation>(go);
-			if (clips.Length > 1) a.clips.AddRange(Array.ConvertAll(clips[1].Split(','), c => new AnimationClip { name = c, length = 1, wrapMode = WrapMode.Once }));
+			if (clips.Length > 1) a.clips.AddRange(Array.ConvertAll(clips[1].Split(','), Clip));
 			if (go.name.StartsWith("trail") || go.name.EndsWith("_trail")) Build.Add<TrailRenderer>(go);
 			Build.Add<ParticleEmitter>(go);
 			return go;
