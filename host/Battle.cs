@@ -136,6 +136,12 @@ namespace GameHost
 			characters.skillLevelUp.scriptWithMethodToInvoke = characters;
 			characters.skillLevelUp.methodToInvoke = "IncreaseSkillLevel";
 			Build.Button("Buttons/Back", characters.transform, characters, "HideCharacterStats");
+			// Its hero and skill icons select the hero and the skill shown.
+			for (int i = 0; i < 4; i++)
+			{
+				if (i < 3) Parameters(Build.Add<UIButton>(characters.heroIcons[i].gameObject), "PauseCharacter", "SelectHero", i);
+				Parameters(Build.Add<UIButton>(characters.skillIcons[i].gameObject), "PauseCharacter", "SelectSkill", i + 1);
+			}
 		}
 
 		// The tutorial's manager: its elements (camera waypoints, lesson spots, walls and triggers), its minion, pointers,
@@ -288,7 +294,7 @@ namespace GameHost
 			for (int i = 1; i <= 3; i++)
 			{
 				Transform slot = Slot("_PlayerSlot" + i, slots, "Switch", i - 1, new Vector3(-6.5f, 5.2f - 1.2f * i, 10));
-				Build.Add<SimpleSprite>(Build.Object("HeroIcon", slot));
+				Build.Add<SimpleSprite>(Build.Object("HeroIcon", slot, typeof(MeshRenderer)));
 				Build.Text("BackgroundLevel/HeroLevel", slot);
 				Build.Text("RespawnHero", slot);
 				Build.Object("RespawnBlackScreen", slot);
@@ -324,7 +330,7 @@ namespace GameHost
 			Transform slot = Parameters(Build.Button(name, parent, null, ""), "InputManager", method, index).transform;
 			slot.gameObject.layer = LayerMask.NameToLayer("GUI");
 			slot.localPosition = at;
-			Build.Add<SlotPress>(slot.gameObject);
+			Build.Add<SlotPress>(slot.gameObject, s => s.onLift = method == "IncreaseSkillLevel");
 			return slot;
 		}
 
@@ -392,9 +398,13 @@ namespace GameHost
 	// The HUD slots' graph: a finger down on a slot presses its button, whose parameters send its method (Switch, UseSkill,
 	// IncreaseSkillLevel, UseItem) with its number to InputController, or to TutorialManager where the tutorial points them.
 	// A hero slot switches when the finger lifts soon and sends that hero to the altar when held (InputController times it).
+	// A skill's level-up button, which hides once pressed, is pressed as the finger lifts (EZGUI's tap), once the game has
+	// seen the touch end on it.
 	public class SlotPress : MonoBehaviour
 	{
-		void OnPress() { GetComponent<UIButton>().Tap(); }
+		public bool onLift;
+		void OnPress() { if (!onLift) GetComponent<UIButton>().Tap(); }
+		void OnTap() { if (onLift) GetComponent<UIButton>().Tap(); }
 	}
 
 	// The minimap's graph: a finger on it pings the map's point under it (the map spans x -20..20, z -45..45).

@@ -11,8 +11,8 @@ namespace GameHost
 		static void MenuShop(Transform main, UIPanel store, SetUpMatch match, IAPReferences references)
 		{
 			match.itemCardMaterials = new[] { new Material { name = "item cards" } };
-			// The item shop is in the menu of the builds that sell items.
-			if (Constants.VERSION == Constants.VERSIONS.CasualGameKorea || Constants.VERSION == Constants.VERSIONS.CasualGameCN) references.itemScrollList = ItemShop(main);
+			// The item shop, in every build: ItemInformation lists what the build sells.
+			references.itemScrollList = ItemShop(main);
 			Build.Add<Etcetera>(Build.Object("Etcetera"));
 			Store(store);
 			Build.Add<MenuAd>(Build.Object("MenuAd"));
@@ -28,7 +28,8 @@ namespace GameHost
 				i.template = Prefab(ref itemCard, ItemCard);
 				i.lastItem = Prefab(ref endOfList, EndOfList);
 				if (packs == null) packs = new[] { Engine.BuildAsset(() => Pack(ItemPackage.Kind.ATTACKER, "War Drums", "Battle Banner")), Engine.BuildAsset(() => Pack(ItemPackage.Kind.HEALER, "Health Potion", "Regeneration Flask")), Engine.BuildAsset(() => Pack(ItemPackage.Kind.LEADER, "Iron Amulet", "Troll Heart")) };
-				i.powerUpPacks = System.Array.ConvertAll(packs, p => p.GetComponent<ItemPackage>());
+				// A pack shows its items' cards, which only the builds that sell items list.
+				i.powerUpPacks = Constants.VERSION == Constants.VERSIONS.CasualGameKorea ? System.Array.ConvertAll(packs, p => p.GetComponent<ItemPackage>()) : new ItemPackage[0];
 			});
 			ItemPopUp(main);
 			return items;
@@ -124,6 +125,9 @@ namespace GameHost
 			o.notificationOff = Build.Quad("Notifications/Off", t);
 			foreach (string method in new[] { "SetSoundFx", "SetMusic", "ChangeNotification", "DeleteSave", "Website", "Email", "Twitter", "Facebook", "GetLeaderBoards", "GetAchievements", "RestorePurchases", "AskChangeLanguage", "ShowStore", "ChangeQuality", "DisableBanner" })
 				Build.Button("Buttons/" + method, t, o, method);
+			// Options removes its restore button when there is nothing to restore.
+			typeof(Options).GetField("restoreButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(o, t.Find("Buttons/RestorePurchases").gameObject);
+			o.restoreText = t.Find("Buttons/RestorePurchases/Text").GetComponent<SpriteText>();
 			Build.Button("BackFromStore", store.transform, o, "BackFromStore");
 			o.aboutList = Build.Add<UIScrollList>(Build.Object("About", t));
 			Build.Add<UIListItemContainer>(Build.Object("AboutItem", t));

@@ -55,8 +55,8 @@ namespace GameHost
 			{
 				case "frames": Engine.Frames(int.Parse(arg)); break;
 				case "seconds": Engine.Seconds(F(arg)); break;
-				case "touch": Press(F(a[0]), F(a[1])); Engine.Frame(); Input.TouchUp(); Engine.Frame(); break;
-				case "hold": Press(F(a[0]), F(a[1])); Engine.Frame(); Engine.Seconds(F(a[2])); Input.TouchUp(); Engine.Frame(); break;
+				case "touch": Press(F(a[0]), F(a[1])); Engine.Frame(); Lift(F(a[0]), F(a[1])); break;
+				case "hold": Press(F(a[0]), F(a[1])); Engine.Frame(); Engine.Seconds(F(a[2])); Lift(F(a[0]), F(a[1])); break;
 				case "pinch":
 					for (int i = 0; i <= 10; i++)
 					{
@@ -78,22 +78,39 @@ namespace GameHost
 		static void Press(float x, float y)
 		{
 			Input.TouchDown(new Vector2(x, y));
+			GameObject gui = GuiUnder(x, y);
+			if (gui != null) gui.SendMessage("OnPress", SendMessageOptions.DontRequireReceiver);
+		}
+
+		// The finger lifted: the game sees the touch end, then the GUI object under it hears OnTap.
+		static void Lift(float x, float y)
+		{
+			GameObject gui = GuiUnder(x, y);
+			Input.TouchUp();
+			Engine.Frame();
+			if (gui == null) return;
+			gui.SendMessage("OnTap", SendMessageOptions.DontRequireReceiver);
+			Engine.Frame();
+		}
+
+		static GameObject GuiUnder(float x, float y)
+		{
 			GameObject gui = GameObject.Find("GUICamera");
 			RaycastHit hit;
 			if (gui != null && gui.camera != null && Physics.Raycast(gui.camera.ScreenPointToRay(new Vector3(x, y, 0)), out hit, 1000f, 1 << LayerMask.NameToLayer("GUI")))
-				hit.collider.gameObject.SendMessage("OnPress", SendMessageOptions.DontRequireReceiver);
+				return hit.collider.gameObject;
+			return null;
 		}
 
-		// An object by path from a root, inactive ones too; "name[N]" is the Nth child of that name (from 0).
+		// An object by path from the roots, inactive ones too; "name[N]" is the Nth object of that name (from 0) among the
+		// roots or a parent's children.
 		public static GameObject Find(string path)
 		{
+			List<Transform> roots = new List<Transform>();
 			foreach (GameObject root in Engine.SceneObjects())
-			{
-				if (root.transform.parent != null) continue;
-				Transform t = Walk(new[] { root.transform }, path.TrimStart('/').Split('/'), 0);
-				if (t != null) return t.gameObject;
-			}
-			return null;
+				if (root.transform.parent == null) roots.Add(root.transform);
+			Transform t = Walk(roots, path.TrimStart('/').Split('/'), 0);
+			return t != null ? t.gameObject : null;
 		}
 
 		static Transform Walk(IEnumerable<Transform> candidates, string[] parts, int depth)
@@ -156,10 +173,12 @@ namespace GameHost
 			{
 				if (c is Transform) continue;
 				s += "  " + c.GetType().Name + ":";
-				if (c is Renderer) s += " enabled=" + ((Renderer)c).enabled;
 				foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 					s += " " + f.Name + "=" + Value(f.GetValue(c));
-				if (c is SpriteText) s += " Text=\"" + ((SpriteText)c).Text + "\"";
+				// What the stand-ins show as properties: a renderer's state and material, a bar's value, a text.
+				foreach (PropertyInfo p in c.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
+					if (p.DeclaringType.Assembly == typeof(Component).Assembly && !p.DeclaringType.IsAssignableFrom(typeof(MonoBehaviour)) && p.GetIndexParameters().Length == 0)
+						s += " " + p.Name + "=" + Value(p.GetValue(c));
 				s += "\n";
 			}
 			return s;
@@ -168,14 +187,6 @@ namespace GameHost
 		static string Path(Transform t, Transform root)
 		{
 			return t == root || t.parent == null ? t.name : (t.parent == root ? "" : Path(t.parent, root) + "/") + t.name;
-		}
-
-		static object Member(object o, string name)
-		{
-			PropertyInfo p = o.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public);
-			if (p != null && p.GetIndexParameters().Length == 0) return p.GetValue(o);
-			FieldInfo f = o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public);
-			return f != null ? f.GetValue(o) : null;
 		}
 
 		static string Value(object v)

@@ -87,11 +87,15 @@ namespace GameHost
 			Build.Object("Graphics/altarEffect", go.transform);
 			Build.Quad("Graphics/_high/shadow", go.transform);
 			for (int k = 0; k < Heroes.Skins; k++)
-				Build.Add<SkinAttributes>(Build.Object("Skins/Skin" + k, go.transform), s => { s.skinMaterial = stats.heroSkinsMaterial; s.skinRenders = new Renderer[0]; s.setMaterialOnly = new Renderer[0]; });
+			{
+				Renderer mesh = Build.Quad("Skins/Skin" + k, go.transform, false);
+				Build.Add<SkinAttributes>(mesh.gameObject, s => { s.skinMaterial = new Material { name = d.name + " skin " + k }; s.skinRenders = new[] { mesh }; s.setMaterialOnly = new Renderer[0]; });
+			}
 			Build.Object("ancora1", go.transform);
 			Range(go, "AttackRange", d.range, true);
 			Range(go, "ViewRange", 6, false);
 			Build.Add<SphereCollider>(Build.Object("AISensor", go.transform), c => { c.isTrigger = true; c.radius = 0.2f; });
+			MinimapSensor(go);
 			foreach (string color in new[] { "Red", "Blue" })
 				foreach (string kind in new[] { "", "Tower", "Source" }) Build.Object("Feedback/Selection" + color + kind, go.transform);
 			Pivot(go, "PivotHead", AnchorPivot.PivotPosition.head, 2);
@@ -131,7 +135,7 @@ namespace GameHost
 			for (int i = 0; i < 4; i++)
 			{
 				int index = i;
-				skills.skill[i] = Engine.BuildAsset(() => Skill(d.prefab + "Skill" + (index + 1), index, d.skills == null ? null : d.skills[index]));
+				skills.skill[i] = Engine.BuildAsset(() => Skill(d.prefab + "Skill" + (index + 1), index, d.skills == null ? null : d.skills[index], Heroes.SkillStats(d, index)));
 			}
 			Build.Add<Brain>(go);
 			Build.Add<AISensor>(go.transform.Find("AISensor").gameObject);
@@ -148,20 +152,22 @@ namespace GameHost
 		}
 
 		// A skill: its Skill and the hero's skill script (none yet for some heroes), aim and targets, and its effect with
-		// values per level.
-		static GameObject Skill(string name, int index, SkillData data)
+		// its values per level (stats).
+		static GameObject Skill(string name, int index, SkillData data, Dictionary<string, float[]> stats)
 		{
 			GameObject root = Build.Object(name);
 			GameObject skill = Build.Object("Skill", root.transform);
 			// An AI hero's Brain uses a heal when low and an attack on an enemy hero in range.
-			Build.Add<Skill>(skill, s => { s.sName = name; s.sounds = new AudioClip[8]; s.skillRange = 5; s.isHealing = data != null && data.health > 0; s.isFrequent = data != null && data.health < 0; });
-			Equip(skill, data);
+			Build.Add<Skill>(skill, s => { s.sName = name; s.sounds = new AudioClip[8]; s.skillRange = 5; s.isHealing = stats.ContainsKey("STAT_HEAL"); s.isFrequent = stats.ContainsKey("STAT_DAMAGE"); });
+			Equip(skill, data, stats);
 			return root;
 		}
 
-		// What a skill or item object holds under its Skill: the aim and targets area, its effect and its script.
-		public static void Equip(GameObject skill, SkillData data)
+		// What a skill or item object holds under its Skill: the aim and targets area, its effect and its script; a hero's
+		// skill takes its values per level from its stats.
+		public static void Equip(GameObject skill, SkillData data, Dictionary<string, float[]> stats = null)
 		{
+			stats = stats ?? new Dictionary<string, float[]>();
 			GameObject position = Build.Object("Position", skill.transform, typeof(SphereCollider), typeof(AudioSource), typeof(MeshRenderer));
 			position.GetComponent<SphereCollider>().isTrigger = true;
 			position.GetComponent<SphereCollider>().radius = 3;
@@ -175,6 +181,8 @@ namespace GameHost
 			Component script = skill.AddComponent(data.script);
 			if (data.flag != null) data.script.GetField(data.flag).SetValue(script, true);
 			PerLevel(script);
+			foreach (System.Reflection.FieldInfo f in data.script.GetFields())
+				if (f.Name.StartsWith("cooldown") && f.FieldType == typeof(float[]) && stats.ContainsKey("STAT_COOLDOWN")) f.SetValue(script, stats["STAT_COOLDOWN"]);
 			foreach (string value in data.values)
 			{
 				string[] field = value.Split(' ');
@@ -185,7 +193,7 @@ namespace GameHost
 			Build.Serialized(script);
 			foreach (string part in data.parts) Fx(part, skill.transform);
 			if (data.build != null) data.build(skill);
-			for (int i = 0; i < data.effects; i++) Effect(i == 0 ? effect : Build.Add<SkillEffect>(Build.Object("Effects/Effect" + i, skill.transform)), data);
+			for (int i = 0; i < data.effects; i++) Effect(i == 0 ? effect : Build.Add<SkillEffect>(Build.Object("Effects/Effect" + i, skill.transform)), data, stats);
 			// Its effect art and markers: a placeholder for each linked object, renderer, trail or animation.
 			foreach (System.Reflection.FieldInfo f in data.script.GetFields())
 			{
@@ -196,24 +204,39 @@ namespace GameHost
 				else if (f.FieldType == typeof(TrailRenderer)) f.SetValue(script, Fx(f.Name, skill.transform).AddComponent<TrailRenderer>());
 				else if (f.FieldType == typeof(Animation)) f.SetValue(script, Fx(f.Name, skill.transform).GetComponent<Animation>());
 				else if (f.FieldType == typeof(Material)) f.SetValue(script, new Material { name = (data.script.Name + " " + f.Name).ToLower() });
-				else if (f.FieldType == typeof(SkillEffect)) f.SetValue(script, effect);
+				else if (f.FieldType == typeof(SkillEffect)) f.SetValue(script, f.Name == "selfEffect" ? SelfEffect(skill) : effect);
 				else if (f.FieldType == typeof(SkillEffect[])) f.SetValue(script, skill.GetComponentsInChildren<SkillEffect>());
 				else if (f.FieldType == typeof(List<Transform>) && ((List<Transform>)f.GetValue(script)).Count == 0) ((List<Transform>)f.GetValue(script)).Add(Fx(f.Name, skill.transform).transform);
 			}
 		}
 
-		static void Effect(SkillEffect effect, SkillData data)
+		// An effect's values a level: its stats' where it has them, else the item's. A lasting area's effects hold while a
+		// unit stays in it; others end after their duration (over time, their three ticks).
+		static void Effect(SkillEffect effect, SkillData data, Dictionary<string, float[]> stats)
 		{
 			PerLevel(effect);
 			effect.targetType = data.target;
 			effect.isHealthOverTime = data.overTime;
 			effect.buffType = data.buff;
-			effect.StunTarget = data.stun > 0;
-			effect.stunDuration = Levels(data.stun);
-			effect.effectHealthValue = Levels(data.health);
-			effect.effectBuffValue = Levels(data.buffValue);
+			effect.effectManagement = data.type == global::Skill.typeSkill.Stay ? AttributesController.EffectManagement.Aura : AttributesController.EffectManagement.Duration;
+			effect.StunTarget = data.stun > 0 || stats.ContainsKey("STAT_STUN");
+			effect.stunDuration = Stat(stats, "STAT_STUN", data.stun);
+			effect.effectHealthValue = stats.ContainsKey("STAT_DAMAGE") ? Array.ConvertAll(stats["STAT_DAMAGE"], v => -v) : Stat(stats, "STAT_HEAL", data.health);
+			effect.effectBuffValue = Stat(stats, "STAT_BONUS", data.buffValue);
+			effect.effectDuration = Stat(stats, "STAT_DURATION", data.overTime ? 3 : data.duration);
 			effect.applicationTimes = Array.ConvertAll(Levels(data.overTime ? 3 : 1), v => (int)v);
 			effect.applicationIntervals = Levels(data.overTime ? 1 : 0);
+		}
+
+		static float[] Stat(Dictionary<string, float[]> stats, string name, float value) { return stats.ContainsKey(name) ? stats[name] : Levels(value); }
+
+		// The caster's own effect (what a skill costs it), whose value the script sets.
+		static SkillEffect SelfEffect(GameObject skill)
+		{
+			SkillEffect self = Build.Add<SkillEffect>(Build.Object("Effects/SelfEffect", skill.transform));
+			PerLevel(self);
+			self.targetType = SkillEffect.typeTarget.CasterOnly;
+			return self;
 		}
 
 		// Placeholder effect art, shown and hidden by Activate and Deactivate, with its animation and particles;
@@ -244,6 +267,15 @@ namespace GameHost
 			}
 		}
 
+		// A unit's minimap sensor, on the red side's trigger layer: its marker shows while a blue unit is within it.
+		static void MinimapSensor(GameObject go)
+		{
+			GameObject sensor = Build.Object("MinimapSensor", go.transform, typeof(SphereCollider));
+			sensor.GetComponent<SphereCollider>().isTrigger = true;
+			sensor.layer = LayerMask.NameToLayer("TriggerRed");
+			Build.Add<MinimapController>(sensor);
+		}
+
 		public static GameObject Minion(string name, int side)
 		{
 			GameObject go = Build.Object(name);
@@ -253,7 +285,7 @@ namespace GameHost
 			Range(go, "ViewRange", 5, false);
 			// Each side's minion prefab has its ranges on its side's trigger layer; a red minion shows on the minimap in sight.
 			Build.Quad("plane_minimap", go.transform);
-			if (side == 1) Build.Add<MinimapController>(Build.Object("MinimapSensor", go.transform, typeof(SphereCollider)), m => m.GetComponent<SphereCollider>().isTrigger = true);
+			if (side == 1) MinimapSensor(go);
 			foreach (SphereCollider range in go.GetComponentsInChildren<SphereCollider>())
 				if (range.gameObject != go) range.gameObject.layer = LayerMask.NameToLayer(side == 2 ? "TriggerBlue" : "TriggerRed");
 			Build.Add<SteeringAgentComponent>(go);

@@ -166,6 +166,52 @@ public class BattleTests
 		Assert.True(view.height < height);
 	}
 
+	// Each hero slot shows its hero's icon; a touch on a skill's level-up button spends the point and walks no one; the
+	// characters page's hero and skill icons switch what it shows.
+	[Fact]
+	public void TheHudSlotsShowTheirHeroesALevelUpTouchOnlySpendsAPointAndTheCharactersPageSwitchesHeroAndSkill()
+	{
+		AttributesController hero = StartMatch(new Dictionary<string, int> { { "Ravager" + SaveKey.HERO_CURRENT_LEVEL, 3 }, { "Ravager" + SaveKey.HERO_SKILL_LEVEL_PREFIX + 0, 1 } });
+		Assert.Equal(new[] { "Ravager icons", "Crusader icons", "Soultaker icons" }, Enumerable.Range(1, 3).Select(i => GameHost.Program.Find("GUICamera/HUDPanel/HeroSlots/_PlayerSlot" + i + "/HeroIcon").renderer.material.name));
+		Vector3 at = hero.transform.position;
+		int points = hero.skillPoints;
+		GameHost.Program.Run("touch 460 115");
+		Engine.Seconds(1);
+		Assert.Equal(points - 1, hero.skillPoints);
+		Assert.Equal(at, hero.transform.position);
+
+		Play.Tap("GUICamera/HUDPanel/PauseButton");
+		Play.Tap("GUICamera/Pause/Buttons/Characters");
+		Play.Tap("GUICamera/PauseCharacter/heroIcons1");
+		Assert.Equal(SceneInitializer.instance.Heroes01[1].GetComponent<AttributesController>().hpMax.ToString(), Play.Text("GUICamera/PauseCharacter/heroLevelCurrentHealth"));
+		Assert.Equal(Strings.HERO_STRINGS[1].SkillsDescriptions[0].SkillName, Play.Text("GUICamera/PauseCharacter/skillName"));
+		Play.Tap("GUICamera/PauseCharacter/skillIcons2");
+		Assert.Equal(Strings.HERO_STRINGS[1].SkillsDescriptions[2].SkillName, Play.Text("GUICamera/PauseCharacter/skillName"));
+		Assert.Equal("45", Play.Text("GUICamera/PauseCharacter/skillLevelNextAttributes0"));
+	}
+
+	// The messages that join a name or a number to a text read as one sentence.
+	[Fact]
+	public void TheHudsMessagesJoinANameOrANumberIntoOneSentence()
+	{
+		StartMatch();
+		AttributesController ally = SceneInitializer.instance.Heroes01[1].GetComponent<AttributesController>();
+		ally.xpCurrent = ally.xpNextLevel - 1;
+		AttributesController minion = System.Array.Find(Object.FindObjectsOfType<AttributesController>(), a => a.minionSide == 1);
+		GameObject.Find("SpawnController").GetComponent<SpawnMinion>().Spawn(minion, false, 1, 0);
+		Engine.Frames(2);
+		minion.SetCurrentHealth(-10000, true);
+		Engine.Frame();
+		Assert.Equal("CRUSADER LEVELED UP!", Play.Text("GUICamera/HUDPanel/Messages"));
+		SceneInitializer.instance.Heroes02[0].GetComponent<AttributesController>().SetCurrentHealth(-10000, true);
+		Engine.Frame();
+		Assert.Equal("ENEMY HERO FALLEN: CRUSADER", Play.Text("GUICamera/HUDPanel/Messages"));
+		GameHost.Program.Run("touch 64 499");
+		Assert.Equal(ally.skillPoints + " SKILL POINT(S) TO SPEND", Play.Text("GUICamera/HUDPanel/Messages"));
+		Play.Tap("GUICamera/HUDPanel/PauseButton");
+		Assert.Equal("1 minions defeated", Play.Text("GUICamera/Pause/minionsKilled"));
+	}
+
 	[Fact]
 	public void AHeroStopsLevellingAtThirty()
 	{
@@ -277,7 +323,7 @@ public class BattleTests
 	[Fact]
 	public void InSurvivalTheRedNexusFallingEndsNothingAndTheBlueOneLosesTheMatch()
 	{
-		PlayFirstMap();
+		PlayFirstMap(new Dictionary<string, int> { { SaveKey.GAMEFLOW_VICTORIES_IN_A_ROW, 2 } });
 		MapInfoLoader.primaryObjective = MapInfoLoader.PrimaryObjective.SURVIVAL;
 		Engine.Seconds(3);
 		DestroyNexus("NexusRed");
@@ -285,6 +331,8 @@ public class BattleTests
 		DestroyNexus("NexusBlue");
 		Assert.True(SceneInitializer.instance.matchOver);
 		Assert.Equal(1, PlayerPrefs.GetInt(SaveKey.GAMEFLOW_LOSE_LASTBATTLE));
+		// A loss ends the win streak: the next win starts it again at 1.
+		Assert.Equal(0, PlayerPrefs.GetInt(SaveKey.GAMEFLOW_VICTORIES_IN_A_ROW));
 		Assert.Equal(0, PlayerPrefs.GetInt(SaveKey.MAP_PREFIX + MapInfoLoader.id + SaveKey.MAP_MAIN_OBJECTIVE));
 	}
 
@@ -411,6 +459,12 @@ public class BattleTests
 		hero.transform.position = minion.transform.position + new Vector3(0, 0, 2);
 		Engine.Frames(4);
 		Assert.True(marker.enabled);
+		// A red hero likewise, out of sight at its spawn.
+		Renderer heroMarker = SceneInitializer.instance.Heroes02[1].transform.Find("x_minimap").renderer;
+		Assert.False(heroMarker.enabled);
+		hero.transform.position = heroMarker.transform.position + new Vector3(0, 0, -2);
+		Engine.Frames(4);
+		Assert.True(heroMarker.enabled);
 
 		GameHost.Program.Run("touch 864 96");
 		Renderer ping = GameObject.Find("Ping/TargetMiniMap").renderer;
@@ -588,6 +642,47 @@ public class BattleTests
 		Assert.Equal(2, hero.skillController.skillLevels[0]);
 	}
 
+	// The characters page shows a skill's values for its level from the language table; the skill deals them, and its
+	// cooldown runs at the hero's ability regeneration, which grows with its level.
+	[Fact]
+	public void ASkillRaisedOnTheCharactersPageDealsItsShownDamageAndIsReadyAgainAfterItsShownCooldown()
+	{
+		AttributesController hero = StartMatch(new Dictionary<string, int> { { "Ravager" + SaveKey.HERO_CURRENT_LEVEL, 3 }, { "Ravager" + SaveKey.HERO_SKILL_LEVEL_PREFIX + 0, 1 } });
+		hero.transform.position += new Vector3(0, 0, 8);
+		AttributesController enemy = EnemyBefore(hero);
+		Play.Tap("GUICamera/HUDPanel/PauseButton");
+		Play.Tap("GUICamera/Pause/Buttons/Characters");
+		Play.Tap("GUICamera/PauseCharacter/skillLevelUp");
+		Assert.Equal(new[] { "Damage", "55", "Cooldown", "9.5" }, new[] { "skillAttributesNames0", "skillLevelCurrentAttributes0", "skillAttributesNames1", "skillLevelCurrentAttributes1" }.Select(t => Play.Text("GUICamera/PauseCharacter/" + t)));
+		Play.Tap("GUICamera/PauseCharacter/Buttons/Back");
+		int hp = enemy.hpCurrent;
+		TouchSlot(1);
+		Play.Touch(enemy.transform.position);
+		Engine.Seconds(2);
+		Assert.Equal(hp - 55, enemy.hpCurrent);
+		Engine.Seconds(1.5f);
+		Assert.Equal(SkillController.state.InCooldown, hero.skillController.skillState[0]);
+		Assert.Equal(1.06f, hero.abilityRegeneration, 3);
+		Engine.Seconds(9.5f / 1.06f);
+		Assert.Equal(SkillController.state.Ready, hero.skillController.skillState[0]);
+		TouchSlot(1);
+		Assert.Equal("Skill Anticipation", hero.behavior.ActiveStateName);
+	}
+
+	// Shatter Blow deals its damage to the enemy; its cost, 15 % of the hero's health, the hero pays.
+	[Fact]
+	public void ShatterBlowHitsTheEnemyForItsDamageAndCostsTheHeroItsOwnHealth()
+	{
+		AttributesController hero = SkilledHero("Red Storm", 7);
+		AttributesController enemy = EnemyBefore(hero);
+		Engine.Frames(2);
+		int hp = enemy.hpCurrent, own = hero.hpCurrent;
+		TouchSlot(4);
+		Engine.Seconds(2);
+		Assert.Equal(hp - 70, enemy.hpCurrent);
+		Assert.Equal(own - (int)(hero.hpMax * 0.15f), hero.hpCurrent);
+	}
+
 	[Fact]
 	public void ASkillAimedOutOfItsRangeWalksTheHeroIntoRangeFirst()
 	{
@@ -690,8 +785,16 @@ public class BattleTests
 		AttributesController enemy = EnemyBefore(hero);
 		AttributesController ally = AllyBeside(hero);
 		ally.SetCurrentHealth(-200, true);
-		int hp = enemy.hpCurrent, allyHp = ally.hpCurrent;
+		int allyHp = ally.hpCurrent;
+		// Blinding Light runs its passes and lets the hero go: the next skill casts.
+		TouchSlot(4);
+		Play.Touch(enemy.transform.position);
+		Engine.Seconds(0.5f);
+		Assert.Equal(-10, enemy.damageBuff);
+		Engine.Seconds(2);
+		Assert.Equal(SkillController.state.InCooldown, hero.skillController.skillState[3]);
 
+		int hp = enemy.hpCurrent;
 		TouchSlot(1);
 		Play.Touch(enemy.transform.position);
 		Engine.Seconds(2.5f);
@@ -706,10 +809,6 @@ public class BattleTests
 		Play.Touch(enemy.transform.position);
 		Engine.Seconds(1.5f);
 		Assert.True(enemy.hpCurrent <= hp - 45);
-		TouchSlot(4);
-		Play.Touch(enemy.transform.position);
-		Engine.Seconds(0.5f);
-		Assert.Equal(-10, enemy.damageBuff);
 	}
 
 	[Fact]
@@ -721,8 +820,15 @@ public class BattleTests
 	[Fact]
 	public void TheSandQueensFourSkillsCastFromTheirSlotsOnTheirTargets()
 	{
-		AttributesController enemy = CastEachOnTheEnemy(SkilledHero("Sand Queen", 3), 40, 10, 30, 50);
+		AttributesController hero = SkilledHero("Sand Queen", 3);
+		AttributesController enemy = EnemyBefore(hero);
+		Engine.Frames(2);
+		CastOnTheEnemy(hero, enemy, 1, 40);
+		// Curse lowers the armour while it lasts.
+		CastOnTheEnemy(hero, enemy, 2, 10, 2.5f);
 		Assert.True(enemy.armorBuff < 0);
+		CastOnTheEnemy(hero, enemy, 3, 30);
+		CastOnTheEnemy(hero, enemy, 4, 50);
 	}
 
 	[Fact]
@@ -760,8 +866,18 @@ public class BattleTests
 	public void TheShadeCountesssFourSkillsCastFromTheirSlotsOnTheirTargets()
 	{
 		AttributesController hero = SkilledHero("Shade Countess", 9);
-		AttributesController enemy = CastEachOnTheEnemy(hero, new[] { 6.5f, 6, 6.5f, 8 }, 30, 15, 0, 20);
-		Assert.True(hero.movementBuff > 0);
+		AttributesController enemy = EnemyBefore(hero);
+		Engine.Frames(2);
+		CastOnTheEnemy(hero, enemy, 1, 30, 6.5f);
+		CastOnTheEnemy(hero, enemy, 2, 15, 6);
+		// Void Step's speed lasts its duration, then ends.
+		TouchSlot(3);
+		Play.Touch(enemy.transform.position);
+		Engine.Seconds(1.5f);
+		Assert.Equal(2, hero.movementBuff);
+		Engine.Seconds(5);
+		Assert.Equal(0, hero.movementBuff);
+		CastOnTheEnemy(hero, enemy, 4, 20, 8);
 		Assert.False(enemy.isInvisible);
 	}
 
@@ -945,6 +1061,7 @@ public class BattleTests
 		OpenStore();
 		Assert.Equal(0, Time.timeScale);
 		Assert.Equal(new[] { "100", "150", "200", "80", "220" }, Enumerable.Range(0, 5).Select(i => Play.Text(StoreRow + "[" + i + "]/Price")).ToArray());
+		Assert.Equal(new[] { "Health Potion", "Regeneration Flask", "War Drums", "Town Portal", "Concussion Bomb" }, Enumerable.Range(0, 5).Select(i => Play.Text(StoreRow + "[" + i + "]/Name")).ToArray());
 		Play.Tap(StoreRow + "[1]/Button");
 		Assert.Equal(150, PlayerPrefs.GetInt(SaveKey.GOLD));
 		Assert.Equal(1, PlayerPrefs.GetInt(SaveKey.ITEM_QUANTITY_PREFIX + "Regeneration Flask"));
@@ -954,6 +1071,7 @@ public class BattleTests
 
 		Play.Tap(StoreRow + "[2]/Button");
 		Assert.True(Play.Shown("PopUpManager/NotEnoughCash"));
+		Assert.Equal("Not enough gold. Buy more?", Play.Text("PopUpManager/NotEnoughCash/Text"));
 		Assert.Equal(0, PlayerPrefs.GetInt(SaveKey.ITEM_QUANTITY_PREFIX + "War Drums"));
 		Play.Tap("PopUpManager/NotEnoughCash/Buttons/Button0");
 		Assert.True(Play.Shown("PopUpManager/WaitingPopUp"));

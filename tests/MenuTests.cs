@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -61,6 +62,7 @@ public class MenuTests
 		const string popUp = "Menu/MainMenu/HeroStatsPopUp/";
 		Play.Tap(Ravager + "Details");
 		Assert.Equal("Ravager", Play.Text(popUp + "Name"));
+		Assert.Equal(Play.Text(Ravager + "Range"), Play.Text(popUp + "Range"));
 		Assert.Equal("Leap", Play.Text(popUp + "Skill1/Name"));
 		Play.Tap(popUp + "RightArrow");
 		Assert.Equal("3000 #", Play.Text(popUp + "SkinPrice"));
@@ -76,6 +78,44 @@ public class MenuTests
 		Play.Tap(popUp + "BuySkin");
 		Assert.True(Play.Shown("PopUpManager/ConfirmationPurchasePopUp"));
 		Assert.Equal(0, PlayerPrefs.GetInt("Sand Queen_skin1"));
+	}
+
+	// The skin shown in the details pop-up, once owned, is the one the hero wears in the next battle.
+	[Fact]
+	public void AnOwnedSkinShownInTheDetailsPopUpIsWornInTheNextBattle()
+	{
+		Play.ToMenu();
+		const string popUp = "Menu/MainMenu/HeroStatsPopUp/";
+		Play.Tap(Ravager + "Details");
+		Play.Tap(popUp + "RightArrow");
+		Play.Tap(popUp + "BuySkin");
+		Play.Tap(popUp + "Close");
+		Assert.Equal(1, PlayerPrefs.GetInt("Ravager" + SaveKey.SKIN_ID));
+		Play.Tap(Play.Maps + "MapCard(Clone)[0]/Card/Button/Available");
+		Play.Tap("Menu/MainMenu/Play");
+		Engine.Seconds(3);
+		Transform skins = SceneInitializer.instance.Heroes01[0].transform.Find("Skins");
+		Assert.Equal(new[] { false, true, false }, new[] { 0, 1, 2 }.Select(k => skins.Find("Skin" + k).renderer.enabled));
+		Assert.Equal("Ravager skin 1", skins.Find("Skin1").renderer.material.name);
+	}
+
+	// A hero on a trial offer costs 30 % less, however often its card refreshes.
+	[Fact]
+	public void ATrialOfferKeepsItsPriceWhenItsCardRefreshes()
+	{
+		GameHost.Program.Start();
+		foreach (string key in new[] { SaveKey.CONFIG_CHOSEN_LANGUAGE, SaveKey.CONFIG_LANGUAGE_ENGLISH, SaveKey.GAMEFLOW_FIRST_GAMEPLAY, SaveKey.TUTORIAL_MENU_CHARACTER, "Mind-Eater_trialOffer" }) PlayerPrefs.SetInt(key, 1);
+		PlayerPrefs.SetInt(SaveKey.CRYSTALS, 100);
+		PlayerPrefs.SetString("_trialOfferTimeMind-Eater", System.DateTime.Now.ToBinary().ToString());
+		Engine.Seconds(7);
+		string card = Play.Heroes + "HeroCard(Clone)[" + System.Array.FindIndex(GameHost.Program.Find("Menu/MainMenu/HeroScrollList").GetComponentsInChildren<HeroSelectionTemplate>(), t => t.GetStats().sName == "Mind-Eater") + "]/";
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.Equal("175", Play.Text(card + "Card/Button/Price"));
+			Play.Tap(card + "Card/Button/Buyable");
+		}
+		Assert.Equal(100, PlayerPrefs.GetInt(SaveKey.CRYSTALS));
+		Assert.Equal(0, PlayerPrefs.GetInt("Mind-Eater" + SaveKey.HERO_UNLOCKED));
 	}
 
 	[Fact]

@@ -108,9 +108,16 @@ public class ShopTests
 		Assert.Equal(0, PlayerPrefs.GetInt(SaveKey.CONFIG_NOTIFICATION_ON));
 		Play.Tap("OptionsAnchor/Buttons/Email");
 		Assert.Equal(Strings.MAIL_NOT_REGISTERED, Play.Text("PopUpManager/MessagePopUp/Text"));
+		// Restore is offered once something was bought, and goes once restored.
+		Assert.Null(GameHost.Program.Find("OptionsAnchor/Buttons/RestorePurchases"));
+		IAP.PayNextPurchaseForTest();
+		Play.Tap(Play.Heroes + "UnlockAllHeroes(Clone)/Button");
+		Application.LoadLevel(Constants.LEVEL_MENU);
+		Engine.Seconds(3);
 		Play.Tap("OptionsAnchor/Buttons/RestorePurchases");
 		Engine.Frames(2);
 		Assert.Equal(Strings.IAP_RESTORED, Play.Text("PopUpManager/MessagePopUp/Text"));
+		Assert.Null(GameHost.Program.Find("OptionsAnchor/Buttons/RestorePurchases"));
 		Assert.Equal(10000, PlayerPrefs.GetInt(SaveKey.GOLD));
 		Play.Tap("OptionsAnchor/Buttons/DeleteSave");
 		Assert.False(PlayerPrefs.HasKey(SaveKey.GOLD));
@@ -149,13 +156,16 @@ public class ShopTests
 		Assert.Equal("es", go.renderer.material.name);
 	}
 
+	// The menu counts its returns for an ad; the store's video row offers a video, which never comes.
 	[Fact]
-	public void EveryFewReturnsToTheMenuAsksForAnAdThatNeverComes()
+	public void EveryFewReturnsToTheMenuAsksForAnAdAndTheStoresVideoRowOffersOneThatNeverComes()
 	{
 		Play.ToMenu(new Dictionary<string, int> { { "PP_PlayTime", 1 } });
 		Assert.Equal(2, PlayerPrefs.GetInt("PP_PlayTime"));
-		GameHost.Program.Find("PopUpManager/NotEnoughCash").GetComponent<PopUpFrame>().PlayVideo();
+		Play.Tap("OptionsAnchor/Buttons/ShowStore");
+		Play.Tap(Store + "StoreRow(Clone)[4]/Left/Button");
 		Engine.Frames(2);
+		Assert.True(Play.Shown("PopUpManager/ConfirmationPopUp"));
 		Play.Tap("PopUpManager/ConfirmationPopUp/Buttons/Button0");
 		Engine.Frames(2);
 		Assert.Equal(Strings.ADCOLONY_NOTREADY, Play.Text("PopUpManager/MessagePopUp/Text"));

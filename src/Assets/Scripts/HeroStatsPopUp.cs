@@ -201,6 +201,7 @@ public class HeroStatsPopUp : MonoBehaviour
 		heroImage.Setup(1,1,myHeroStats.SkinRegion(index), new Vector2(myHeroStats.skinWidht, myHeroStats.skinHeight));
 		if(tmpSkinAtt.isFree || Profile.instance.RestoreInt(tmpSkinAtt.skinID) == 1)
 		{
+			Profile.instance.Save(myHeroStats.sName + SaveKey.SKIN_ID, index, true);
 			skinPrice.Text = string.Empty;
 			skinBuyBtn.localPosition = new Vector3(skinBuyBtn.localPosition.x, skinBuyBtn.localPosition.y, -2000);
 			return;
@@ -239,6 +240,7 @@ public class HeroStatsPopUp : MonoBehaviour
 			if(Profile.instance.RestoreInt(SaveKey.GOLD) >= tmpSkinAtt.price)
 			{
 				Profile.instance.Save(tmpSkinAtt.skinID, 1, true);
+				Profile.instance.Save(myHeroStats.sName + SaveKey.SKIN_ID, curIndexSkin, true);
 				Profile.instance.Save(SaveKey.GOLD, -tmpSkinAtt.price, false);
 				
 				skinPrice.Text = string.Empty;
@@ -256,6 +258,7 @@ public class HeroStatsPopUp : MonoBehaviour
 			if(Profile.instance.RestoreInt(SaveKey.CRYSTALS) >= tmpSkinAtt.price)
 			{
 				Profile.instance.Save(tmpSkinAtt.skinID, 1, true);
+				Profile.instance.Save(myHeroStats.sName + SaveKey.SKIN_ID, curIndexSkin, true);
 				Profile.instance.Save(SaveKey.CRYSTALS, -tmpSkinAtt.price, false);
 				
 				skinPrice.Text = string.Empty;

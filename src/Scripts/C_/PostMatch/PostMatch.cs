@@ -385,6 +385,7 @@ public class PostMatch : MonoBehaviour {
             maxVictoryBonus = 0;
             Objective1 = "Defeat";
             Profile.instance.Save(SaveKey.GAMEFLOW_LOSE_LASTBATTLE, 1, true);
+            Profile.instance.Save(SaveKey.GAMEFLOW_VICTORIES_IN_A_ROW, 0, true);
         }
 
         maxTotalGold = maxHeroGold + maxMinionGold + maxTowerGold + maxVictoryBonus;

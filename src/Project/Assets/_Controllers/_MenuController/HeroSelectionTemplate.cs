@@ -385,7 +385,7 @@ public class HeroSelectionTemplate : MonoBehaviour {
 	// The card's details button.
 	void ShowDetails()
 	{
-		((HeroStatsPopUp)FindObjectOfType(typeof(HeroStatsPopUp))).BringIn(myHeroStats, myHeroStats);
+		((HeroStatsPopUp)FindObjectOfType(typeof(HeroStatsPopUp))).BringIn(Array.Find(((HeroInformation)FindObjectOfType(typeof(HeroInformation))).heroStatsArray, s => s.sName == myHeroStats.sName), myHeroStats);
 	}
 	
 	public void SetPlayable()

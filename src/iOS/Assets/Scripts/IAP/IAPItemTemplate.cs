@@ -192,6 +192,13 @@ public class IAPItemTemplate : MonoBehaviour
 		IAPManager.instance.BuyConsumableProduct(id2);
     }
 
+    // The video row: offered as the not-enough pop-up offers it; its VungleVideo plays the ad.
+    public void PlayVideo()
+    {
+        setUpMatchManager.PlayClickSound();
+        PopUpManager.instance.SendMessage("ShowConfirmation", new ConfirmationAction(GameObject.Find("NotEnoughCash"), "VungleVideo", " ", Strings.ADCOLONY_CONFIRMATION));
+    }
+
     public void TJShowOfferWall()
     {   
         setUpMatchManager.PlayClickSound();

@@ -596,8 +596,8 @@ public class GUIButtonState : MonoBehaviour
 						centerText.Text = string.Empty;
 					if(Profile.instance.RestoreInt(heroStats.sName + "_trialOffer") == 1)
 					{
-						int trialDiscount = Mathf.FloorToInt(heroStats.crystals * 0.3f);
-						heroStats.crystals = heroStats.crystals - trialDiscount;
+						int crystals = System.Array.Find(((HeroInformation)FindObjectOfType(typeof(HeroInformation))).heroStatsArray, s => s.sName == heroStats.sName).crystals;
+						heroStats.crystals = crystals - Mathf.FloorToInt(crystals * 0.3f);
 					}
 						price.Text = heroStats.crystals.ToString();
 						break;
