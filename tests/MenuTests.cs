@@ -103,11 +103,8 @@ public class MenuTests
 	[Fact]
 	public void ATrialOfferKeepsItsPriceWhenItsCardRefreshes()
 	{
-		GameHost.Program.Start();
-		foreach (string key in new[] { SaveKey.CONFIG_CHOSEN_LANGUAGE, SaveKey.CONFIG_LANGUAGE_ENGLISH, SaveKey.GAMEFLOW_FIRST_GAMEPLAY, SaveKey.TUTORIAL_MENU_CHARACTER, "Mind-Eater_trialOffer" }) PlayerPrefs.SetInt(key, 1);
-		PlayerPrefs.SetInt(SaveKey.CRYSTALS, 100);
-		PlayerPrefs.SetString("_trialOfferTimeMind-Eater", System.DateTime.Now.ToBinary().ToString());
-		Engine.Seconds(7);
+		Play.ToMenu(new Dictionary<string, int> { { SaveKey.CRYSTALS, 100 }, { "Mind-Eater_trialOffer", 1 } },
+			setUp: () => PlayerPrefs.SetString("_trialOfferTimeMind-Eater", System.DateTime.Now.ToBinary().ToString()));
 		string card = Play.Heroes + "HeroCard(Clone)[" + System.Array.FindIndex(GameHost.Program.Find("Menu/MainMenu/HeroScrollList").GetComponentsInChildren<HeroSelectionTemplate>(), t => t.GetStats().sName == "Mind-Eater") + "]/";
 		for (int i = 0; i < 3; i++)
 		{

@@ -5,7 +5,8 @@ using UnityEngine;
 // Starts the game through the host with a profile already past the splash, as a returning player's.
 static class Play
 {
-	public static void ToMenu(Dictionary<string, int> profile = null, bool tutorialDone = true, string build = null)
+	// setUp runs last, before the first scene goes on: for what a profile of numbers can't say.
+	public static void ToMenu(Dictionary<string, int> profile = null, bool tutorialDone = true, string build = null, System.Action setUp = null)
 	{
 		Program.Start(build);
 		PlayerPrefs.SetInt(SaveKey.CONFIG_CHOSEN_LANGUAGE, 1);
@@ -15,6 +16,7 @@ static class Play
 		PlayerPrefs.SetInt(SaveKey.CRYSTALS, 1000);
 		if (tutorialDone) PlayerPrefs.SetInt(SaveKey.TUTORIAL_MENU_CHARACTER, 1);
 		if (profile != null) foreach (KeyValuePair<string, int> kv in profile) PlayerPrefs.SetInt(kv.Key, kv.Value);
+		if (setUp != null) setUp();
 		Engine.Seconds(7);
 	}
 

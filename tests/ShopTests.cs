@@ -44,13 +44,8 @@ public class ShopTests
 	[Fact]
 	public void DeprecatedItemsAreRefunded()
 	{
-		GameHost.Program.Start("CasualGameKorea");
-		((GameObject)Resources.Load("Items/Health Potion")).GetComponent<Skill>().itemDepreciated = true;
-		PlayerPrefs.SetInt(SaveKey.ITEM_QUANTITY_PREFIX + "Health Potion", 3);
-		PlayerPrefs.SetInt(SaveKey.CONFIG_CHOSEN_LANGUAGE, 1);
-		PlayerPrefs.SetInt(SaveKey.GAMEFLOW_FIRST_GAMEPLAY, 1);
-		PlayerPrefs.SetInt(SaveKey.TUTORIAL_MENU_CHARACTER, 1);
-		Engine.Seconds(7);
+		Play.ToMenu(new Dictionary<string, int> { { SaveKey.GOLD, 0 }, { SaveKey.ITEM_QUANTITY_PREFIX + "Health Potion", 3 } }, true, "CasualGameKorea",
+			() => ((GameObject)Resources.Load("Items/Health Potion")).GetComponent<Skill>().itemDepreciated = true);
 		Assert.Equal(300, PlayerPrefs.GetInt(SaveKey.GOLD));
 		Assert.Equal(0, PlayerPrefs.GetInt(SaveKey.ITEM_QUANTITY_PREFIX + "Health Potion"));
 	}
