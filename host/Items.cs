@@ -29,7 +29,9 @@ namespace GameHost
 			new ItemData("Elixir of Might", false, new[] { 0, 0, 0 }, new[] { 5, 5, 5 },
 				new SkillData(typeof(ItemHealthAndBuff), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 80, AttributesController.BuffType.DamageBuff, 8) { duration = 10 }),
 			new ItemData("Regeneration Flask", false, new[] { 150, 150, 150 }, new[] { 0, 0, 0 },
-				new SkillData(typeof(ItemHealthOverTime), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 20, overTime: true)),
+				new SkillData(typeof(ItemHealthOverTime), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.CasterOnly, 20, overTime: true)
+				// Its script applies the effect again each second while in use: an aura, refreshed rather than stacked.
+				{ build = skill => skill.GetComponentInChildren<SkillEffect>().effectManagement = AttributesController.EffectManagement.Aura }),
 			new ItemData("Troll Heart", true, new[] { 0, 0, 0 }, new[] { 20, 40, 60 },
 				new SkillData(typeof(ItemHealthOverTimeHeroBuffPassive), Skill.typePosition.HeroLocal, SkillEffect.typeTarget.AllyTeam, 0, AttributesController.BuffType.HealthBuff, 50)),
 			new ItemData("War Drums", false, new[] { 200, 200, 200 }, new[] { 0, 0, 0 },

@@ -192,8 +192,8 @@ namespace GameHost
 			}
 			Build.Serialized(script);
 			foreach (string part in data.parts) Fx(part, skill.transform);
-			if (data.build != null) data.build(skill);
 			for (int i = 0; i < data.effects; i++) Effect(i == 0 ? effect : Build.Add<SkillEffect>(Build.Object("Effects/Effect" + i, skill.transform)), data, stats);
+			if (data.build != null) data.build(skill);
 			// Its effect art and markers: a placeholder for each linked object, renderer, trail or animation.
 			foreach (System.Reflection.FieldInfo f in data.script.GetFields())
 			{

@@ -743,8 +743,8 @@ public class BattleTests
 		int hp = hero.hpCurrent;
 
 		GameHost.Program.Run("touch 697 243");
-		Engine.Seconds(2.5f);
-		Assert.True(hero.hpCurrent >= hp + 40);
+		Engine.Seconds(3.5f);
+		Assert.Equal(hp + 60, hero.hpCurrent);
 		GameHost.Program.Run("touch 755 243");
 		Engine.Seconds(0.5f);
 		Assert.Equal(10, hero.damageBuff);
