@@ -26,7 +26,7 @@ namespace GameHost
 	// over time (a hero's skill has its values per level in the language table, HEROn.SKILLm.STATS; an item's stand here);
 	// a lasting area (Stay), an inspector switch of the script (flag), other inspector values ("field value", per level
 	// for arrays), how many such effects it holds, the effect art its script finds by path (parts) and what else its
-	// prefab holds (build, given the skill object).
+	// prefab holds or changes (build, given the skill object once its effects are set).
 	public class SkillData
 	{
 		public Type script;
