@@ -255,7 +255,7 @@ public class GhostEmperorEternalArmy : MonoBehaviour
 						else
 						{
 							transform.LookAt(currTarget.position);
-							transform.Translate(transform.forward*(1f*Time.smoothDeltaTime));
+							transform.Translate(transform.forward*(1f*Time.smoothDeltaTime), Space.World);
 						}
 					}
 				}

@@ -219,7 +219,9 @@ public class ItemAreaBuff : MonoBehaviour
 		myTransform.position = disposePosition;
 		FX1.SendMessage(DEACTIVATE, SendMessageOptions.DontRequireReceiver);
 		FX1.parent = myTransform;
-		areaFX.localScale = Vector3.zero;
+		if (areaFX != null)
+			areaFX.localScale = Vector3.zero;
+		lstTargets.Clear();
 		
 		
 		foreach (Transform child in FXTargets)

@@ -123,6 +123,9 @@ public class BattleTests
 		enemy.SetHealthOverTime(7, null, AttributesController.EffectManagement.Duration, -10, 0, 4, 0.5f, 5, true, false, false, false);
 		enemy.SetBuff(8, null, AttributesController.BuffType.ArmorBuff, 5, AttributesController.EffectManagement.Duration, 1, 1, 1, true, false);
 		Assert.Equal(5, enemy.armorBuff);
+		// Given again while it lasts, a buff that does not stack counts once.
+		enemy.SetBuff(8, null, AttributesController.BuffType.ArmorBuff, 5, AttributesController.EffectManagement.Duration, 1, 1, 1, true, false);
+		Assert.Equal(5, enemy.armorBuff);
 		Engine.Seconds(1.1f);
 		Assert.Equal(hp - 20, enemy.hpCurrent);
 		Engine.Seconds(0.5f);
@@ -266,6 +269,19 @@ public class BattleTests
 		Engine.Seconds(20);
 		AIStats stats = GameObject.Find("AIStats").GetComponent<AIStats>();
 		Assert.True(stats.GetMatchDeadRedMinion() > 0);
+
+		// A body that is no unit, in a waypoint's trigger, is passed over.
+		List<string> errors = new List<string>();
+		System.Action<LogType, string> listen = (type, text) => { if (type != LogType.Log) errors.Add(text); };
+		GameObject rock = new GameObject("Rock");
+		rock.layer = LayerMask.NameToLayer("BlueSide");
+		rock.AddComponent<SphereCollider>();
+		rock.AddComponent<Rigidbody>().isKinematic = true;
+		rock.transform.position = Object.FindObjectOfType<LaneWaypoint>().transform.position;
+		Debug.logged += listen;
+		Engine.Frames(3);
+		Debug.logged -= listen;
+		Assert.DoesNotContain(errors, e => e.Contains("LaneWaypoint"));
 	}
 
 	[Fact]
@@ -288,6 +304,16 @@ public class BattleTests
 		minion.SetCurrentHealth(-10000, false);
 		Engine.Seconds(2);
 		Assert.True(hero.hpCurrent < hero.hpMax);
+
+		// A shot whose target is gone while it flies ends.
+		Ammunition shot = tower.GetComponentInChildren<TowerBehaviour>().lstAmmunition[0];
+		GameObject gone = new GameObject("Gone");
+		gone.AddComponent<AttributesController>();
+		shot.gameObject.SetActive(true);
+		Assert.True(shot.Shoot(tower.transform.position + new Vector3(0, 0, 20), gone.transform, 1));
+		Object.Destroy(gone);
+		Engine.Frames(2);
+		Assert.False(shot.gameObject.activeSelf);
 
 		AIStats stats = GameObject.Find("AIStats").GetComponent<AIStats>();
 		foreach (AttributesController t in new[] { tower, System.Array.Find(towers, a => a.sName == "RedTower") })
@@ -356,6 +382,13 @@ public class BattleTests
 		Engine.Seconds(2);
 		Assert.Equal(ally.hpMax, ally.hpCurrent);
 		Assert.Equal("Find Minions", ally.behavior.ActiveStateName);
+
+		// Going back to the altar, at its lane's first waypoint, it flees to the altar.
+		ally.GetComponent<Brain>().returningToAltar = true;
+		ally.transform.position = GameObject.Find(ally.LaneNumber == 1 ? "LaneA" : "LaneB").GetComponent<LaneWaypointController>().blueWaypoints[0].transform.position;
+		Engine.Frames(2);
+		Assert.Equal("Flee", ally.behavior.ActiveStateName);
+		Assert.Equal(GameObject.Find("AltarRegenerationBlue").transform.position, ally.target.transform.position);
 	}
 
 	[Fact]

@@ -76,16 +76,19 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void ConvertingCrystalsNeedsMoreCrystalsThanTheCost()
+	public void ConvertingCrystalsTakesTheirCostDownToTheLastCrystal()
 	{
-		Play.ToMenu(new Dictionary<string, int> { { SaveKey.CRYSTALS, 21 } });
+		Play.ToMenu(new Dictionary<string, int> { { SaveKey.CRYSTALS, 110 } });
 		Play.Tap("OptionsAnchor/Buttons/ShowStore");
+		Play.Tap(Store + "StoreRow(Clone)[3]/Right/Button");
+		Assert.Equal(20, PlayerPrefs.GetInt(SaveKey.CRYSTALS));
+		Assert.Equal(15000, PlayerPrefs.GetInt(SaveKey.GOLD));
 		Play.Tap(Store + "StoreRow(Clone)[3]/Left/Button");
-		Assert.Equal(1, PlayerPrefs.GetInt(SaveKey.CRYSTALS));
-		Assert.Equal(11000, PlayerPrefs.GetInt(SaveKey.GOLD));
+		Assert.Equal(0, PlayerPrefs.GetInt(SaveKey.CRYSTALS));
+		Assert.Equal(16000, PlayerPrefs.GetInt(SaveKey.GOLD));
 		Play.Tap(Store + "StoreRow(Clone)[3]/Left/Button");
 		Assert.Equal(Strings.IAP_CONVERSIONERROR, Play.Text("PopUpManager/MessagePopUp/Text"));
-		Assert.Equal(11000, PlayerPrefs.GetInt(SaveKey.GOLD));
+		Assert.Equal(16000, PlayerPrefs.GetInt(SaveKey.GOLD));
 	}
 
 	[Fact]

@@ -53,6 +53,7 @@ public static class Strings
 	public static string ACHIEVEMENT_BOSSMAP_6 = "";
 	public static string ACHIEVEMENT_BOSSMAP_7 = "";
 	public static string ACHIEVEMENT_BOSSMAP_8 = "";
+	public static string ACHIEVEMENT_BOSSMAP_ALL_1 = "";
 	public static string ACHIEVEMENT_BOSSMAP_ALL_2 = "";
 	public static string ACHIEVEMENT_BOSSMAP_ALL_3 = "";
 	public static string ACHIEVEMENT_BOSSMAP_ALL_4 = "";

@@ -165,7 +165,7 @@ public class MindEaterParasite : MonoBehaviour
 			}
 			if (applyDamage)
 			{
-				timerDuration += Time.fixedDeltaTime;
+				timerDuration += Time.deltaTime;
 				if (timerDuration >= effectDuration + 1f)
 				{
 					timerDuration = 0f;

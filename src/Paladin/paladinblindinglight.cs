@@ -9,7 +9,7 @@ public class PaladinBlindingLight : MonoBehaviour
     private const string TIME = "time";
     private const string ON_UPDATE = "onupdate";
     private const string UPDATE_SCALE = "UpdateScale";
-    private const string EASY_TYPE = "easytype";
+    private const string EASY_TYPE = "easetype";
 
     private GameObject hero;
     private bool isUsed;

@@ -18,7 +18,7 @@ public class GradualTextUpdate : MonoBehaviour {
 	}
 	
 	void FixedUpdate () {
-		if (bUpdateValues && showingValue<finalValue) {
+		if (bUpdateValues) {
 			showingValue+=updateScale;
 			if (showingValue >= finalValue) {
 				showingValue = finalValue;

@@ -10,7 +10,7 @@ public class OrcPossession : MonoBehaviour
     private const string TIME = "time";
     private const string ON_UPDATE = "onupdate";
     private const string UPDATE_SCALE = "UpdateScale";
-    private const string EASY_TYPE = "easytype";
+    private const string EASY_TYPE = "easetype";
     private const string ON_COMPLETE = "oncomplete";
     private const string FINISHED = "Finished";
 

@@ -14,7 +14,8 @@ namespace UnityEngine
 		// The game ships on Android phones.
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static string loadedLevelName { get; internal set; } = "";
-		public static bool isLoadingLevel { get { return false; } }
+		// True once a load is asked for, until it is done at the end of the frame.
+		public static bool isLoadingLevel { get { return Engine.IsLoading; } }
 		public static bool runInBackground { get; set; }
 		public static void LoadLevel(string name) { Engine.QueueLoad(name, false); }
 		public static void LoadLevelAdditive(string name) { Engine.QueueLoad(name, true); }

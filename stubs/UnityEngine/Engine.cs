@@ -19,6 +19,7 @@ namespace UnityEngine
 		static readonly List<Invocation> invokes = new List<Invocation>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<KeyValuePair<string, bool>> loads = new List<KeyValuePair<string, bool>>();
+		internal static bool IsLoading { get { return loads.Count > 0; } }
 		static readonly Dictionary<(Type, string, Type), MethodInfo> methods = new Dictionary<(Type, string, Type), MethodInfo>();
 		static int loadingDepth;
 		static float fixedAccumulator;

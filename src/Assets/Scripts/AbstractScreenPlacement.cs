@@ -70,7 +70,7 @@ public class AbstractScreenPlacement : MonoBehaviour {
 			if(GetComponent<UIScrollList>()!=null){
 				UIScrollList sl=GetComponent<UIScrollList>();
 				
-				Camera guiCamera = GameObject.Find("GUICamera").camera;
+				Camera guiCamera = GameObject.Find("GUICamera") != null ? GameObject.Find("GUICamera").camera : Camera.main;
 				Plane p = new Plane(guiCamera.transform.forward, guiCamera.transform.position);
 				float dist = p.GetDistanceToPoint(transform.position); 
 				float Ans = Vector3.Distance(guiCamera.ScreenToWorldPoint(new Vector3(0, 1, dist)), guiCamera.ScreenToWorldPoint(new Vector3(0, 0, dist)));
@@ -228,6 +228,8 @@ public class AbstractScreenPlacement : MonoBehaviour {
 		}
 		
 		if(FullScreen && GetComponent<SimpleSprite>()!=null && collider!=null){
+			if(GUICamera==null)
+				GUICamera = GameObject.Find("GUICamera")!=null ? GameObject.Find("GUICamera").camera : Camera.main;
 			
 			Vector3 screenTarget = GUICamera.WorldToScreenPoint(new Vector3 (collider.bounds.center.x + collider.bounds.extents.x, collider.bounds.center.y, collider.bounds.center.z));
 			Vector3 vertScreenTarget = GUICamera.WorldToScreenPoint(new Vector3 (collider.bounds.center.x, collider.bounds.center.y + collider.bounds.extents.y, collider.bounds.center.z));

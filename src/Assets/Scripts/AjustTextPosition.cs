@@ -4,7 +4,7 @@ public class AjustTextPosition : MonoBehaviour {
        void Update() {
         if (Screen.height < 900) {
             enabled = false;
-            
+            return;
         }
         float value =.75f; 
         if(Constants.LANGUAGE==Constants.LANGUAGES.RU){

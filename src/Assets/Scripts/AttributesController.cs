@@ -569,12 +569,12 @@ public class AttributesController : UnityEngine.MonoBehaviour {
                             string slotPath = "_PlayerSlot" + (slot + 1);
                             respawnBlackScreen[slot] = UnityEngine.GameObject.Find(slotPath + "/RespawnBlackScreen");
                         }
+                        SimpleSprite heroIcon = heroIconsMaterial[heroSlot - 1];
+                        heroIcon.SetMaterial(heroStats.heroIconsMaterial);
+                        heroIcon.SetPixelDimensions(new UnityEngine.Vector2(iconSmall.width, iconSmall.height));
+                        heroIcon.SetLowerLeftPixel(new UnityEngine.Vector2(iconSmall.x, iconSmall.y));
+                        levelSprite[heroSlot - 1].Text = Strings.HUD_LV + levelCurrent;
                     }
-                    SimpleSprite heroIcon = heroIconsMaterial[heroSlot - 1];
-                    heroIcon.SetMaterial(heroStats.heroIconsMaterial);
-                    heroIcon.SetPixelDimensions(new UnityEngine.Vector2(iconSmall.width, iconSmall.height));
-                    heroIcon.SetLowerLeftPixel(new UnityEngine.Vector2(iconSmall.x, iconSmall.y));
-                    levelSprite[heroSlot - 1].Text = Strings.HUD_LV + levelCurrent;
                 } else {
                     target.transform.position = startLane.redWaypoints[0].transform.position;
                 }
@@ -633,7 +633,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
             return;
         }
         selectedSprite.position = new UnityEngine.Vector3(heroIcons[heroSlot - 1].position.x, selectedSprite.position.y, selectedSprite.position.z);
-        GetLocalizedName();
+        localizedName = GetLocalizedName();
         nameSprite.Text = localizedName.ToUpper();
         RefreshHPLabel();
         RefreshXPLabel();
@@ -1287,6 +1287,9 @@ public class AttributesController : UnityEngine.MonoBehaviour {
         attackRangeBuff = 0f;
         abilityRegenerationBuff = 0f;
         foreach (AttributesController.BuffAttributes buff in listBuffAttributes) {
+            if (buff.expired) {
+                continue;
+            }
             float total = buff.buffValue * buff.applicationTimesCounter;
             switch (buff.buffType) {
             case AttributesController.BuffType.HealthBuff:

@@ -278,7 +278,7 @@ public class Brain : MonoBehaviour {
 			foreach(GameObject ally in tmpFriendTeam){
 				tempAttController = ally.GetComponent<AttributesController>();
 				tmpHP = (System.Convert.ToSingle(tempAttController.hpCurrent) / (tempAttController.hpMax + tempAttController.hpMaxBuff) * 10f);
-				HeroComparativeLevel = attributesController.levelCurrent - tempAttController.levelCurrent;
+				HeroComparativeLevel = tempAttController.levelCurrent - attributesController.levelCurrent;
 				tmpAllied += tmpHP + HeroComparativeLevel;
 			}
 			tmpAllied += totalMinionFriends;
@@ -286,7 +286,7 @@ public class Brain : MonoBehaviour {
 			foreach (GameObject enemy in tmpEnemyTeam) {
 				tempAttController = enemy.GetComponent<AttributesController>();
 				tmpHP = (System.Convert.ToSingle(tempAttController.hpCurrent) / (tempAttController.hpMax + tempAttController.hpMaxBuff) * 10f);
-				HeroComparativeLevel = attributesController.levelCurrent - tempAttController.levelCurrent;
+				HeroComparativeLevel = tempAttController.levelCurrent - attributesController.levelCurrent;
 				tmpEnemy += tmpHP + HeroComparativeLevel;
 			}
 			tmpEnemy += totalMinionOpponents;
@@ -321,7 +321,7 @@ public class Brain : MonoBehaviour {
 				}
 				else if(behavior.Fsm.ActiveState == behavior.Fsm.States[STATE_IDLE] || behavior.Fsm.ActiveState == behavior.Fsm.States[STATE_FLEE] ||
 					behavior.Fsm.ActiveState == behavior.Fsm.States[STATE_FIND_MINIONS] || 
-					(behavior.Fsm.ActiveState == behavior.Fsm.States[STATE_FOLLOW_MINIONS] && friendMinion.Value.tag == "Hero" && friendMinion.Value != friend)) {
+					(behavior.Fsm.ActiveState == behavior.Fsm.States[STATE_FOLLOW_MINIONS] && friendMinion.Value != null && friendMinion.Value.tag == "Hero" && friendMinion.Value != friend)) {
 					if(friend.tag == "Hero" && Vector3.Distance(friend.transform.position,transform.position) > 3){
 						return;
 					}
@@ -350,19 +350,19 @@ public class Brain : MonoBehaviour {
 					returningToAltar = false;
 					followingAlly = false;
 					followedAlly = null;
-					if(enemy.tag == "Nexus"){
+					if(opponent.Value.tag == "Nexus"){
 						EnemyTowerBehavior(opponent.Value);
 						return;
 					}
-					else if(enemy.tag == "Tower"){
+					else if(opponent.Value.tag == "Tower"){
 						EnemyTowerBehavior(opponent.Value);
 						return;
 					}
-					else if(enemy.tag == "Minion" && totalHeroOpponents == 0){
+					else if(opponent.Value.tag == "Minion" && totalHeroOpponents == 0){
 						EnemyMinionBehavior(opponent.Value);
 						return;
 					}
-					else if(enemy.tag == "Hero") {
+					else if(opponent.Value.tag == "Hero") {
 						EnemyHeroBehavior(opponent.Value);
 						return;
 					}

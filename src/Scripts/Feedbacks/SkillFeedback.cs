@@ -144,6 +144,7 @@ public class SkillFeedback : MonoBehaviour {
 	}
 
 	void UpdateFeedback(int newLayer){
+		myLayer = newLayer;
 		enableBlue = false;
 		enableRed = false;
 		effects = transform.parent.GetComponentsInChildren<SkillEffect>();

@@ -257,7 +257,7 @@ public class DarkElfHailOfArrows : MonoBehaviour {
 			"time", targetsAlphaTiming,
 			"onupdate", "UpdateTargetsAlpha",
 			"oncomplete", "UpdateTargetsAlpha",
-			"oncompleteparams", 0,
+			"oncompleteparams", 0f,
 			"easetype", iTween.EaseType.linear
 			));
 	}

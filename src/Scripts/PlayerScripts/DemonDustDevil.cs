@@ -92,6 +92,7 @@ public class DemonDustDevil : MonoBehaviour {
 		hero.GetComponent<SkillController>().skillState[indexSkill] = SkillController.state.Using;
 		
 		isUsed = true;
+		activateSoundPlayed = false;
 		
 		
 		if(skillPosition.myOpponent != null)

@@ -130,6 +130,7 @@ public class DemonReapTheWhirlwind : MonoBehaviour {
 		hero.GetComponent<SkillController>().skillState[indexSkill] = SkillController.state.Using;
 		
 		isUsed = true;
+		drumSoundPlayed = false;
 		
 		heroAnimation.wrapMode = WrapMode.ClampForever;
 		heroAnimation.gameObject.animation["skill4"].speed = 1f;

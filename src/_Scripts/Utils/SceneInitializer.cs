@@ -395,7 +395,7 @@ public class SceneInitializer : MonoBehaviour {
 					_attController = Heroes02[i].GetComponent<AttributesController>();
 
 					if (i == 0){
-						firstRedLane = Random.Range(1, 2);
+						firstRedLane = Random.Range(1, 3);
 						_attController.laneWayPoint = firstRedLane;
 					}
 
@@ -489,7 +489,8 @@ public class SceneInitializer : MonoBehaviour {
 	}
 
 	IEnumerator LoadingLevel (){
-		yield return !Application.isLoadingLevel;
+		while (Application.isLoadingLevel)
+			yield return null;
 
 		UpdateScene();
 	}

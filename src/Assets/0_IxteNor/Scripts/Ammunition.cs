@@ -81,6 +81,12 @@ public class Ammunition : MonoBehaviour
 		if(Time.timeScale <= 0)
 			return;			
 			
+		if(activated && target == null)
+		{
+			activated = false;
+			FinishShot();
+		}
+		
 		if(activated)
 		{
 			myTransform.LookAt(target);	

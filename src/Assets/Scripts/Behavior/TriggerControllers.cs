@@ -38,6 +38,8 @@ public class TriggerControllers : MonoBehaviour
                         tmpTimeToQuitChase = 0.0f;
                     }
                 }
+                else
+                    tmpTimeToQuitChase = 0.0f;
             }
         }
     }
@@ -115,7 +117,7 @@ public class TriggerControllers : MonoBehaviour
         if (behavior.ActiveStateName == "Stun" || behavior.ActiveStateName == "Skill" || behavior.ActiveStateName == "Skill Anticipation" || behavior.ActiveStateName == "Dead")
             return;
         
-        if (other.GetComponent<AttributesController>() != null)
+        if (other.GetComponent<AttributesController>() != null && other.GetComponent<AttributesController>().behavior != null)
         {
             if (other.GetComponent<AttributesController>().isInvisible)
                 return;
@@ -207,7 +209,7 @@ public class TriggerControllers : MonoBehaviour
         if (behavior == null)
             return;
         
-        if (other.GetComponent<AttributesController>() != null)
+        if (other.GetComponent<AttributesController>() != null && other.GetComponent<AttributesController>().behavior != null)
         {
             otherGameObject = other.gameObject;
             

@@ -42,7 +42,7 @@ public class SpawnMinion : MonoBehaviour {
         blueSideLayer = LayerMask.NameToLayer("BlueSide");
         redSideLayer  = LayerMask.NameToLayer("RedSide");
 
-        var _SPAWN_REFILL = Mathf.CeilToInt(maxMinions/2);
+        var _SPAWN_REFILL = Mathf.CeilToInt(maxMinions/2f);
         laneA_Red  = new Transform[_SPAWN_REFILL];
         laneA_Blue = new Transform[_SPAWN_REFILL];
         laneB_Blue = new Transform[_SPAWN_REFILL];
@@ -115,7 +115,7 @@ public class SpawnMinion : MonoBehaviour {
     }
 
     public int PopulaMinion(AttributesController minion) {
-        totalSpawns = Mathf.CeilToInt(maxMinions/2);
+        totalSpawns = Mathf.CeilToInt(maxMinions/2f);
 
         if(minion.minionSide == 1) {
             if (totalRedReady < maxMinions && minion.readyToSpawn) {

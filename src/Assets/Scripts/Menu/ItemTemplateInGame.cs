@@ -159,7 +159,7 @@ public class ItemTemplateInGame : MonoBehaviour
             {
                 if (ItemManager.instance.lstItens.Count < 5)
                 {
-                    if (Profile.instance.RestoreInt(SaveKey.CRYSTALS) < iPrice)
+                    if (Profile.instance.RestoreInt(SaveKey.CRYSTALS) < iPrice && quantity <= 0)
                     {
                         InGameStoreManager.instance.NotEnoughCrystalsPopUp();
                     } else
@@ -222,7 +222,7 @@ public class ItemTemplateInGame : MonoBehaviour
 			{
 				if (ItemManager.instance.lstItens.Count < 5)
 				{
-					if (Profile.instance.RestoreInt(SaveKey.GOLD) < iPrice)
+					if (Profile.instance.RestoreInt(SaveKey.GOLD) < iPrice && quantity <= 0)
 					{
 						InGameStoreManager.instance.NotEnoughGoldPopUp();
 					} else

@@ -48,7 +48,7 @@ using System.Collections;public class EndGameEffect : MonoBehaviour
             newColor.a = alphaTimerCount / alphaTimer;
             backgroundMaterial.SetColor("_Color", newColor);
             backgroundTextMaterial.SetColor("_Color", newColor);
-            alphaTimerCount += deltaTime;
+            alphaTimerCount += Time.deltaTime;
 
             yield return null;
         }
@@ -67,7 +67,7 @@ using System.Collections;public class EndGameEffect : MonoBehaviour
     {
         while(alphaTimerCount<0.5f)
         {
-            alphaTimerCount += deltaTime;
+            alphaTimerCount += Time.deltaTime;
 
             yield return null;
         }

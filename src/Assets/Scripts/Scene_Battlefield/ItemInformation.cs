@@ -117,6 +117,8 @@ public class ItemInformation : MonoBehaviour
             
                 s.ItemAutoID = i;
                 Profile.instance.Save(s.sName + SaveKey.ITEM_TEMP_AUTOID, i, true);
+                // an item features only in its own entry
+                foundWinItem1 = foundWinItem2 = foundLoseItem1 = foundLoseItem2 = false;
                 
                 if (indexWinItem1 == s.sName)
                 {

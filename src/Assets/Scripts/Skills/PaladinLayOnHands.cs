@@ -177,6 +177,10 @@ public class PaladinLayOnHands : MonoBehaviour
 			
 			foreach(Transform fx in healingFX)
 			{
+				if(fx == null)
+				{
+					continue;
+				}
 				fx.parent = null;
 				fx.position = disposePosition;
 				fx.renderer.enabled = false;

@@ -111,6 +111,7 @@ public class PhoenixEnflame : MonoBehaviour
 		timerOvertimeDuration = 0;
 		effectFrequencyTimer = 0;
 		target = null;
+		skillIndex = indexSkill;
 		
 		if(skillPosition.myOpponent != null)
 		{
@@ -127,8 +128,6 @@ public class PhoenixEnflame : MonoBehaviour
 		hero.rigidbody.isKinematic = true;
 		heroTransform.LookAt(target);
 		effectFrequencyTimer = 0;
-		
-		skillIndex = indexSkill;
 		
 		heroAnimation.Play("enflame");
 

@@ -93,6 +93,10 @@ public class SQCurse : MonoBehaviour {
 	public void ActivateSkill(int indexSkill) {
 		if(isUsed) return;
 		if(indexSkill != skill.indexSkill) return;
+		if(skillPosition.myOpponent == null) {
+			skill.FailSKill();
+			return;
+		}
 		hero.GetComponent<SkillController>().skillState[indexSkill] = SkillController.state.Using;
 		isUsed = true;
 		

@@ -38,7 +38,8 @@ public class InterfaceTutorial : MonoBehaviour {
 	}
 
     void OnDestroy() {
-		instance = null;
+		if (instance == this)
+			instance = null;
     }
 
     void Start () {

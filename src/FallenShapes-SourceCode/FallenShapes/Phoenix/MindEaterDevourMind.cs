@@ -199,7 +199,7 @@ public class MindEaterDevourMind:MonoBehaviour
 		
 		foreach (Transform child in devourStun)
 		{
-			if (child.parent == pivot)
+			if (child != null && child.parent == pivot)
 			{
 				child.parent = transform;
 				child.SendMessage(DEACTIVATE,SendMessageOptions.DontRequireReceiver);
@@ -219,6 +219,8 @@ public class MindEaterDevourMind:MonoBehaviour
 			//DESACTIVATE DEVOUR EFFECT
 			foreach (Transform child in devourStun)
 			{
+					if (child == null)
+						continue;
 					child.parent = transform;
 					child.SendMessage(DEACTIVATE,SendMessageOptions.DontRequireReceiver);
 					child.localScale = devourStunScale; 

@@ -465,6 +465,7 @@ public class PostMatch : MonoBehaviour {
 		}
         updatePostMatch = true;
         order = 0;
+        SetupCoinSpeed(order);
         goldCounter = 0;
         timeToUpdate = timeToUpdateOriginal;
     }
@@ -546,7 +547,7 @@ public class PostMatch : MonoBehaviour {
 				case 5:
 					GameCenter.instance.CheckAchievement(new GameCenterAchievementData ("lh_bossmap_completed_1", SaveKey.ACHIEVEMENT_BOSSMAP_1, 1, 1, Strings.ACHIEVEMENT_BOSSMAP_1, false));
 					if (Objective2 == "1" && Objective3 == "1") {
-						GameCenter.instance.CheckAchievement(new GameCenterAchievementData ("lh_bossmap_all_objectives_1", SaveKey.ACHIEVEMENT_BOSSMAP_ALL_1, 1, 1, Strings.ACHIEVEMENT_BOSSMAP_1, false));
+						GameCenter.instance.CheckAchievement(new GameCenterAchievementData ("lh_bossmap_all_objectives_1", SaveKey.ACHIEVEMENT_BOSSMAP_ALL_1, 1, 1, Strings.ACHIEVEMENT_BOSSMAP_ALL_1, false));
 					}
 					break;
 				case 10:

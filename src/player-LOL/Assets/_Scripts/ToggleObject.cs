@@ -21,7 +21,7 @@ public class ToggleObject : MonoBehaviour
         if(gObject == null) gObject = GameObject.Find(gameObjectName);
         if (gObject != null)
         {
-            gObject.SetActive(!gObject.activeInHierarchy);
+            gObject.SetActive(!gObject.activeSelf);
         }
     }
 }

@@ -191,7 +191,7 @@ public class PhoenixFirewall : MonoBehaviour
 		shots[shotIndex].parent = skillPosition.transform; 
 		shots[shotIndex].position = new Vector3(heroTransform.position.x, 0.7f, heroTransform.position.z);
 		shots[shotIndex].LookAt(targets[shotIndex]);
-		shots[shotIndex].Translate(shots[shotIndex].forward * 0.3f);
+		shots[shotIndex].Translate(shots[shotIndex].forward * 0.3f, Space.World);
 		
 		trails[shotIndex].gameObject.SetActive(true);
 		
@@ -237,6 +237,7 @@ public class PhoenixFirewall : MonoBehaviour
 		shots[index].parent = myTransform;
 		shots[index].localScale = Vector3.one;
 		
+		CancelInvoke("RemoveWall");
 		Invoke("RemoveWall", duration[skill.indexLevel]);
 	}
 	
@@ -301,7 +302,7 @@ public class PhoenixFirewall : MonoBehaviour
 					target = targets[i].position;
 					shot = shots[i];
 					shot.LookAt(target);
-					shot.Translate(shot.forward * (speed * Time.smoothDeltaTime));
+					shot.Translate(shot.forward * (speed * Time.smoothDeltaTime), Space.World);
 					
 					if(Vector3.Distance(
 						shots[i].position,

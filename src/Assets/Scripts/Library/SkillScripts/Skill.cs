@@ -127,7 +127,7 @@ using System.Collections.Generic;public class Skill : MonoBehaviour
             {
                 hero.GetComponent<SkillController>().skillState[indexSkill] = SkillController.state.Ready;
             }
-            else
+            else if (isItem)
             {
                 ItemManager.instance.FailedItem(indexSkill);
             }

@@ -90,6 +90,8 @@ public class ItemAreaHealthOverTime : MonoBehaviour {
 		allyLayer = hero.layer;
 		if (allyLayer == LayerMask.NameToLayer("BlueSide")) {
 			enemyLayer = LayerMask.NameToLayer("RedSide");
+} else {
+			enemyLayer = LayerMask.NameToLayer("BlueSide");
 		}
 	}
 	
@@ -106,7 +108,8 @@ public class ItemAreaHealthOverTime : MonoBehaviour {
 		Invoke(SKILL_PASS_1, 0.2f);
 		Invoke(SKILL_PASS_2, timeToFinish + 0.25f);
 		skill.exitSkillState = true;
-		areaFX.localScale = Vector3.zero;
+		if (areaFX != null)
+			areaFX.localScale = Vector3.zero;
 		FX1.parent = hero.transform;
 		FX1.localPosition = Vector3.zero;
 		FX1.BroadcastMessage(ACTIVATE, SendMessageOptions.DontRequireReceiver);
@@ -174,9 +177,10 @@ public class ItemAreaHealthOverTime : MonoBehaviour {
 		skillPosition.updatePosition = false;
 		
 		transform.position = new Vector3(5000.0f, 0.0f, 0.0f);
-		FX1.SendMessage(DEACTIVATE, SendMessageOptions.DontRequireReceiver);
+		FX1.BroadcastMessage(DEACTIVATE, SendMessageOptions.DontRequireReceiver);
 		FX1.parent = myTransform;
 		FX1.localPosition = disposePosition;
+		lstTargets.Clear();
 		
 		foreach (Transform t in FXTargets){
 			t.BroadcastMessage(DEACTIVATE, SendMessageOptions.DontRequireReceiver);

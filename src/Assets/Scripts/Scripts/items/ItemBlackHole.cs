@@ -108,6 +108,8 @@ public class ItemBlackHole : MonoBehaviour
 		allyLayer = hero.layer;
 		if (allyLayer == LayerMask.NameToLayer("BlueSide")) {
 			enemyLayer = LayerMask.NameToLayer("RedSide");
+} else {
+			enemyLayer = LayerMask.NameToLayer("BlueSide");
 		}
 	}
 	

@@ -90,6 +90,8 @@ public class ItemConcussionBomb : MonoBehaviour
 		allyLayer = hero.layer;
 		if (allyLayer == LayerMask.NameToLayer("BlueSide")) {
 			enemyLayer = LayerMask.NameToLayer("RedSide");
+} else {
+			enemyLayer = LayerMask.NameToLayer("BlueSide");
 		}
 	}
 	

@@ -92,6 +92,8 @@ public class ItemConcussionBombHeroBuff : MonoBehaviour
 		allyLayer = hero.layer;
 		if (allyLayer == LayerMask.NameToLayer("BlueSide")) {
 			enemyLayer = LayerMask.NameToLayer("RedSide");
+} else {
+			enemyLayer = LayerMask.NameToLayer("BlueSide");
 		}
 	}
 	

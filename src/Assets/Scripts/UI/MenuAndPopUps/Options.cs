@@ -202,7 +202,7 @@ public class Options : MonoBehaviour
 
         if (noAdsText != null)
         {
-            noAdsText.text = Strings.IAP_RESTORE;
+            noAdsText.Text = Strings.IAP_RESTORE;
         }
 
         if (moreGamesWebsiteText != null)
@@ -931,7 +931,7 @@ public class Options : MonoBehaviour
 
     public void OnApplicationPause(bool applicationPaused)
     {
-        if (applicationPaused && GameObject.Find("PauseButton").activeInHierarchy)
+        if (applicationPaused && GameObject.Find("PauseButton") != null && GameObject.Find("PauseButton").activeInHierarchy)
         {
             Pause();
         }

@@ -98,9 +98,9 @@ public class HeroSelectionTemplate : MonoBehaviour {
 		myHeroStats.hpMaxIncreasePerLevel = heroStats.hpMaxIncreasePerLevel;
 		
 		myHeroStats.xpCurrent = Profile.instance.RestoreInt(myHeroStats.sName + SaveKey.HERO_CURRENT_EXPERIENCE);
+		myHeroStats.xpPowerPerLevel = heroStats.xpPowerPerLevel;
 		float xpCalcMax = (Mathf.Pow(myHeroStats.levelCurrent, myHeroStats.xpPowerPerLevel)*100)/10;
 		myHeroStats.xpNextLevel = Convert.ToInt32(xpCalcMax)*10;
-		myHeroStats.xpPowerPerLevel = heroStats.xpPowerPerLevel;
 		
 		myHeroStats.damage = heroStats.damage;
 		myHeroStats.damageIncreasePerLevel = heroStats.damageIncreasePerLevel;
@@ -245,7 +245,7 @@ public class HeroSelectionTemplate : MonoBehaviour {
 
 		else{
 						if(trialOffer == false)
-										trialTransform.localPosition = new Vector3(detailsTransform.localPosition.x, detailsTransform.localPosition.y, -3000.0f);
+										trialTransform.localPosition = new Vector3(trialTransform.localPosition.x, trialTransform.localPosition.y, -3000.0f);
 						
 						
 						featuredText.Text = Strings.MENU_FEATURED;

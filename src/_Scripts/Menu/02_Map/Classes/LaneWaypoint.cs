@@ -49,7 +49,7 @@ public class LaneWaypoint : MonoBehaviour
             return;
 
         this.attributesController = other.GetComponent<AttributesController>();
-        if (this.attributesController.isInvisible)
+        if (this.attributesController == null || this.attributesController.isInvisible)
             return;
 
         this.behavior = this.attributesController.behavior;
@@ -157,7 +157,7 @@ public class LaneWaypoint : MonoBehaviour
                     }
                     else
                     {
-                        this.behavior.FsmVariables.GetFsmGameObject(TARGET).Value.transform.position = this.blueWaypoints[this.indexBlue - 1].transform.position;
+                        this.behavior.FsmVariables.GetFsmGameObject(TARGET).Value.transform.position = this.indexBlue > 0 ? this.blueWaypoints[this.indexBlue - 1].transform.position : this.altarBlue.transform.position;
                         this.brain.SetFlee();
                     }
                 }
@@ -165,6 +165,8 @@ public class LaneWaypoint : MonoBehaviour
             else if (this.otherLayer == this.redLayer)
             {
                 this.attributesController.laneWayPoint = this.indexRed;
+                if (this.behavior.Fsm.ActiveState == null)
+                    return;
                 if (this.behavior.Fsm.ActiveState.Name == FLEE)
                 {
                     if (this.aiStats.GetMaxMinonWaypoint(this.laneNumber, other.gameObject.layer) <= this.indexRed)
@@ -207,7 +209,7 @@ public class LaneWaypoint : MonoBehaviour
                     }
                     else
                     {
-                        this.behavior.FsmVariables.GetFsmGameObject(TARGET).Value.transform.position = this.redWaypoints[this.indexRed - 1].transform.position;
+                        this.behavior.FsmVariables.GetFsmGameObject(TARGET).Value.transform.position = this.indexRed > 0 ? this.redWaypoints[this.indexRed - 1].transform.position : this.altarRed.transform.position;
                         this.brain.SetFlee();
                     }
                 }

@@ -142,7 +142,7 @@ public class IAPItemTemplate : MonoBehaviour
     {
         setUpMatchManager.PlayClickSound();
         
-        if (Profile.instance.RestoreInt(SaveKey.CRYSTALS) > iCost1)
+        if (Profile.instance.RestoreInt(SaveKey.CRYSTALS) >= iCost1)
         {
             Profile.instance.Save(SaveKey.CRYSTALS, -iCost1, false);
             Profile.instance.Save(SaveKey.GOLD, iAmount1, false);
@@ -158,7 +158,7 @@ public class IAPItemTemplate : MonoBehaviour
     {
         setUpMatchManager.PlayClickSound();
 
-        if (Profile.instance.RestoreInt(SaveKey.CRYSTALS) > iCost2)
+        if (Profile.instance.RestoreInt(SaveKey.CRYSTALS) >= iCost2)
         {
             Profile.instance.Save(SaveKey.CRYSTALS, -iCost2, false);
             Profile.instance.Save(SaveKey.GOLD, iAmount2, false);

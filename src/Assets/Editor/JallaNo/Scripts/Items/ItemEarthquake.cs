@@ -160,7 +160,7 @@ public class ItemEarthquake : MonoBehaviour {
 			}
 		}
 		effectedTimes+=1;
-		if (effectedTimes < effectTimes) Invoke(SKILL_PASS_2, 1);
+		if (effectedTimes < effectTimes) Invoke(SKILL_PASS_2, effectInterval);
 		else SkillPass3();
 	}
 	

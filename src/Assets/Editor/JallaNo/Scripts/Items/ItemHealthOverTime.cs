@@ -81,10 +81,14 @@ public class ItemHealthOverTime : MonoBehaviour {
 		Invoke(SKILL_PASS_2, timeToFinish+0.25f);
 		skill.exitSkillState = true;	
 		
-		FX1.enabled = true;
-		FX1.SendMessage(ACTIVATE, SendMessageOptions.DontRequireReceiver);
-		FX2.enabled = true;
-		FX2.SendMessage(ACTIVATE, SendMessageOptions.DontRequireReceiver);
+		if (FX1 != null){
+			FX1.enabled = true;
+			FX1.SendMessage(ACTIVATE, SendMessageOptions.DontRequireReceiver);
+		}
+		if (FX2 != null){
+			FX2.enabled = true;
+			FX2.SendMessage(ACTIVATE, SendMessageOptions.DontRequireReceiver);
+		}
 		ItemManager.instance.ConfirmItemActivation(team, skillIndex);
 		ItemManager.instance.SetCooldown(team, indexSkill, timeToFinish+0.35f);
 		
@@ -106,8 +110,10 @@ public class ItemHealthOverTime : MonoBehaviour {
 		
 		if (isUsed){
 			skillPosition.SetPositions();
-			FX2.enabled = true;
-			FX2.SendMessage(ACTIVATE, SendMessageOptions.DontRequireReceiver);
+			if (FX2 != null){
+				FX2.enabled = true;
+				FX2.SendMessage(ACTIVATE, SendMessageOptions.DontRequireReceiver);
+			}
 			skill.ApplyHealthOverTime();
 			Invoke(SKILL_PASS_1, 1);
 		}
@@ -125,8 +131,8 @@ public class ItemHealthOverTime : MonoBehaviour {
 	    skillPosition.updatePosition = false;
 	    transform.position = new Vector3(5000, 0, 0);
 	    
-	    FX1.enabled = false;
-		FX2.enabled = false;
+	    if (FX1 != null) FX1.enabled = false;
+		if (FX2 != null) FX2.enabled = false;
 		
 		CancelInvoke();
 	    

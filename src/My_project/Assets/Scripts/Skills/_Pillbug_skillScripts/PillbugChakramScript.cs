@@ -149,7 +149,8 @@ public class PillbugChakram : MonoBehaviour
 		holdingChakram.enabled = false;
 		chakram.parent = null;
 		chakram.position = heroTransform.position;
-		targets.Add (skillPosition.myOpponent.transform);
+		targets.Remove (skillPosition.myOpponent.transform);
+		targets.Insert (0, skillPosition.myOpponent.transform);
 		currTarget = targets [0];
 		targets.RemoveAt (0);
 		chakram.LookAt (currTarget);

@@ -124,11 +124,12 @@ public class InputController : MonoBehaviour
 
 	private void OnDestroy () 
 	{
-		for (int i=0; i < 4; ++i) 
+		for (int i=0; skillCooldown != null && i < 4; ++i) 
 		{
 			skillCooldown[i] = null;
 		}
-		instance = null;
+		if (instance == this)
+			instance = null;
 	}
 	
 	//inicializacoes basicas
@@ -278,7 +279,7 @@ public class InputController : MonoBehaviour
 		}
 		else
 		{
-			doFixedUpdate = true;
+			doFixedUpdate = false;
 		}
 		
 		//verifica os toques
@@ -345,7 +346,7 @@ public class InputController : MonoBehaviour
 					if (Camera.main.enabled == false)
 						Camera.main.enabled = true;
 					
-					if (height != float.NaN && distance != float.NaN)
+					if (!float.IsNaN(height) && !float.IsNaN(distance))
 					{
 						float tHeight = minHeight + height;
 						float tDis = minDistance + distance;
@@ -381,7 +382,7 @@ public class InputController : MonoBehaviour
 				
 				if (Camera.main.enabled == false)
 					Camera.main.enabled = true;
-				if (height != float.NaN && distance != float.NaN)
+				if (!float.IsNaN(height) && !float.IsNaN(distance))
 				{
 					float tHeight = minHeight + height;
 					float tDis = minDistance + distance;
@@ -398,7 +399,7 @@ public class InputController : MonoBehaviour
 				scrollheight = (maxHeight - minHeight) * currentZoom;
 				scrolldistance = (maxDistance - minDistance) * currentZoom;
 				
-				if (scrollheight != float.NaN && scrolldistance != float.NaN)
+				if (!float.IsNaN(scrollheight) && !float.IsNaN(scrolldistance))
 				{
 					cam.height = minHeight + scrollheight;
 					cam.distance = minDistance + scrolldistance;
@@ -847,9 +848,9 @@ public class InputController : MonoBehaviour
 								
 								 if (c.gameObject.layer == unitLayer || c.gameObject.layer == structureLayer)
 	                             {
-	                                  if (c.GetComponent<PlayMakerFSM>().Fsm.GetFsmBool(IS_VALID).Value == true)
+	                                  if (c.GetComponent<PlayMakerFSM>() != null && c.GetComponent<PlayMakerFSM>().Fsm.GetFsmBool(IS_VALID).Value == true)
 	                                  {
-	                                      tmpDist = Vector3.Distance(hit.point, transform.position);
+	                                      tmpDist = Vector3.Distance(hit.point, c.transform.position);
 	                                      if (tmpDist < distance)
 	                                      {
 	                                          distance = tmpDist;
@@ -1191,6 +1192,7 @@ public class InputController : MonoBehaviour
 			
 		distance = 100000;
 		nextTarget = null;
+		myOpponent = null;
 		//verifica se eu cliquei em um oponente
 		ray = Camera.main.ScreenPointToRay(TouchPosition());
 		if (Physics.Raycast(ray, out hit, 1000f, movementMask))
