@@ -170,9 +170,6 @@ public class TriggerControllers : MonoBehaviour
             {
                 if (behavior.ActiveStateName == "Chase")
                     return;
-
-                if (other.GetComponent<AttributesController>().behavior == null)
-                    return;
                 
                 // Inimigos
                 

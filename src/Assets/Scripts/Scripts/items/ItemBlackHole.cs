@@ -108,7 +108,7 @@ public class ItemBlackHole : MonoBehaviour
 		allyLayer = hero.layer;
 		if (allyLayer == LayerMask.NameToLayer("BlueSide")) {
 			enemyLayer = LayerMask.NameToLayer("RedSide");
-} else {
+		} else {
 			enemyLayer = LayerMask.NameToLayer("BlueSide");
 		}
 	}

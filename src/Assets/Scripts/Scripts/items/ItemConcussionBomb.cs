@@ -90,7 +90,7 @@ public class ItemConcussionBomb : MonoBehaviour
 		allyLayer = hero.layer;
 		if (allyLayer == LayerMask.NameToLayer("BlueSide")) {
 			enemyLayer = LayerMask.NameToLayer("RedSide");
-} else {
+		} else {
 			enemyLayer = LayerMask.NameToLayer("BlueSide");
 		}
 	}

@@ -92,7 +92,7 @@ public class ItemConcussionBombHeroBuff : MonoBehaviour
 		allyLayer = hero.layer;
 		if (allyLayer == LayerMask.NameToLayer("BlueSide")) {
 			enemyLayer = LayerMask.NameToLayer("RedSide");
-} else {
+		} else {
 			enemyLayer = LayerMask.NameToLayer("BlueSide");
 		}
 	}

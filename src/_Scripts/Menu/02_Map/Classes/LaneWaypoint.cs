@@ -56,7 +56,7 @@ public class LaneWaypoint : MonoBehaviour
         this.brain = other.GetComponent<Brain>();
         this.otherLayer = other.gameObject.layer;
         if (this.behavior == null) return;
-        if (this.attributesController == null || this.attributesController.isPlayer)
+        if (this.attributesController.isPlayer)
         {
             if (this.attributesController.myLayer == this.redLayer)
             {
