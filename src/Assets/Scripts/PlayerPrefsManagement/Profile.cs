@@ -18,7 +18,7 @@ public class Profile : MonoBehaviour
 
 	public int RestoreInt(string key) { return PlayerPrefs.GetInt(key, 0); }
 	public float RestoreFloat(string key) { return PlayerPrefs.GetFloat(key, 0f); }
-	public string RestoString(string key) { return PlayerPrefs.GetString(key, string.Empty); }
+	public string RestoreString(string key) { return PlayerPrefs.GetString(key, string.Empty); }
 
 	public void Save(string key, int value) { Save(key, value, true); }
 	// overwrite false adds the value to the one saved.

@@ -838,7 +838,7 @@ public class Options : MonoBehaviour
 
         string full_account_ID = string.Empty;
 
-        current_full_account_ID = Profile.instance.RestoString(SaveKey.MULTIPLAYER_CURRENT_ACCOUNT_ID);
+        current_full_account_ID = Profile.instance.RestoreString(SaveKey.MULTIPLAYER_CURRENT_ACCOUNT_ID);
 
         if (current_full_account_ID.Contains("_|#|#|#|#|_"))
         {
@@ -861,7 +861,7 @@ public class Options : MonoBehaviour
         }
         else
         {
-            current_full_account_ID = Profile.instance.RestoString(SaveKey.MULTIPLAYER_CURRENT_ACCOUNT_ID);
+            current_full_account_ID = Profile.instance.RestoreString(SaveKey.MULTIPLAYER_CURRENT_ACCOUNT_ID);
 
             if (current_full_account_ID.Contains("_||||||_"))
             {
