@@ -1,5 +1,7 @@
 using UnityEngine;
-using System.Collections;public class ChangeButton : MonoBehaviour
+using System.Collections;
+
+public class ChangeButton : MonoBehaviour
 {
     public GameObject[] IphoneButtonSprites;
     public string MethodToInvokeIphone;

@@ -1,5 +1,7 @@
 using UnityEngine;
-using System.Collections;public class ChangeTexture : MonoBehaviour
+using System.Collections;
+
+public class ChangeTexture : MonoBehaviour
 {
     public Texture iPhoneTexture;
     public Texture iPadTexture;
