@@ -41,7 +41,7 @@ public class AIStats : MonoBehaviour {
 	public float goldKillingSpree;
 	public float goldSpeedrun;
 	
-	int totalSpecificHeroKilll;
+	int totalSpecificHeroKills;
 	
 	public int crystalBonus;
 	
@@ -429,7 +429,7 @@ public class AIStats : MonoBehaviour {
 			}
 			
 			if(tempAttr.sName == MapInfoLoader.enemyHeroNameObjective){
-				totalSpecificHeroKilll++;
+				totalSpecificHeroKills++;
 			}
 		} else if(go.layer == blueSideLayer){
 			matchDeadBlueHero++;
@@ -570,7 +570,7 @@ public class AIStats : MonoBehaviour {
 	}
 	
 	public bool GetSpecificHero(){
-		if(totalSpecificHeroKilll >= MapInfoLoader.killsHeroQuantityObjective){
+		if(totalSpecificHeroKills >= MapInfoLoader.killsHeroQuantityObjective){
 			return true;
 		}
 		return false;

@@ -1,11 +1,12 @@
 using System.Collections.Generic;
 using System;
-public class AttributesController : UnityEngine.MonoBehaviour {
+using UnityEngine;
+public class AttributesController : MonoBehaviour {
     public string sName;
     public string localizedName;
     const string TAG_MINION = "Minion";
     const string TAG_HERO = "Hero";
-    public UnityEngine.Rect iconSmall;
+    public Rect iconSmall;
     public int hpMax;
     public int hpMaxIncreasePerLevel;
     public int hpMaxBuff;
@@ -25,8 +26,8 @@ public class AttributesController : UnityEngine.MonoBehaviour {
     public float abilityCurrent;
     public float attackIncreasePerLevel;
     public float attackRangeBuff;
-    UnityEngine.SphereCollider myAttackRange;
-    UnityEngine.SphereCollider myViewRange;
+    SphereCollider myAttackRange;
+    SphereCollider myViewRange;
     public float attackRange;
     public float viewRange;
     public float chaseRange;
@@ -38,16 +39,16 @@ public class AttributesController : UnityEngine.MonoBehaviour {
     public bool isInvisible;
     public bool disableSkills;
     public bool isBoss;
-    public UnityEngine.AudioSource soundEffect;
-    public UnityEngine.AudioClip levelUpAudio;
-    public UnityEngine.AudioClip respawAudio;
-    public UnityEngine.AudioClip deathAudio;
-    public UnityEngine.AudioSource attackSound1;
-    public UnityEngine.AudioSource attackSound2;
+    public AudioSource soundEffect;
+    public AudioClip levelUpAudio;
+    public AudioClip respawAudio;
+    public AudioClip deathAudio;
+    public AudioSource attackSound1;
+    public AudioSource attackSound2;
     public HeroStats heroStats;
     public int LaneNumber;
     public bool isPlayer;
-    public UnityEngine.GameObject target;
+    public GameObject target;
     public float[] cooldownSkills;
     public float[] cooldownToCast;
     int blueLayer;
@@ -65,10 +66,10 @@ public class AttributesController : UnityEngine.MonoBehaviour {
     HutongGames.PlayMaker.FsmBool isValid;
     public bool readyToSpawn;
     public int minionSide;
-    UnityEngine.Transform feedbackTransform;
-    UnityEngine.Vector3 disableFeedbackPosition;
+    Transform feedbackTransform;
+    Vector3 disableFeedbackPosition;
     public HutongGames.PlayMaker.FsmInt FSMDamage;
-    public AttributesController.CharacterType characterType;
+    public CharacterType characterType;
     int shootIndex;
     AIStats aiStats;
     public int laneWayPoint;
@@ -77,47 +78,47 @@ public class AttributesController : UnityEngine.MonoBehaviour {
     public int totalDead;
     LaneWaypointController laneA;
     LaneWaypointController laneB;
-    UnityEngine.Transform myTransform;
+    Transform myTransform;
     public int heroSlot;
     public int tmpHeroSlot;
     public bool returningToAltar;
-    public UnityEngine.Transform PivotTop;
-    public UnityEngine.Transform PivotHead;
-    public UnityEngine.Transform PivotRip;
-    public UnityEngine.Transform PivotFeet;
-    public UnityEngine.Transform PivotCamera;
-    public UnityEngine.Transform cameraTarget;
-    public UnityEngine.Transform fxDeath;
-    public UnityEngine.Material minimapAlertMaterial;
-    UnityEngine.Material minimapOriginalMaterial;
-    UnityEngine.Transform selectedSprite;
-    UnityEngine.Transform stunEffect;
+    public Transform PivotTop;
+    public Transform PivotHead;
+    public Transform PivotRip;
+    public Transform PivotFeet;
+    public Transform PivotCamera;
+    public Transform cameraTarget;
+    public Transform fxDeath;
+    public Material minimapAlertMaterial;
+    Material minimapOriginalMaterial;
+    Transform selectedSprite;
+    Transform stunEffect;
     SpriteText nameSprite;
     SpriteText hpText;
     SpriteText xpText;
     UIProgressBar hpBar;
     UIProgressBar xpBar;
-    public UnityEngine.GameObject characterModel;
+    public GameObject characterModel;
     public int skillPoints;
     public SkillController skillController;
     int random;
     public bool mantainOpponent;
-    public UnityEngine.GameObject myLastOpponent;
-    public UnityEngine.Transform ancora1;
-    UnityEngine.GameObject targetOpponent;
-    UnityEngine.Transform enemyFeedback;
-    UnityEngine.Transform sourceFeedback;
-    UnityEngine.Transform towerFeedback;
-    public UnityEngine.Transform spawnPoint;
+    public GameObject myLastOpponent;
+    public Transform ancora1;
+    GameObject targetOpponent;
+    Transform enemyFeedback;
+    Transform sourceFeedback;
+    Transform towerFeedback;
+    public Transform spawnPoint;
     float lastTowerSourceAttackedTime;
-    [UnityEngine.HideInInspector]
-    public UnityEngine.Renderer shadow;
+    [HideInInspector]
+    public Renderer shadow;
     public int skinIndex;
-    [UnityEngine.HideInInspector]
+    [HideInInspector]
     public bool demonRain;
     float movementTotal;
     public bool isRanged;
-    public UnityEngine.GameObject[] MeleeAttackEffects;
+    public GameObject[] MeleeAttackEffects;
     bool hasShot;
     int minimapFeedbackRepeated;
     bool refreshBuffs;
@@ -125,30 +126,30 @@ public class AttributesController : UnityEngine.MonoBehaviour {
     bool refreshHealthOverTimeList;
     public float xpPowerPerLevel = 1.6f;
     public UIProgressBar[] cooldownBar = new UIProgressBar[4];
-    UnityEngine.GameObject[] levelUpButton = new UnityEngine.GameObject[4];
+    GameObject[] levelUpButton = new GameObject[4];
     UIProgressBar[] skillLevelBar = new UIProgressBar[4];
     float respawnHero = 1f;
     SpriteText[] respawnTimerText = new SpriteText[3];
-    UnityEngine.GameObject[] respawnBlackScreen = new UnityEngine.GameObject[3];
-    public System.Collections.Generic.List<Ammunition> lstAmmunition = new System.Collections.Generic.List<Ammunition>();
+    GameObject[] respawnBlackScreen = new GameObject[3];
+    public List<Ammunition> lstAmmunition = new List<Ammunition>();
     public int totalAmmunition = 10;
-    UnityEngine.Transform[] heroIcons = new UnityEngine.Transform[3];
+    Transform[] heroIcons = new Transform[3];
     SimpleSprite[] heroIconsMaterial = new SimpleSprite[3];
     SpriteText[] levelSprite = new SpriteText[3];
-    UnityEngine.GameObject[] levelSpriteParent = new UnityEngine.GameObject[3];
-    UnityEngine.Transform[] skillSlots = new UnityEngine.Transform[4];
+    GameObject[] levelSpriteParent = new GameObject[3];
+    Transform[] skillSlots = new Transform[4];
     public int nextUltimateSkill = 5;
-    [UnityEngine.HideInInspector]
-    public System.Collections.Generic.List<UnityEngine.Renderer> heroRenderer = new System.Collections.Generic.List<UnityEngine.Renderer>();
+    [HideInInspector]
+    public List<Renderer> heroRenderer = new List<Renderer>();
     float feedbackTowerSourceAttackedInterval = 15f;
     public bool[] resetSkill = new bool[4];
-    System.Collections.Generic.List<SkinAttributes> skinsList = new System.Collections.Generic.List<SkinAttributes>();
+    List<SkinAttributes> skinsList = new List<SkinAttributes>();
     float movementCap = 175f;
     int minimapFeedbackTimes = 12;
-    public System.Collections.Generic.List<AttributesController.BuffAttributes> listBuffAttributes = new System.Collections.Generic.List<AttributesController.BuffAttributes>();
-    System.Collections.Generic.List<AttributesController.BuffAttributes> tmpListBuffAttributes = new System.Collections.Generic.List<AttributesController.BuffAttributes>();
-    System.Collections.Generic.List<AttributesController.EffectHealthOverTime> listHealthOverTime = new System.Collections.Generic.List<AttributesController.EffectHealthOverTime>();
-    System.Collections.Generic.List<AttributesController.EffectHealthOverTime> tmpListHealthOverTime = new System.Collections.Generic.List<AttributesController.EffectHealthOverTime>();
+    public List<BuffAttributes> listBuffAttributes = new List<BuffAttributes>();
+    List<BuffAttributes> tmpListBuffAttributes = new List<BuffAttributes>();
+    List<EffectHealthOverTime> listHealthOverTime = new List<EffectHealthOverTime>();
+    List<EffectHealthOverTime> tmpListHealthOverTime = new List<EffectHealthOverTime>();
 
     void FixedUpdate() {
         if (!bAwakened) {
@@ -159,12 +160,12 @@ public class AttributesController : UnityEngine.MonoBehaviour {
                 InputController.instance.targetOpponent = null;
             }
             targetOpponent = null;
-        } else if (myLayer == UnityEngine.LayerMask.NameToLayer("Morto") && isPlayer) {
+        } else if (myLayer == LayerMask.NameToLayer("Morto") && isPlayer) {
             gameObject.layer = myLayer = 8;
         }
         if (targetOpponent != null && targetOpponent.GetComponent<AttributesController>().hpCurrent <= 0) {
             if (isPlayer) {
-                UnityEngine.GameObject.Find("InputManager").GetComponent<InputController>().targetOpponent = null;
+                GameObject.Find("InputManager").GetComponent<InputController>().targetOpponent = null;
                 DisableOpponentFeedback();
             }
             behavior.Fsm.Event("InvalidOpponent");
@@ -175,13 +176,13 @@ public class AttributesController : UnityEngine.MonoBehaviour {
         RefreshMovement();
         RefreshDamage();
         if (myTransform.position.y < 0f && gameObject.layer != mortoLayer) {
-            myTransform.position = new UnityEngine.Vector3(transform.position.x, 0f, transform.position.z);
+            myTransform.position = new Vector3(transform.position.x, 0f, transform.position.z);
         }
         if (characterModel.transform.localPosition.y <= 0f && gameObject.layer != mortoLayer) {
-            characterModel.transform.localPosition = new UnityEngine.Vector3(0f, 0f, 0f);
+            characterModel.transform.localPosition = new Vector3(0f, 0f, 0f);
         }
         if (myTransform.position.y > 1f && gameObject.layer == mortoLayer) {
-            myTransform.position = new UnityEngine.Vector3(500000f, 500000f, 50000f);
+            myTransform.position = new Vector3(500000f, 500000f, 50000f);
         }
         if (gameObject.tag == TAG_HERO && cooldownSkills.Length > 0) {
             for (int skill = 0; skill < cooldownSkills.Length; skill++) {
@@ -197,7 +198,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
                     skillController.Grayscale(skill, false);
                 }
                 if (isPlayer) {
-                    UnityEngine.Renderer cancelRenderer = skillController.cancelIcon[skill].renderer;
+                    Renderer cancelRenderer = skillController.cancelIcon[skill].renderer;
                     if (skillController.skillState[skill] == SkillController.state.Anticipation) {
                         if (!cancelRenderer.enabled) {
                             cancelRenderer.enabled = true;
@@ -210,7 +211,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
                     if (cooldownSkills[skill] < cooldownToCast[skill]) {
                         float regeneration = abilityRegeneration + abilityRegenerationBuff;
                         if (regeneration > 0f) {
-                            cooldownSkills[skill] += UnityEngine.Time.fixedDeltaTime * regeneration;
+                            cooldownSkills[skill] += Time.fixedDeltaTime * regeneration;
                             if (isPlayer) {
                                 cooldownBar[skill].Value = cooldownSkills[skill] / cooldownToCast[skill];
                             }
@@ -227,7 +228,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
         }
         if (behavior.Fsm.GetFsmBool("isDead").Value) {
             if (respawnHero > 0f) {
-                respawnHero -= UnityEngine.Time.fixedDeltaTime;
+                respawnHero -= Time.fixedDeltaTime;
             }
             if (heroSlot > 0) {
                 int slot = heroSlot - 1;
@@ -257,7 +258,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
             }
         }
         if (lastTowerSourceAttackedTime > 0f) {
-            lastTowerSourceAttackedTime -= UnityEngine.Time.fixedDeltaTime;
+            lastTowerSourceAttackedTime -= Time.fixedDeltaTime;
         }
         if (returningToAltar) {
             behavior.Fsm.Variables.GetFsmGameObject("Opponent").Value = null;
@@ -282,24 +283,24 @@ public class AttributesController : UnityEngine.MonoBehaviour {
 
     void Awake() {
         skillController = GetComponent<SkillController>();
-        redLayer = UnityEngine.LayerMask.NameToLayer("RedSide");
-        blueLayer = UnityEngine.LayerMask.NameToLayer("BlueSide");
-        redStructureLayer = UnityEngine.LayerMask.NameToLayer("RedStructures");
-        blueStructureLayer = UnityEngine.LayerMask.NameToLayer("BlueStructures");
-        mortoLayer = UnityEngine.LayerMask.NameToLayer("Morto");
+        redLayer = LayerMask.NameToLayer("RedSide");
+        blueLayer = LayerMask.NameToLayer("BlueSide");
+        redStructureLayer = LayerMask.NameToLayer("RedStructures");
+        blueStructureLayer = LayerMask.NameToLayer("BlueStructures");
+        mortoLayer = LayerMask.NameToLayer("Morto");
         myLayer = gameObject.layer;
-        UnityEngine.Transform shadowTransform = transform.FindChild("Graphics/_high/shadow");
+        Transform shadowTransform = transform.FindChild("Graphics/_high/shadow");
         if (shadowTransform != null) {
-            shadow = shadowTransform.GetComponent<UnityEngine.Renderer>();
+            shadow = shadowTransform.GetComponent<Renderer>();
         }
-        UnityEngine.Transform skinsRoot = transform.FindChild("Skins");
+        Transform skinsRoot = transform.FindChild("Skins");
         if (skinsRoot != null) {
             foreach (SkinAttributes skin in skinsRoot.GetComponentsInChildren<SkinAttributes>()) {
                 skins.Add(skin);
             }
         }
         for (int slot = 0; slot < skillSlots.Length; slot++) {
-            skillSlots[slot] = UnityEngine.GameObject.Find("Skill0" + (slot + 1).ToString() + "Slot").transform;
+            skillSlots[slot] = GameObject.Find("Skill0" + (slot + 1).ToString() + "Slot").transform;
             cooldownBar[slot] = skillSlots[slot].FindChild("Cooldown").GetComponent<UIProgressBar>();
             levelUpButton[slot] = skillSlots[slot].FindChild("LevelUp").gameObject;
             skillLevelBar[slot] = skillSlots[slot].FindChild("SkillLevelBar").GetComponent<UIProgressBar>();
@@ -327,18 +328,18 @@ public class AttributesController : UnityEngine.MonoBehaviour {
             }
         }
         if (fxDeath != null) {
-            fxDeath = (UnityEngine.Transform)Instantiate(fxDeath);
+            fxDeath = (Transform)Instantiate(fxDeath);
             fxDeath.parent = PivotHead != null ? PivotHead : transform;
-            fxDeath.localPosition = UnityEngine.Vector3.zero;
+            fxDeath.localPosition = Vector3.zero;
         }
     }
 
-    public System.Collections.Generic.List<SkinAttributes> skins {
+    public List<SkinAttributes> skins {
         get { return skinsList; }
     }
 
     public void ActiveHeroRenderer(bool active) {
-        foreach (UnityEngine.Renderer heroPart in heroRenderer) {
+        foreach (Renderer heroPart in heroRenderer) {
             heroPart.enabled = active;
         }
     }
@@ -382,7 +383,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
         }
         IncreaseStats();
         if (gameObject.tag == TAG_HERO) {
-            transform.FindChild("Graphics/levelup").BroadcastMessage("Activate", UnityEngine.SendMessageOptions.DontRequireReceiver);
+            transform.FindChild("Graphics/levelup").BroadcastMessage("Activate", SendMessageOptions.DontRequireReceiver);
             RefreshLevelLabel();
             if (heroSlot > 0) {
                 levelSprite[heroSlot - 1].Text = Strings.HUD_LV + levelCurrent;
@@ -435,16 +436,16 @@ public class AttributesController : UnityEngine.MonoBehaviour {
         movement += movementIncreasePerLevel;
         armor += armorIncreasePerLevel;
         attackRange += attackIncreasePerLevel;
-        float xpBase = UnityEngine.Mathf.Pow(levelCurrent, xpPowerPerLevel) * 100f / 10f;
-        xpNextLevel = System.Convert.ToInt32(xpBase) * 10;
+        float xpBase = Mathf.Pow(levelCurrent, xpPowerPerLevel) * 100f / 10f;
+        xpNextLevel = Convert.ToInt32(xpBase) * 10;
     }
 
     public void AwakeCharacter() {
         if (!bAwakened) {
             if (gameObject.tag == TAG_MINION) {
-                characterType = AttributesController.CharacterType.Minion;
+                characterType = CharacterType.Minion;
                 if (transform.Find("SoundEffect") != null) {
-                    soundEffect = transform.Find("SoundEffect").GetComponent<UnityEngine.AudioSource>();
+                    soundEffect = transform.Find("SoundEffect").GetComponent<AudioSource>();
                 }
                 soundEffect.dopplerLevel = 1f;
                 soundEffect.minDistance = 3f;
@@ -454,27 +455,27 @@ public class AttributesController : UnityEngine.MonoBehaviour {
                     skinIndex = Profile.instance.RestoreInt(sName + SaveKey.SKIN_ID);
                 }
                 SetSkin();
-                characterType = AttributesController.CharacterType.Hero;
-                soundEffect = transform.Find("SoundEffect").GetComponent<UnityEngine.AudioSource>();
+                characterType = CharacterType.Hero;
+                soundEffect = transform.Find("SoundEffect").GetComponent<AudioSource>();
                 soundEffect.dopplerLevel = 1f;
                 soundEffect.minDistance = 3f;
                 soundEffect.maxDistance = 22f;
             } else if (gameObject.tag == "Tower") {
-                characterType = AttributesController.CharacterType.Tower;
+                characterType = CharacterType.Tower;
             } else if (gameObject.tag == "Nexus") {
-                characterType = AttributesController.CharacterType.Source;
+                characterType = CharacterType.Source;
             }
             ancora1 = transform.Find("ancora1");
             stunEffect = transform.FindChild("Graphics/stun");
             if (lstAmmunition.Count > 0) {
-                UnityEngine.GameObject ammunitionPrefab = lstAmmunition[0].gameObject;
-                UnityEngine.Vector3 poolPosition = new UnityEngine.Vector3(5000f, 5000f, 5000f);
+                GameObject ammunitionPrefab = lstAmmunition[0].gameObject;
+                Vector3 poolPosition = new Vector3(5000f, 5000f, 5000f);
                 for (int i = 1; i < totalAmmunition; i++) {
-                    UnityEngine.GameObject ammunition = (UnityEngine.GameObject)Instantiate(ammunitionPrefab, poolPosition, UnityEngine.Quaternion.identity);
+                    GameObject ammunition = (GameObject)Instantiate(ammunitionPrefab, poolPosition, Quaternion.identity);
                     ammunition.SetActive(false);
                     lstAmmunition.Add(ammunition.GetComponent<Ammunition>());
                 }
-                UnityEngine.GameObject firstAmmunition = (UnityEngine.GameObject)Instantiate(ammunitionPrefab, poolPosition, UnityEngine.Quaternion.identity);
+                GameObject firstAmmunition = (GameObject)Instantiate(ammunitionPrefab, poolPosition, Quaternion.identity);
                 firstAmmunition.SetActive(false);
                 lstAmmunition[0] = firstAmmunition.GetComponent<Ammunition>();
             }
@@ -507,28 +508,28 @@ public class AttributesController : UnityEngine.MonoBehaviour {
             }
             isValid = behavior.FsmVariables.GetFsmBool("isValid");
             FSMDamage = behavior.FsmVariables.GetFsmInt("damage");
-            behavior.FsmVariables.GetFsmGameObject("statistics").Value = UnityEngine.GameObject.Find("AIStats");
+            behavior.FsmVariables.GetFsmGameObject("statistics").Value = GameObject.Find("AIStats");
             myTransform = transform;
             if (transform.Find("AttackRange") != null) {
-                myAttackRange = transform.Find("AttackRange").GetComponent<UnityEngine.SphereCollider>();
+                myAttackRange = transform.Find("AttackRange").GetComponent<SphereCollider>();
             }
             if (transform.Find("ViewRange") != null) {
-                myViewRange = transform.Find("ViewRange").GetComponent<UnityEngine.SphereCollider>();
+                myViewRange = transform.Find("ViewRange").GetComponent<SphereCollider>();
             }
             StartCharacterModel();
             SetCharacterModelPlayMaker();
-            float xpBase = UnityEngine.Mathf.Pow(levelCurrent, xpPowerPerLevel) * 100f / 10f;
-            xpNextLevel = System.Convert.ToInt32(xpBase) * 10;
-            aiStats = UnityEngine.GameObject.Find("AIStats").GetComponent<AIStats>();
-            laneA = UnityEngine.GameObject.Find("LaneA").GetComponent<LaneWaypointController>();
-            laneB = UnityEngine.GameObject.Find("LaneB").GetComponent<LaneWaypointController>();
+            float xpBase = Mathf.Pow(levelCurrent, xpPowerPerLevel) * 100f / 10f;
+            xpNextLevel = Convert.ToInt32(xpBase) * 10;
+            aiStats = GameObject.Find("AIStats").GetComponent<AIStats>();
+            laneA = GameObject.Find("LaneA").GetComponent<LaneWaypointController>();
+            laneB = GameObject.Find("LaneB").GetComponent<LaneWaypointController>();
             totalDead = 0;
             if (GetComponent<SkillController>() != null) {
                 skillController = GetComponent<SkillController>();
                 skillController.StartSkillController();
             }
             StartHP();
-            UnityEngine.GameObject targets = UnityEngine.GameObject.Find("Targets");
+            GameObject targets = GameObject.Find("Targets");
             if (transform.Find("target") != null) {
                 target = transform.Find("target").gameObject;
                 behavior.FsmVariables.GetFsmGameObject("target").Value = target;
@@ -536,43 +537,43 @@ public class AttributesController : UnityEngine.MonoBehaviour {
             }
             if (gameObject.tag == TAG_HERO) {
                 if (transform.FindChild("AISensor") != null) {
-                    transform.FindChild("AISensor").localScale = new UnityEngine.Vector3(25f, 25f, 25f);
+                    transform.FindChild("AISensor").localScale = new Vector3(25f, 25f, 25f);
                 }
                 LaneWaypointController startLane = LaneNumber == 1 ? laneA : laneB;
                 if (myLayer == blueLayer) {
                     target.transform.position = startLane.blueWaypoints[0].transform.position;
                     if (heroSlot > 0) {
-                        selectedSprite = UnityEngine.GameObject.Find("HeroSlots/Selected").transform;
+                        selectedSprite = GameObject.Find("HeroSlots/Selected").transform;
                         if (selectedSprite.collider != null && selectedSprite.collider.enabled) {
                             selectedSprite.collider.isTrigger = false;
                             selectedSprite.collider.enabled = false;
                         }
                         for (int slot = 0; slot < 3; slot++) {
                             string slotPath = "_PlayerSlot" + (slot + 1);
-                            heroIcons[slot] = UnityEngine.GameObject.Find(slotPath + "/HeroIcon").transform;
+                            heroIcons[slot] = GameObject.Find(slotPath + "/HeroIcon").transform;
                             heroIconsMaterial[slot] = heroIcons[slot].GetComponent<SimpleSprite>();
-                            levelSprite[slot] = UnityEngine.GameObject.Find(slotPath + "/BackgroundLevel/HeroLevel").GetComponent<SpriteText>();
+                            levelSprite[slot] = GameObject.Find(slotPath + "/BackgroundLevel/HeroLevel").GetComponent<SpriteText>();
                         }
                         for (int slot = 0; slot < levelSprite.Length; slot++) {
                             levelSpriteParent[slot] = levelSprite[slot].gameObject.transform.parent.gameObject;
                         }
-                        nameSprite = UnityEngine.GameObject.Find("HeroHUDName").GetComponent<SpriteText>();
-                        hpText = UnityEngine.GameObject.Find("HeroHUDHP").GetComponent<SpriteText>();
-                        xpText = UnityEngine.GameObject.Find("HeroHUDXP").GetComponent<SpriteText>();
-                        hpBar = UnityEngine.GameObject.Find("HPBar").GetComponent<UIProgressBar>();
-                        xpBar = UnityEngine.GameObject.Find("XPBar").GetComponent<UIProgressBar>();
+                        nameSprite = GameObject.Find("HeroHUDName").GetComponent<SpriteText>();
+                        hpText = GameObject.Find("HeroHUDHP").GetComponent<SpriteText>();
+                        xpText = GameObject.Find("HeroHUDXP").GetComponent<SpriteText>();
+                        hpBar = GameObject.Find("HPBar").GetComponent<UIProgressBar>();
+                        xpBar = GameObject.Find("XPBar").GetComponent<UIProgressBar>();
                         for (int slot = 0; slot < 3; slot++) {
                             string slotPath = "_PlayerSlot" + (slot + 1);
-                            respawnTimerText[slot] = UnityEngine.GameObject.Find(slotPath + "/RespawnHero").GetComponent<SpriteText>();
+                            respawnTimerText[slot] = GameObject.Find(slotPath + "/RespawnHero").GetComponent<SpriteText>();
                         }
                         for (int slot = 0; slot < 3; slot++) {
                             string slotPath = "_PlayerSlot" + (slot + 1);
-                            respawnBlackScreen[slot] = UnityEngine.GameObject.Find(slotPath + "/RespawnBlackScreen");
+                            respawnBlackScreen[slot] = GameObject.Find(slotPath + "/RespawnBlackScreen");
                         }
                         SimpleSprite heroIcon = heroIconsMaterial[heroSlot - 1];
                         heroIcon.SetMaterial(heroStats.heroIconsMaterial);
-                        heroIcon.SetPixelDimensions(new UnityEngine.Vector2(iconSmall.width, iconSmall.height));
-                        heroIcon.SetLowerLeftPixel(new UnityEngine.Vector2(iconSmall.x, iconSmall.y));
+                        heroIcon.SetPixelDimensions(new Vector2(iconSmall.width, iconSmall.height));
+                        heroIcon.SetLowerLeftPixel(new Vector2(iconSmall.x, iconSmall.y));
                         levelSprite[heroSlot - 1].Text = Strings.HUD_LV + levelCurrent;
                     }
                 } else {
@@ -604,7 +605,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
             }
             bAwakened = true;
         }
-        BroadcastMessage("StartMe", UnityEngine.SendMessageOptions.DontRequireReceiver);
+        BroadcastMessage("StartMe", SendMessageOptions.DontRequireReceiver);
         if (isPlayer) {
             InputController.instance.startHero();
             RefreshXPLabel();
@@ -616,7 +617,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
             towerFeedback = feedbackTransform.FindChild("Selection" + enemyColor + "Tower");
             sourceFeedback = feedbackTransform.FindChild("Selection" + enemyColor + "Source");
         }
-        disableFeedbackPosition = new UnityEngine.Vector3(0f, -5000f, 0f);
+        disableFeedbackPosition = new Vector3(0f, -5000f, 0f);
     }
 
     public void RefreshBuffs() {
@@ -632,7 +633,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
         if (!isPlayer) {
             return;
         }
-        selectedSprite.position = new UnityEngine.Vector3(heroIcons[heroSlot - 1].position.x, selectedSprite.position.y, selectedSprite.position.z);
+        selectedSprite.position = new Vector3(heroIcons[heroSlot - 1].position.x, selectedSprite.position.y, selectedSprite.position.z);
         localizedName = GetLocalizedName();
         nameSprite.Text = localizedName.ToUpper();
         RefreshHPLabel();
@@ -665,10 +666,10 @@ public class AttributesController : UnityEngine.MonoBehaviour {
             return;
         }
         if (!ignoreArmor && hpValue < 0) {
-            float sign = UnityEngine.Mathf.Sign(hpValue);
-            hpValue = UnityEngine.Mathf.Clamp(hpValue + (UnityEngine.Mathf.FloorToInt(armor) + armorBuff), hpValue, 0);
-            if (UnityEngine.Mathf.Sign(hpValue) != sign) {
-                hpValue = UnityEngine.Mathf.RoundToInt(1f * sign);
+            float sign = Mathf.Sign(hpValue);
+            hpValue = Mathf.Clamp(hpValue + (Mathf.FloorToInt(armor) + armorBuff), hpValue, 0);
+            if (Mathf.Sign(hpValue) != sign) {
+                hpValue = Mathf.RoundToInt(1f * sign);
             }
         }
         hpCurrent += hpValue;
@@ -697,7 +698,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
                 GetComponent<SkillController>().skill[behavior.Fsm.GetFsmInt("indexSkill").Value].SendMessage("ResetScript");
             }
             if (stunEffect != null) {
-                stunEffect.SendMessage("Deactivate", UnityEngine.SendMessageOptions.DontRequireReceiver);
+                stunEffect.SendMessage("Deactivate", SendMessageOptions.DontRequireReceiver);
             }
             if (GetComponent<SteeringAgentComponent>() != null) {
                 GetComponent<SteeringAgentComponent>().StopSteering();
@@ -706,7 +707,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
             mantainOpponent = false;
             returningToAltar = false;
             myLastOpponent = null;
-            SendMessage("Death", UnityEngine.SendMessageOptions.DontRequireReceiver);
+            SendMessage("Death", SendMessageOptions.DontRequireReceiver);
             if (gameObject.tag == TAG_MINION) {
                 Invoke("MoveFarAway", 2f);
             } else if (gameObject.tag == TAG_HERO) {
@@ -722,7 +723,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
                 ItemManager.instance.CheckDeadHeros();
             }
             DisableOpponentFeedback();
-            if (cameraTarget != null && gameObject.layer != UnityEngine.LayerMask.NameToLayer("Morto")) {
+            if (cameraTarget != null && gameObject.layer != LayerMask.NameToLayer("Morto")) {
                 cameraTarget.transform.position = transform.position;
             }
             totalDead++;
@@ -738,10 +739,10 @@ public class AttributesController : UnityEngine.MonoBehaviour {
     }
 
     public float GetPercentualHP() {
-        return hpCurrent / System.Convert.ToSingle(hpMax + hpMaxBuff) * 100f;
+        return hpCurrent / Convert.ToSingle(hpMax + hpMaxBuff) * 100f;
     }
 
-    public void StartLane(UnityEngine.GameObject lane) {
+    public void StartLane(GameObject lane) {
         if (isPlayer) {
             return;
         }
@@ -755,7 +756,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
     }
 
     void StartCharacterModel() {
-        characterModel = GetComponentInChildren<UnityEngine.Animation>().gameObject;
+        characterModel = GetComponentInChildren<Animation>().gameObject;
     }
 
     void SetCharacterModelPlayMaker() {
@@ -810,7 +811,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
                     CheckNearDeath();
                 }
             }
-            SendMessage("Respawn", UnityEngine.SendMessageOptions.DontRequireReceiver);
+            SendMessage("Respawn", SendMessageOptions.DontRequireReceiver);
         }
         rigidbody.isKinematic = false;
         if (shadow != null) {
@@ -826,7 +827,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
     }
 
     public void RefreshDamage() {
-        FSMDamage.Value = UnityEngine.Mathf.FloorToInt(damage) + damageBuff;
+        FSMDamage.Value = Mathf.FloorToInt(damage) + damageBuff;
     }
 
     public void RefreshMovement() {
@@ -866,23 +867,23 @@ public class AttributesController : UnityEngine.MonoBehaviour {
 
     public void SetLayers(string sLayer) {
         myStringLayer = sLayer;
-        myAttackRange = transform.Find("AttackRange").GetComponent<UnityEngine.SphereCollider>();
-        myViewRange = transform.Find("ViewRange").GetComponent<UnityEngine.SphereCollider>();
+        myAttackRange = transform.Find("AttackRange").GetComponent<SphereCollider>();
+        myViewRange = transform.Find("ViewRange").GetComponent<SphereCollider>();
         string triggerLayer = null;
-        if (sLayer == UnityEngine.LayerMask.LayerToName(blueLayer)) {
+        if (sLayer == LayerMask.LayerToName(blueLayer)) {
             gameObject.layer = blueLayer;
             triggerLayer = "TriggerBlue";
-        } else if (sLayer == UnityEngine.LayerMask.LayerToName(redLayer)) {
+        } else if (sLayer == LayerMask.LayerToName(redLayer)) {
             gameObject.layer = redLayer;
             triggerLayer = "TriggerRed";
         }
         if (triggerLayer != null) {
             if (myViewRange != null) {
-                myViewRange.gameObject.layer = UnityEngine.LayerMask.NameToLayer(triggerLayer);
+                myViewRange.gameObject.layer = LayerMask.NameToLayer(triggerLayer);
                 myViewRange.gameObject.SetActive(true);
             }
             if (myAttackRange != null) {
-                myAttackRange.gameObject.layer = UnityEngine.LayerMask.NameToLayer(triggerLayer);
+                myAttackRange.gameObject.layer = LayerMask.NameToLayer(triggerLayer);
                 myAttackRange.gameObject.SetActive(true);
             }
         }
@@ -905,12 +906,12 @@ public class AttributesController : UnityEngine.MonoBehaviour {
         return canUse;
     }
 
-    public void SetOpponentFeedback(UnityEngine.Transform opponent) {
+    public void SetOpponentFeedback(Transform opponent) {
         if (!isPlayer) {
             DisableOpponentFeedback();
             return;
         }
-        UnityEngine.Transform activeFeedback;
+        Transform activeFeedback;
         if (opponent.tag == TAG_HERO || opponent.tag == TAG_MINION) {
             activeFeedback = enemyFeedback;
         } else if (opponent.tag == "Tower") {
@@ -921,9 +922,9 @@ public class AttributesController : UnityEngine.MonoBehaviour {
             return;
         }
         activeFeedback.parent = opponent;
-        activeFeedback.rotation = UnityEngine.Quaternion.identity;
-        activeFeedback.localPosition = UnityEngine.Vector3.zero;
-        foreach (UnityEngine.Transform feedback in new UnityEngine.Transform[] { enemyFeedback, towerFeedback, sourceFeedback }) {
+        activeFeedback.rotation = Quaternion.identity;
+        activeFeedback.localPosition = Vector3.zero;
+        foreach (Transform feedback in new Transform[] { enemyFeedback, towerFeedback, sourceFeedback }) {
             if (feedback != activeFeedback) {
                 feedback.parent = feedbackTransform;
                 feedback.localPosition = disableFeedbackPosition;
@@ -980,15 +981,15 @@ public class AttributesController : UnityEngine.MonoBehaviour {
         if (targetOpponent == null) {
             return;
         }
-        int attackDamage = -UnityEngine.Mathf.Clamp(behavior.Fsm.Variables.GetFsmInt("damage").Value, 1, 52);
+        int attackDamage = -Mathf.Clamp(behavior.Fsm.Variables.GetFsmInt("damage").Value, 1, 52);
         if (isRanged) {
             Shoot(myTransform.position, attackDamage);
         } else {
             AttributesController opponent = targetOpponent.GetComponent<AttributesController>();
             if (opponent.behavior.FsmVariables.GetFsmBool("isValid").Value) {
-                foreach (UnityEngine.GameObject effect in MeleeAttackEffects) {
+                foreach (GameObject effect in MeleeAttackEffects) {
                     if (effect != null) {
-                        effect.SendMessage("Activate", UnityEngine.SendMessageOptions.DontRequireReceiver);
+                        effect.SendMessage("Activate", SendMessageOptions.DontRequireReceiver);
                     }
                 }
                 opponent.SetCurrentHealth(attackDamage, false);
@@ -1004,7 +1005,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
         Shoot(transform.position, -behavior.Fsm.Variables.GetFsmInt("damage").Value);
     }
 
-    void Shoot(UnityEngine.Vector3 origin, int shotDamage) {
+    void Shoot(Vector3 origin, int shotDamage) {
         Ammunition ammunition = lstAmmunition[shootIndex];
         ammunition.gameObject.SetActive(true);
         hasShot = ammunition.Shoot(origin, targetOpponent.transform, shotDamage);
@@ -1020,7 +1021,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
 
     private string GetLocalizedName() {
         string[] heroNames = { "Ravager", "Crusader", "Soultaker", "Sand Queen", "Mind-Eater", "Sunbird", "Pill Bug", "Red Storm", "Ghost Emperor", "Shade Countess", "Electric Demon" };
-        int heroIndex = System.Array.IndexOf(heroNames, sName);
+        int heroIndex = Array.IndexOf(heroNames, sName);
         if (heroIndex < 0) {
             return sName;
         }
@@ -1028,14 +1029,14 @@ public class AttributesController : UnityEngine.MonoBehaviour {
     }
 
     private void CheckDeathMessages() {
-        if (characterType == AttributesController.CharacterType.Tower) {
+        if (characterType == CharacterType.Tower) {
             if (myLayer == redStructureLayer) {
                 SceneInitializer.instance.ShowMessage(Strings.EVENT_FEEDBACK_ENEMY_TOWER_DESTROYED);
             } else {
                 SceneInitializer.instance.ShowMessage(Strings.EVENT_FEEDBACK_ALLY_TOWER_DESTROYED);
             }
         }
-        if (characterType == AttributesController.CharacterType.Hero) {
+        if (characterType == CharacterType.Hero) {
             if (myLayer == redLayer) {
                 SceneInitializer.instance.ShowMessage(Strings.EVENT_FEEDBACK_ENEMY_HERO_KILLED + GetLocalizedName());
             } else if (gameObject != InputController.instance.hero) {
@@ -1048,7 +1049,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
 
     private void MinimapAttackedFeedback() {
         minimapFeedbackRepeated++;
-        UnityEngine.Renderer mapRenderer = healthManager.mapX.renderer;
+        Renderer mapRenderer = healthManager.mapX.renderer;
         if (mapRenderer.material == minimapOriginalMaterial) {
             mapRenderer.material = minimapAlertMaterial;
         } else {
@@ -1065,9 +1066,9 @@ public class AttributesController : UnityEngine.MonoBehaviour {
         if (lastTowerSourceAttackedTime > 0f || myLayer != blueStructureLayer) {
             return;
         }
-        if (characterType == AttributesController.CharacterType.Tower) {
+        if (characterType == CharacterType.Tower) {
             SceneInitializer.instance.ShowMessage(Strings.EVENT_FEEDBACK_ALLY_TOWER_UNDER_ATTACK);
-        } else if (characterType == AttributesController.CharacterType.Source) {
+        } else if (characterType == CharacterType.Source) {
             SceneInitializer.instance.ShowMessage(Strings.EVENT_FEEDBACK_ALLY_SOURCE_UNDER_ATTACK);
         } else {
             return;
@@ -1088,13 +1089,13 @@ public class AttributesController : UnityEngine.MonoBehaviour {
 
     private void DeathFX() {
         if (fxDeath != null) {
-            fxDeath.BroadcastMessage("Activate", UnityEngine.SendMessageOptions.DontRequireReceiver);
+            fxDeath.BroadcastMessage("Activate", SendMessageOptions.DontRequireReceiver);
         }
     }
 
     public void LoadHeroStats() {
         if (heroStats == null) {
-            UnityEngine.Debug.LogError("Missing HeroStats Prefab");
+            Debug.LogError("Missing HeroStats Prefab");
         }
         sName = heroStats.sName;
         hpMax = heroStats.hpMax;
@@ -1121,11 +1122,11 @@ public class AttributesController : UnityEngine.MonoBehaviour {
 
     private void OnSteeringRequestSucceeded() {
         if (gameObject.tag == TAG_HERO && !isPlayer && behavior.ActiveStateName == "Follow Minions") {
-            transform.FindChild("Graphics").GetComponent<UnityEngine.Animation>().CrossFade("idle");
+            transform.FindChild("Graphics").GetComponent<Animation>().CrossFade("idle");
         }
         if (returningToAltar) {
             behavior.Fsm.Event("OnNavigationRequestSucceeded");
-            if (UnityEngine.Vector3.Distance(myTransform.position, spawnPoint.position) < 1.5f) {
+            if (Vector3.Distance(myTransform.position, spawnPoint.position) < 1.5f) {
                 returningToAltar = false;
             }
         }
@@ -1133,7 +1134,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
 
     private void OnPathRequestSucceeded() {
         if (gameObject.tag == TAG_HERO && !isPlayer && behavior.ActiveStateName == "Follow Minions") {
-            transform.FindChild("Graphics").GetComponent<UnityEngine.Animation>().CrossFade("run");
+            transform.FindChild("Graphics").GetComponent<Animation>().CrossFade("run");
         }
     }
 
@@ -1162,7 +1163,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
     }
 
     private void MoveFarAway() {
-        myTransform.position = new UnityEngine.Vector3(-6000f, 100001f, -60001f);
+        myTransform.position = new Vector3(-6000f, 100001f, -60001f);
         if (healthManager != null) {
             healthManager.HideHealthBar();
         }
@@ -1177,16 +1178,16 @@ public class AttributesController : UnityEngine.MonoBehaviour {
     private void BuffBehaviour() {
         refreshBuffs = false;
         refreshBuffList = false;
-        foreach (AttributesController.BuffAttributes buff in listBuffAttributes) {
+        foreach (BuffAttributes buff in listBuffAttributes) {
             switch (buff.buffManagement) {
-            case AttributesController.EffectManagement.Duration:
-                buff.buffDurationTimer += UnityEngine.Time.fixedDeltaTime;
+            case EffectManagement.Duration:
+                buff.buffDurationTimer += Time.fixedDeltaTime;
                 TickBuffApplication(buff);
                 CheckBuffExpired(buff);
                 break;
-            case AttributesController.EffectManagement.Aura:
+            case EffectManagement.Aura:
                 if (buff.outrangedAura) {
-                    buff.buffDurationTimer += UnityEngine.Time.fixedDeltaTime;
+                    buff.buffDurationTimer += Time.fixedDeltaTime;
                     CheckBuffExpired(buff);
                 } else {
                     TickBuffApplication(buff);
@@ -1202,11 +1203,11 @@ public class AttributesController : UnityEngine.MonoBehaviour {
         }
     }
 
-    void TickBuffApplication(AttributesController.BuffAttributes buff) {
+    void TickBuffApplication(BuffAttributes buff) {
         if (buff.applicationTimesCounter >= buff.applicationTimes) {
             return;
         }
-        buff.applicationIntervalTimer += UnityEngine.Time.fixedDeltaTime;
+        buff.applicationIntervalTimer += Time.fixedDeltaTime;
         if (buff.applicationIntervalTimer > buff.applicationInterval) {
             buff.applicationIntervalTimer = 0f;
             buff.applicationTimesCounter++;
@@ -1214,7 +1215,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
         }
     }
 
-    void CheckBuffExpired(AttributesController.BuffAttributes buff) {
+    void CheckBuffExpired(BuffAttributes buff) {
         if (buff.buffDurationTimer > buff.buffDuration) {
             buff.expired = true;
             refreshBuffs = true;
@@ -1222,24 +1223,24 @@ public class AttributesController : UnityEngine.MonoBehaviour {
         }
     }
 
-    public void SetBuff(int ID, UnityEngine.GameObject buffer, AttributesController.BuffType buffType, float buffValue, AttributesController.EffectManagement buffManagement, float buffDuration, int applicationTimes, float applicationInterval, bool applyBeforeFirstInterval, bool isStackable) {
-        foreach (AttributesController.BuffAttributes existing in listBuffAttributes) {
+    public void SetBuff(int ID, GameObject buffer, BuffType buffType, float buffValue, EffectManagement buffManagement, float buffDuration, int applicationTimes, float applicationInterval, bool applyBeforeFirstInterval, bool isStackable) {
+        foreach (BuffAttributes existing in listBuffAttributes) {
             if (existing.ID != ID) {
                 continue;
             }
-            if (existing.buffManagement == AttributesController.EffectManagement.Aura) {
+            if (existing.buffManagement == EffectManagement.Aura) {
                 existing.outrangedAura = false;
                 existing.buffDurationTimer = 0f;
                 existing.expired = false;
                 return;
             }
-            if (existing.buffManagement == AttributesController.EffectManagement.Duration && !existing.isStackable) {
+            if (existing.buffManagement == EffectManagement.Duration && !existing.isStackable) {
                 existing.expired = true;
                 refreshBuffList = true;
                 refreshBuffs = true;
             }
         }
-        AttributesController.BuffAttributes buff = new AttributesController.BuffAttributes();
+        BuffAttributes buff = new BuffAttributes();
         buff.ID = ID;
         buff.buffer = buffer;
         buff.buffType = buffType;
@@ -1255,12 +1256,12 @@ public class AttributesController : UnityEngine.MonoBehaviour {
     }
 
     public void OutOfEffectRange(int ID) {
-        foreach (AttributesController.BuffAttributes buff in listBuffAttributes) {
+        foreach (BuffAttributes buff in listBuffAttributes) {
             if (buff.ID == ID) {
                 buff.outrangedAura = true;
             }
         }
-        foreach (AttributesController.EffectHealthOverTime effect in listHealthOverTime) {
+        foreach (EffectHealthOverTime effect in listHealthOverTime) {
             if (effect.ID == ID) {
                 effect.outrangedAura = true;
             }
@@ -1269,12 +1270,12 @@ public class AttributesController : UnityEngine.MonoBehaviour {
 
     private void RefreshBuffList() {
         tmpListBuffAttributes.Clear();
-        foreach (AttributesController.BuffAttributes buff in listBuffAttributes) {
+        foreach (BuffAttributes buff in listBuffAttributes) {
             if (!buff.expired) {
                 tmpListBuffAttributes.Add(buff);
             }
         }
-        System.Collections.Generic.List<AttributesController.BuffAttributes> previousList = listBuffAttributes;
+        List<BuffAttributes> previousList = listBuffAttributes;
         listBuffAttributes = tmpListBuffAttributes;
         tmpListBuffAttributes = previousList;
     }
@@ -1286,28 +1287,28 @@ public class AttributesController : UnityEngine.MonoBehaviour {
         movementBuff = 0f;
         attackRangeBuff = 0f;
         abilityRegenerationBuff = 0f;
-        foreach (AttributesController.BuffAttributes buff in listBuffAttributes) {
+        foreach (BuffAttributes buff in listBuffAttributes) {
             if (buff.expired) {
                 continue;
             }
             float total = buff.buffValue * buff.applicationTimesCounter;
             switch (buff.buffType) {
-            case AttributesController.BuffType.HealthBuff:
+            case BuffType.HealthBuff:
                 hpMaxBuff += (int)total;
                 break;
-            case AttributesController.BuffType.ArmorBuff:
+            case BuffType.ArmorBuff:
                 armorBuff += (int)total;
                 break;
-            case AttributesController.BuffType.DamageBuff:
+            case BuffType.DamageBuff:
                 damageBuff += (int)total;
                 break;
-            case AttributesController.BuffType.AbilityRegenerationBuff:
+            case BuffType.AbilityRegenerationBuff:
                 abilityRegenerationBuff += total;
                 break;
-            case AttributesController.BuffType.AttackRangeBuff:
+            case BuffType.AttackRangeBuff:
                 attackRangeBuff += total;
                 break;
-            case AttributesController.BuffType.MovementBuff:
+            case BuffType.MovementBuff:
                 movementBuff += total;
                 break;
             }
@@ -1327,22 +1328,22 @@ public class AttributesController : UnityEngine.MonoBehaviour {
         RemoveHealthOverTime(ID);
     }
 
-    public void SetHealthOverTime(int ID, UnityEngine.GameObject caster, AttributesController.EffectManagement effectManagement, float effectValue, float effectIncrease, int applicationTimes, float applicationInterval, float effectDuration, bool ignoreArmor, bool ignoreInvincibility, bool applyBeforeFirstInterval, bool isStackable) {
-        foreach (AttributesController.EffectHealthOverTime existing in listHealthOverTime) {
+    public void SetHealthOverTime(int ID, GameObject caster, EffectManagement effectManagement, float effectValue, float effectIncrease, int applicationTimes, float applicationInterval, float effectDuration, bool ignoreArmor, bool ignoreInvincibility, bool applyBeforeFirstInterval, bool isStackable) {
+        foreach (EffectHealthOverTime existing in listHealthOverTime) {
             if (existing.ID != ID) {
                 continue;
             }
-            if (existing.effectManagement == AttributesController.EffectManagement.Aura) {
+            if (existing.effectManagement == EffectManagement.Aura) {
                 existing.effectDurationTimer = 0f;
                 existing.outrangedAura = false;
                 return;
             }
-            if (existing.effectManagement == AttributesController.EffectManagement.Duration && !existing.isStackable) {
+            if (existing.effectManagement == EffectManagement.Duration && !existing.isStackable) {
                 existing.expired = true;
                 refreshHealthOverTimeList = true;
             }
         }
-        AttributesController.EffectHealthOverTime effect = new AttributesController.EffectHealthOverTime();
+        EffectHealthOverTime effect = new EffectHealthOverTime();
         effect.ID = ID;
         effect.caster = caster;
         effect.effectManagement = effectManagement;
@@ -1367,15 +1368,15 @@ public class AttributesController : UnityEngine.MonoBehaviour {
     private void HealthOverTimeBehaviour() {
         refreshHealthOverTimeList = false;
         for (int i = 0; i < listHealthOverTime.Count; i++) {
-            AttributesController.EffectHealthOverTime effect = listHealthOverTime[i];
+            EffectHealthOverTime effect = listHealthOverTime[i];
             if (effect.expired) {
                 refreshHealthOverTimeList = true;
                 continue;
             }
             switch (effect.effectManagement) {
-            case AttributesController.EffectManagement.Duration:
+            case EffectManagement.Duration:
                 if (effect.effectDurationTimer < effect.effectDuration) {
-                    effect.effectDurationTimer += UnityEngine.Time.fixedDeltaTime;
+                    effect.effectDurationTimer += Time.fixedDeltaTime;
                     if (effect.applicationTimesCounter < effect.applicationTimes) {
                         TickHealthOverTime(effect, effect.ignoreInvincibility);
                     } else {
@@ -1385,10 +1386,10 @@ public class AttributesController : UnityEngine.MonoBehaviour {
                     ExpireHealthOverTime(effect);
                 }
                 break;
-            case AttributesController.EffectManagement.Aura:
+            case EffectManagement.Aura:
                 if (effect.outrangedAura) {
                     if (effect.effectDurationTimer < effect.effectDuration) {
-                        effect.effectDurationTimer += UnityEngine.Time.fixedDeltaTime;
+                        effect.effectDurationTimer += Time.fixedDeltaTime;
                     } else {
                         ExpireHealthOverTime(effect);
                     }
@@ -1399,7 +1400,7 @@ public class AttributesController : UnityEngine.MonoBehaviour {
                     ExpireHealthOverTime(effect);
                 }
                 break;
-            case AttributesController.EffectManagement.Permanent:
+            case EffectManagement.Permanent:
                 TickHealthOverTime(effect, false);
                 break;
             }
@@ -1409,8 +1410,8 @@ public class AttributesController : UnityEngine.MonoBehaviour {
         }
     }
 
-    void TickHealthOverTime(AttributesController.EffectHealthOverTime effect, bool ignoreInvincibility) {
-        effect.applicationIntervalTimer += UnityEngine.Time.fixedDeltaTime;
+    void TickHealthOverTime(EffectHealthOverTime effect, bool ignoreInvincibility) {
+        effect.applicationIntervalTimer += Time.fixedDeltaTime;
         if (effect.applicationIntervalTimer > effect.applicationInterval) {
             SetCurrentHealth((int)(effect.effectValue + effect.effectIncrease * effect.applicationTimesCounter), effect.ignoreArmor, ignoreInvincibility);
             effect.applicationTimesCounter++;
@@ -1418,19 +1419,19 @@ public class AttributesController : UnityEngine.MonoBehaviour {
         }
     }
 
-    void ExpireHealthOverTime(AttributesController.EffectHealthOverTime effect) {
+    void ExpireHealthOverTime(EffectHealthOverTime effect) {
         effect.expired = true;
         refreshHealthOverTimeList = true;
     }
 
     private void RefreshHealthOverTimeList() {
         tmpListHealthOverTime.Clear();
-        foreach (AttributesController.EffectHealthOverTime effect in listHealthOverTime) {
+        foreach (EffectHealthOverTime effect in listHealthOverTime) {
             if (!effect.expired) {
                 tmpListHealthOverTime.Add(effect);
             }
         }
-        System.Collections.Generic.List<AttributesController.EffectHealthOverTime> previousList = listHealthOverTime;
+        List<EffectHealthOverTime> previousList = listHealthOverTime;
         listHealthOverTime = tmpListHealthOverTime;
         tmpListHealthOverTime = previousList;
     }
@@ -1468,9 +1469,9 @@ public class AttributesController : UnityEngine.MonoBehaviour {
     public class BuffAttributes
     {
         public int ID;
-        public UnityEngine.GameObject buffer;
-        public AttributesController.EffectManagement buffManagement;
-        public AttributesController.BuffType buffType;
+        public GameObject buffer;
+        public EffectManagement buffManagement;
+        public BuffType buffType;
         public bool isStackable;
         public float buffValue;
         public float buffDuration;
@@ -1485,11 +1486,11 @@ public class AttributesController : UnityEngine.MonoBehaviour {
     public class EffectHealthOverTime
     {
         public int ID;
-        public UnityEngine.GameObject caster;
+        public GameObject caster;
         public bool isStackable;
         public float effectValue;
         public float effectIncrease;
-        public AttributesController.EffectManagement effectManagement;
+        public EffectManagement effectManagement;
         public float effectDuration;
         public float effectDurationTimer;
         public int applicationTimes;

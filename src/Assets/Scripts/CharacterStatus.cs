@@ -1,3 +1,5 @@
 using UnityEngine;
-using System.Collections;public class CharacterStatus : MonoBehaviour{
+using System.Collections;
+
+public class CharacterStatus : MonoBehaviour{
 }

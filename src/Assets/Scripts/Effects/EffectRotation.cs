@@ -1,5 +1,7 @@
 using UnityEngine;
-using System.Collections;public class EffectRotation : MonoBehaviour
+using System.Collections;
+
+public class EffectRotation : MonoBehaviour
 {
     public bool timeBased;
     public Vector3 rotationVector = new Vector3();

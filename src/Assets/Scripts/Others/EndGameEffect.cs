@@ -1,5 +1,7 @@
 using UnityEngine;
-using System.Collections;public class EndGameEffect : MonoBehaviour
+using System.Collections;
+
+public class EndGameEffect : MonoBehaviour
 {
     public Transform victoryTransform;
     public Transform defeatTransform;

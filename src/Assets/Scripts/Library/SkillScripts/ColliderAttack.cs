@@ -1,5 +1,7 @@
 using UnityEngine;
-using System.Collections;public class ColliderAttack : MonoBehaviour
+using System.Collections;
+
+public class ColliderAttack : MonoBehaviour
 {
 	private string opponent = "Opponent";	
 	private string onAttackRange = "OnAttackRange"; 
