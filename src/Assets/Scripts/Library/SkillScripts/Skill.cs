@@ -1,5 +1,7 @@
 using UnityEngine;
-using System.Collections.Generic;public class Skill : MonoBehaviour
+using System.Collections.Generic;
+
+public class Skill : MonoBehaviour
 {
     private const string INDEX_SKILL = "indexSkill";
     private const string TARGET = "target";
