@@ -86,9 +86,9 @@ namespace GameHost
 		{
 			return Add<LanguageFonts>(Object(language, parent), f =>
 			{
-				foreach (System.Reflection.FieldInfo field in typeof(LanguageFonts).GetFields())
+				foreach (FieldInfo field in typeof(LanguageFonts).GetFields())
 				{
-					System.Array a = (System.Array)field.GetValue(f);
+					Array a = (Array)field.GetValue(f);
 					for (int i = 0; i < a.Length; i++)
 						a.SetValue(field.FieldType == typeof(TextAsset[]) ? (object)new TextAsset("") { name = language + "_" + field.Name + i } : new Material { name = language + "_" + field.Name + i }, i);
 				}

@@ -41,9 +41,8 @@ namespace GameHost
 			IAP.androidPurchasedItems.Clear();
 			foreach (string id in IAPManager.products) IAP.listing[id] = id.Contains("gold") || id.Contains("cristal") ? "$" + (1 + id[id.Length - 1] - '1') * 2 + ".99" : "$4.99";
 			Assembly game = typeof(Constants).Assembly;
-			foreach (string name in game.GetManifestResourceNames())
+			foreach (string resource in game.GetManifestResourceNames())
 			{
-				string resource = name;
 				Resources.Register(resource, () =>
 				{
 					using (StreamReader r = new StreamReader(game.GetManifestResourceStream(resource))) return new TextAsset(r.ReadToEnd()) { name = resource };
