@@ -395,10 +395,10 @@ public class AIStats : MonoBehaviour {
 				Profile.instance.Save( SaveKey.ACHIEVEMENT_MINIONS_QUANTITY, 1, false );
 				achievementDeadRedMinion = Profile.instance.RestoreInt( SaveKey.ACHIEVEMENT_MINIONS_QUANTITY );
 				
-				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_minions_1", SaveKey.ACHIEVEMENT_MINIONS_1, 	(float)achievementDeadRedMinion, 20f, 		Strings.ACHIEVEMENT_MINIONS_1, true ) );
-				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_minions_2", SaveKey.ACHIEVEMENT_MINIONS_2, 	(float)achievementDeadRedMinion, 300f, 		Strings.ACHIEVEMENT_MINIONS_2, true ) );
-				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_minions_3", SaveKey.ACHIEVEMENT_MINIONS_3, 	(float)achievementDeadRedMinion, 2000f, 	Strings.ACHIEVEMENT_MINIONS_3, true ) );
-				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_minions_4", SaveKey.ACHIEVEMENT_MINIONS_4, 	(float)achievementDeadRedMinion, 10000f, 	Strings.ACHIEVEMENT_MINIONS_4, true ) );
+				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_minions_1", SaveKey.ACHIEVEMENT_MINIONS_1, 	achievementDeadRedMinion, 20f, 		Strings.ACHIEVEMENT_MINIONS_1, true ) );
+				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_minions_2", SaveKey.ACHIEVEMENT_MINIONS_2, 	achievementDeadRedMinion, 300f, 		Strings.ACHIEVEMENT_MINIONS_2, true ) );
+				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_minions_3", SaveKey.ACHIEVEMENT_MINIONS_3, 	achievementDeadRedMinion, 2000f, 	Strings.ACHIEVEMENT_MINIONS_3, true ) );
+				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_minions_4", SaveKey.ACHIEVEMENT_MINIONS_4, 	achievementDeadRedMinion, 10000f, 	Strings.ACHIEVEMENT_MINIONS_4, true ) );
 			}
 			
 		}else if(go.layer == blueSideLayer){
@@ -422,10 +422,10 @@ public class AIStats : MonoBehaviour {
 				Profile.instance.Save( SaveKey.ACHIEVEMENT_HEROES_QUANTITY, 1, false );
 				achievementDeadRedHero = Profile.instance.RestoreInt( SaveKey.ACHIEVEMENT_HEROES_QUANTITY );
 				
-				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_heroes_1", SaveKey.ACHIEVEMENT_HEROES_1, 	(float)achievementDeadRedHero, 1f, 	Strings.ACHIEVEMENT_HEROES_1, true  ) );
-				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_heroes_2", SaveKey.ACHIEVEMENT_HEROES_2, 	(float)achievementDeadRedHero, 8f,	Strings.ACHIEVEMENT_HEROES_2, true  ) );
-				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_heroes_3", SaveKey.ACHIEVEMENT_HEROES_3, 	(float)achievementDeadRedHero, 42f, 	Strings.ACHIEVEMENT_HEROES_3, true  ) );
-				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_heroes_4", SaveKey.ACHIEVEMENT_HEROES_4, 	(float)achievementDeadRedHero, 300f, 	Strings.ACHIEVEMENT_HEROES_4, true  ) );
+				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_heroes_1", SaveKey.ACHIEVEMENT_HEROES_1, 	achievementDeadRedHero, 1f, 	Strings.ACHIEVEMENT_HEROES_1, true  ) );
+				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_heroes_2", SaveKey.ACHIEVEMENT_HEROES_2, 	achievementDeadRedHero, 8f,	Strings.ACHIEVEMENT_HEROES_2, true  ) );
+				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_heroes_3", SaveKey.ACHIEVEMENT_HEROES_3, 	achievementDeadRedHero, 42f, 	Strings.ACHIEVEMENT_HEROES_3, true  ) );
+				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_heroes_4", SaveKey.ACHIEVEMENT_HEROES_4, 	achievementDeadRedHero, 300f, 	Strings.ACHIEVEMENT_HEROES_4, true  ) );
 			}
 			
 			if(tempAttr.sName == MapInfoLoader.enemyHeroNameObjective){
@@ -459,10 +459,10 @@ public class AIStats : MonoBehaviour {
 				Profile.instance.Save( SaveKey.ACHIEVEMENT_TOWERS_QUANTITY, 1, false );
 				achievementDeadRedTower = Profile.instance.RestoreInt( SaveKey.ACHIEVEMENT_TOWERS_QUANTITY );
 				
-				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_towers_1", SaveKey.ACHIEVEMENT_TOWERS_1, 	(float)achievementDeadRedTower, 3f, 	 	Strings.ACHIEVEMENT_TOWERS_1, true ) );
-				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_towers_2", SaveKey.ACHIEVEMENT_TOWERS_2, 	(float)achievementDeadRedTower, 20f, 		Strings.ACHIEVEMENT_TOWERS_2, true ) );
-				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_towers_3", SaveKey.ACHIEVEMENT_TOWERS_3, 	(float)achievementDeadRedTower, 100f, 		Strings.ACHIEVEMENT_TOWERS_3, true  ) );
-				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_towers_4", SaveKey.ACHIEVEMENT_TOWERS_4, 	(float)achievementDeadRedTower, 500f, 		Strings.ACHIEVEMENT_TOWERS_4, true  ) );
+				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_towers_1", SaveKey.ACHIEVEMENT_TOWERS_1, 	achievementDeadRedTower, 3f, 	 	Strings.ACHIEVEMENT_TOWERS_1, true ) );
+				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_towers_2", SaveKey.ACHIEVEMENT_TOWERS_2, 	achievementDeadRedTower, 20f, 		Strings.ACHIEVEMENT_TOWERS_2, true ) );
+				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_towers_3", SaveKey.ACHIEVEMENT_TOWERS_3, 	achievementDeadRedTower, 100f, 		Strings.ACHIEVEMENT_TOWERS_3, true  ) );
+				GameCenter.instance.CheckAchievement( new GameCenterAchievementData( "lh_towers_4", SaveKey.ACHIEVEMENT_TOWERS_4, 	achievementDeadRedTower, 500f, 		Strings.ACHIEVEMENT_TOWERS_4, true  ) );
 			}
 			
 			if ( matchDeadRedTower == 1 && timeMatch < 60f ) {
