@@ -56,7 +56,7 @@ public class SQueenClaimLife : MonoBehaviour {
 		skillPosition.audio.dopplerLevel = 1;
 		skillPosition.audio.minDistance = 3;
 		skillPosition.audio.maxDistance = 22;
-		skill 				= GetComponent<Skill>() as Skill;
+		skill 				= GetComponent<Skill>();
 		hero 				= skill.hero;
 		
 		heroAttributesController	= hero.GetComponent<AttributesController>();

@@ -59,7 +59,7 @@ public class SoultakerCalledShot : MonoBehaviour
 			skillPosition.audio.dopplerLevel = 1;
 			skillPosition.audio.minDistance = 3;
 			skillPosition.audio.maxDistance = 22;
-			skill 			= GetComponent<Skill>() as Skill;
+			skill 			= GetComponent<Skill>();
 			hero			= skill.hero;
 			heroAnimation	= hero.transform.FindChild("Graphics").GetComponent<Animation>();
 			heroTransform	= hero.transform;
