@@ -212,7 +212,7 @@ public class ItemBlackHole : MonoBehaviour
 	}
 
 	void ShakePosition(){
-		iTween.ShakePosition(Camera.main.gameObject, iTween.Hash("x", 0.6f,"y", 0.6f, "time",0.5f));
+		iTween.ShakePosition(Camera.main.gameObject, iTween.Hash("x", 0.6f,"y", 0.6f, TIME,0.5f));
 	}
 	
 	void ResetScript()

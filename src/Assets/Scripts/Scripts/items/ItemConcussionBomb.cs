@@ -148,7 +148,7 @@ public class ItemConcussionBomb : MonoBehaviour
 	}
 	
 	void ShakePosition(){
-		iTween.ShakePosition(Camera.main.gameObject, iTween.Hash("x", 0.6f,"y", 0.6f, "time",0.5f));
+		iTween.ShakePosition(Camera.main.gameObject, iTween.Hash("x", 0.6f,"y", 0.6f, TIME,0.5f));
 	}
 	
 	void ResetScript()

@@ -170,8 +170,8 @@ public class ItemEarthquake : MonoBehaviour {
 	}
 	
 	private void ShakePosition(){
-		iTween.ShakePosition(Camera.main.gameObject, iTween.Hash("x", 2, "y", 2, "z", 2, "time", effectInterval*effectTimes+0.5f));
-		iTween.ShakeRotation(Camera.main.gameObject, iTween.Hash("x", 2, "y", 2, "z", 2, "time", effectInterval*effectTimes+0.5f));
+		iTween.ShakePosition(Camera.main.gameObject, iTween.Hash("x", 2, "y", 2, "z", 2, TIME, effectInterval*effectTimes+0.5f));
+		iTween.ShakeRotation(Camera.main.gameObject, iTween.Hash("x", 2, "y", 2, "z", 2, TIME, effectInterval*effectTimes+0.5f));
 	}
 	
 	private void ResetScript (){

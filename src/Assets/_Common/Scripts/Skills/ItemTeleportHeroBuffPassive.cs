@@ -134,7 +134,7 @@ public class ItemTeleportHeroBuffPassive : MonoBehaviour {
                                                    TO,teleportTarget,
                                                    TIME, movementTime,
                                                    EASE_TYPE, iTween.EaseType.linear,
-                                                   "onupdate",UPDATE_POSITION,
+                                                   ON_UPDATE,UPDATE_POSITION,
                                                    ON_COMPLETE,COMPLETE_TELEPORT));
         FX2.position = teleportTarget;
 		
