@@ -313,7 +313,7 @@ public class Brain : MonoBehaviour {
 			if(totalHeroOpponents == 0 && totalMinionOpponents == 0 && totalTowerOpponents == 0){
 				if(tmpHP < 0.6f){
 					if(HealingSkills.Count > 0){
-						skillSelector = UnityEngine.Random.Range(0,HealingSkills.Count);
+						skillSelector = Random.Range(0,HealingSkills.Count);
 						if(attributesController.GetCanUseSkill(HealingSkills[skillSelector])){
 							skillController.UseSkill(HealingSkills[skillSelector]);	
 						}
@@ -415,7 +415,7 @@ public class Brain : MonoBehaviour {
 	void EnemyHeroBehavior(GameObject enemy){
 		if (behavior.Fsm.ActiveState == behavior.Fsm.States[STATE_SKILL_ANTECIPATION] || behavior.Fsm.ActiveState == behavior.Fsm.States[STATE_SKILL]){return;}
 		if (behavior.Fsm.ActiveState == behavior.Fsm.States[STATE_STUN] ){		return;	}
-		error = UnityEngine.Random.Range(1,5);
+		error = Random.Range(1,5);
 		tmpHP = GetPercentualHP();
 		if(chanceCalculation > chanceAssassinate){
 			
@@ -423,21 +423,21 @@ public class Brain : MonoBehaviour {
 			targetPos = enemy.transform.position;
 			
 			if(tmpHP < 0.6f && error > 3f && HealingSkills.Count > 0){
-				skillSelector = UnityEngine.Random.Range(0,HealingSkills.Count); 
+				skillSelector = Random.Range(0,HealingSkills.Count); 
 				if(attributesController.GetCanUseSkill(HealingSkills[skillSelector])){
 					skillController.UseSkill(HealingSkills[skillSelector]);
 					return;
 				}
 			}
 			if (error > 3f && AssassinateSkills.Count > 0){
-				skillSelector = UnityEngine.Random.Range(0,AssassinateSkills.Count);
+				skillSelector = Random.Range(0,AssassinateSkills.Count);
 				if (attributesController.GetCanUseSkill(AssassinateSkills[skillSelector]) && Vector3.Distance(myTransform.position,enemy.transform.position) < skillRanges[AssassinateSkills[skillSelector]]) {
 					skillController.UseSkill(AssassinateSkills[skillSelector]);
 					return;
 				}
 			}
 			if (error > 2f && FrequentSkills.Count > 0){
-				skillSelector = UnityEngine.Random.Range(0,FrequentSkills.Count);
+				skillSelector = Random.Range(0,FrequentSkills.Count);
 				if (attributesController.GetCanUseSkill(FrequentSkills[skillSelector]) && Vector3.Distance(myTransform.position,enemy.transform.position) < skillRanges[FrequentSkills[skillSelector]]) {
 					skillController.UseSkill(FrequentSkills[skillSelector]);
 					return;
@@ -454,14 +454,14 @@ public class Brain : MonoBehaviour {
 		}else if(chanceCalculation > chanceFlee && chanceCalculation < chanceAssassinate){
 			opponent.Value = enemy;
 			if(tmpHP < 0.6f && HealingSkills.Count > 0){
-				skillSelector = UnityEngine.Random.Range(0,HealingSkills.Count); 
+				skillSelector = Random.Range(0,HealingSkills.Count); 
 				if(attributesController.GetCanUseSkill(HealingSkills[skillSelector])){
 					skillController.UseSkill(HealingSkills[skillSelector]);	
 					return;
 				}
 			}
 			if(error == 1 && FrequentSkills.Count > 0){//Probability of 25%
-				skillSelector = UnityEngine.Random.Range(0,FrequentSkills.Count);
+				skillSelector = Random.Range(0,FrequentSkills.Count);
 				if (attributesController.GetCanUseSkill(FrequentSkills[skillSelector]) && Vector3.Distance(myTransform.position,enemy.transform.position) < skillRanges[FrequentSkills[skillSelector]]) {
 					skillController.UseSkill(FrequentSkills[skillSelector]);
 					return;
@@ -490,7 +490,7 @@ public class Brain : MonoBehaviour {
 		if (behavior.Fsm.ActiveState == behavior.Fsm.States[STATE_SKILL_ANTECIPATION] || behavior.Fsm.ActiveState == behavior.Fsm.States[STATE_SKILL]){return;}
 		if (behavior.Fsm.ActiveState == behavior.Fsm.States[STATE_STUN] ){		return;	}
 
-		error = UnityEngine.Random.Range(1,5);
+		error = Random.Range(1,5);
 		tmpHP = GetPercentualHP();
 
 		if(chanceCalculation > chanceFlee - 2f){
@@ -519,7 +519,7 @@ public class Brain : MonoBehaviour {
 	void EnemyMinionBehavior(GameObject enemy){
 		if (behavior.Fsm.ActiveState == behavior.Fsm.States[STATE_SKILL_ANTECIPATION] || behavior.Fsm.ActiveState == behavior.Fsm.States[STATE_SKILL]){return;}
 		if (behavior.Fsm.ActiveState == behavior.Fsm.States[STATE_STUN] ){		return;	}
-		error = UnityEngine.Random.Range(1,5);
+		error = Random.Range(1,5);
 		tmpHP = GetPercentualHP();
 		
 		if(chanceCalculation > chanceAssassinate){
@@ -527,14 +527,14 @@ public class Brain : MonoBehaviour {
 			targetPos = enemy.transform.position;
 
 			if(tmpHP < 0.6f && error > 2f && HealingSkills.Count > 0){
-				skillSelector = UnityEngine.Random.Range(0,HealingSkills.Count); 
+				skillSelector = Random.Range(0,HealingSkills.Count); 
 				if(attributesController.GetCanUseSkill(HealingSkills[skillSelector])){
 					skillController.UseSkill(HealingSkills[skillSelector]);	
 					return;
 				}
 			}
 			if(error == 1 && FrequentSkills.Count > 0){//Probability of 25%
-				skillSelector = UnityEngine.Random.Range(0,FrequentSkills.Count);
+				skillSelector = Random.Range(0,FrequentSkills.Count);
 				if (attributesController.GetCanUseSkill(FrequentSkills[skillSelector]) && Vector3.Distance(myTransform.position,enemy.transform.position) <= skillRanges[FrequentSkills[skillSelector]]) {
 					skillController.UseSkill(FrequentSkills[skillSelector]);
 					return;
@@ -551,7 +551,7 @@ public class Brain : MonoBehaviour {
 		}else if(chanceCalculation > chanceFlee && chanceCalculation < chanceAssassinate){
 			opponent.Value = enemy;
 			if(tmpHP < 0.6f && error > 2f && HealingSkills.Count > 0){
-				skillSelector = UnityEngine.Random.Range(0,HealingSkills.Count); 
+				skillSelector = Random.Range(0,HealingSkills.Count); 
 				if(attributesController.GetCanUseSkill(HealingSkills[skillSelector])){
 					skillController.UseSkill(HealingSkills[skillSelector]);	
 					return;
@@ -559,7 +559,7 @@ public class Brain : MonoBehaviour {
 			}
 			if(error == 1){//Probability of 25%
 				if(FrequentSkills.Count > 0){
-					skillSelector = UnityEngine.Random.Range(0,FrequentSkills.Count);
+					skillSelector = Random.Range(0,FrequentSkills.Count);
 					if (attributesController.GetCanUseSkill(FrequentSkills[skillSelector]) && Vector3.Distance(myTransform.position,enemy.transform.position) <= skillRanges[FrequentSkills[skillSelector]]) {
 						skillController.UseSkill(FrequentSkills[skillSelector]);
 						return;
