@@ -6,7 +6,7 @@ public class SkillEffect : MonoBehaviour {
     public enum typeTarget {CasterOnly, AllyTeam, EnemyTeam};
     private const string TAG_HERO = "Hero";
 
-    [UnityEngine.HideInInspector]
+    [HideInInspector]
     public int     effectID;
     private Skill  skill;
     public  bool   affectStructures;
