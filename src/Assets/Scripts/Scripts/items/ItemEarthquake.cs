@@ -30,7 +30,7 @@ public class ItemEarthquake : MonoBehaviour {
 	private SkillTargets skillTargets;
 	private int skillIndex = -1;
 	
-	public List<UnityEngine.Transform> affectedEffects = new List<UnityEngine.Transform>();
+	public List<Transform> affectedEffects = new List<Transform>();
 	
 	private Vector3 disposePosition;
 	
