@@ -59,7 +59,7 @@ public class IAPManager : MonoBehaviour {
 	}
 	
 	#region unity IAP wrapper
-	public void RequestProduct(string[] productIDs, System.Action<Dictionary<string, IAPProduct>> callback) {
+	public void RequestProduct(string[] productIDs, Action<Dictionary<string, IAPProduct>> callback) {
 
 		IAP.requestProductData(productIDs, productIDs, (List<IAPProduct> productList) => {
 
@@ -76,7 +76,7 @@ public class IAPManager : MonoBehaviour {
 	}
 	
 	
-	public void	RequestProduct(string productID, System.Action<IAPProduct> callback)
+	public void	RequestProduct(string productID, Action<IAPProduct> callback)
 	{
 		string[] products = {productID};
 		
@@ -137,7 +137,7 @@ public class IAPManager : MonoBehaviour {
 		}
 	}
 	
-	public void RestoreAllTransactions(System.Action callback = null)
+	public void RestoreAllTransactions(Action callback = null)
 	{
 		int len = IAP.androidPurchasedItems.Count;
 		for( int i = 0; i < len; i++ )
