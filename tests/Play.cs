@@ -25,7 +25,7 @@ static class Play
 
 	public static void Tap(string path)
 	{
-		GameHost.Program.Tap(path);
+		Program.Tap(path);
 		Engine.Frames(2);
 	}
 
@@ -36,6 +36,6 @@ static class Play
 		Program.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "touch {0} {1}", screen.x, screen.y));
 	}
 
-	public static string Text(string path) { return GameHost.Program.Find(path).GetComponent<SpriteText>().Text; }
-	public static bool Shown(string path) { return GameHost.Program.IsShown(GameHost.Program.Find(path)); }
+	public static string Text(string path) { return Program.Find(path).GetComponent<SpriteText>().Text; }
+	public static bool Shown(string path) { return Program.IsShown(Program.Find(path)); }
 }
